@@ -1,0 +1,21 @@
+public class Action_ActivateService : GCAction
+{
+	private Service service;
+	
+	public Action_ActivateService()
+	{
+	}
+	
+	public override void initialize(Scene scene, GCXmlNode node)
+	{
+		base.initialize(scene, node);
+		// The service is looked up once at load time, not when the action fires.
+		this.service = Service.get(node.getAttribute("service"));
+	}
+	
+	public override void activate ()
+	{
+		base.activate ();
+		this.service.activate();
+	}
+}

@@ -1,0 +1,24 @@
+public class Action_ShowCongratsBox : GCAction 
+{
+	string textureID;
+	string scriptID;
+	
+	Service_CongratsBox congratsSvc = Service.get<Service_CongratsBox>();
+
+	public override void initialize(Scene scene, GCXmlNode node) 
+	{
+		base.initialize(scene, node);
+		textureID = node.getAttribute("found_image");
+		scriptID = node.getAttribute("script");
+	}
+	
+	public override void  activate() 
+	{
+		base.activate();
+		
+		congratsSvc.textureID = textureID;
+		congratsSvc.scriptID = scriptID;
+		
+		congratsSvc.activate();
+	}
+}

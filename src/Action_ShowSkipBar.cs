@@ -1,0 +1,26 @@
+public class Action_ShowSkipBar : GCAction 
+{
+	private string scriptID;
+	private Point2D barLocation;
+	private InventoryItem itemForPurchase;
+	private Service_Hint hints = Service.get<Service_Hint>();
+	
+	public override void initialize(Scene scene, GCXmlNode node) 
+	{
+		base.initialize(scene, node);
+		barLocation = GCTools.csvToPoint(node.getAttribute("bar_location"));
+		scriptID = node.getAttribute("script");
+		// The purchase item is resolved from the profile at load time, so it reflects the profile
+		// current then.
+		if (node.hasAttribute("item_for_purchase"))
+		{
+			itemForPurchase = myProfileManager.currentProfile.getItem(node.getAttribute("item_for_purchase"));
+		}
+	}
+	
+	public override void activate() 
+	{
+		base.activate();
+		hints.startSkipPuzzle(barLocation, scriptID, itemForPurchase);
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class Action_StopSound : GCAction 
+{
+	string soundID;
+	public override void initialize(Scene scene, GCXmlNode node) 
+	{
+		base.initialize(scene, node);
+		this.soundID = node.getAttribute("sound");
+	}
+	public override void activate()
+	{
+		base.activate();
+		Service_Sound.stop(soundID);
+	}
+}

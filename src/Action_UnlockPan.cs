@@ -1,0 +1,7 @@
+public class Action_UnlockPan : GCAction 
+{
+	public override void activate() 
+	{
+		Game.current.currentScene.unlockPan();
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+public class Activator_InventoryItemClicked : Activator
+//------------------------------------------------------------------------------
+{
+	private string itemID;
+
+	//------------------------------------------------------------------------------
+	public override void initFromXmlNode(GCXmlNode node)
+	//------------------------------------------------------------------------------
+	{
+		base.initFromXmlNode(node);
+		itemID = node.getAttribute("item");
+	}
+
+	//------------------------------------------------------------------------------
+	public override void inventoryItemClicked(string id)
+	//------------------------------------------------------------------------------
+	{
+		// Exact match only; no wildcard for an empty item id here, unlike the hidden item
+		// activator.
+		if(id == itemID)
+		{
+			activate();
+		}
+	}
+}

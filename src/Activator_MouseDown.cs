@@ -1,0 +1,30 @@
+using System;
+
+//------------------------------------------------------------------------------
+public class Activator_MouseDown : Activator
+//------------------------------------------------------------------------------
+{
+    //------------------------------------------------------------------------------
+	public override void initFromXmlNode(GCXmlNode node)
+    //------------------------------------------------------------------------------
+	{
+		// Set before base init, which may read the clickable flag.
+		isClickable = true;
+		base.initFromXmlNode(node);
+	}
+
+	//------------------------------------------------------------------------------
+	public override void localUpdate(float deltaTime)
+	//------------------------------------------------------------------------------
+	{
+	}
+	
+	//------------------------------------------------------------------------------
+	public override bool mouseDown(Point2D mouseLoc)
+	//------------------------------------------------------------------------------
+	{
+		// Always reports the click as handled, even when activation is rejected.
+		activate();
+		return true;
+	}
+}

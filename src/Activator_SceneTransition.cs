@@ -1,0 +1,29 @@
+using UnityEngine;
+
+//------------------------------------------------------------------------------
+public class Activator_SceneTransition : Activator
+//------------------------------------------------------------------------------
+{
+	private string sceneToWatchFor;
+	
+	//------------------------------------------------------------------------------
+	public override void initFromXmlNode(GCXmlNode node)
+	//------------------------------------------------------------------------------
+	{
+		base.initFromXmlNode(node);
+		sceneToWatchFor = node.getAttribute("scene");
+	}
+
+	//------------------------------------------------------------------------------
+	public override void sceneTransition(string newSceneID)
+	//------------------------------------------------------------------------------
+	{
+		base.sceneTransition(newSceneID);
+	
+		// Fires only for the exact scene id given in scene data.
+		if (newSceneID == sceneToWatchFor)
+		{
+			activate();
+		}
+	}
+}

@@ -1,0 +1,124 @@
+using System;
+using UnityEngine;
+
+public class Objective {
+					
+	/// <summary>
+	/// COMPLETE is 31 and not 2. setObjective(-1) from ACTIVE gives 2, which is not a named state,
+	/// so isActive and isComplete are both false for it.
+	/// </summary>
+	public enum ObjectiveState {						
+		INACTIVE = 0,		
+		ACTIVE = 1,
+		COMPLETE = 31
+	}
+	
+	private string id;
+	private int priority = 1;
+	private ObjectiveState _state;
+	
+	public string journalText, journalLink;
+	public string hintLocation, hintText;
+	public string portrait;
+    public Alignment portraitSide;
+ 	public string speaker;
+
+    public Objective(GCXmlNode initNode)
+	{
+		id = initNode.getAttribute("id");
+		// If the priority attribute is missing, it defaults to 1. The service keeps only one
+		// objective per priority, so objectives without a priority clash with each other.
+		priority = GCTools.stringToInt(initNode.getAttribute("priority", "1"));
+
+		journalText = initNode.getAttribute("journal_text");
+		journalLink = initNode.getAttribute("journal_link");
+
+        hintLocation = initNode.getAttribute("hint_location");
+        hintText = initNode.getAttribute("hint_text");
+        speaker = initNode.getAttribute("speaker",string.Empty);
+
+        string pt = initNode.getAttribute("portrait_image");
+        if (!string.IsNullOrEmpty(pt))
+        {
+            // Keeps only the part after the last slash. For example, "chars/anna_happy" becomes
+            // "anna_happy".
+            portrait = pt.Substring(pt.LastIndexOf("/") + 1);
+            // if speaker is undefined set it to the image
+            if (string.IsNullOrEmpty(speaker))
+            {
+                string portraitName = portrait;
+                //this should cut out the _happy or _sad etc to get the character name. but speaker name should be specifically defined in the objective xml. but whatever.
+                if (portraitName.Contains("_"))
+	                portraitName = portraitName.Substring(0, portraitName.LastIndexOf("_"));
+                speaker = portraitName;
+            }
+        }
+        portraitSide = GCTools.stringToAlignment(initNode.getAttribute("portrait_side"), Alignment.LEFT);
+
+	}
+
+	public ObjectiveState state { get { return _state; } }
+
+	public int getPriority() {
+		return priority;
+	}
+
+	public string getId()
+	{
+		return id;
+	}
+	
+	public bool isActive()
+	{
+		bool ret = false;
+		
+		if(state == ObjectiveState.ACTIVE) ret = true;
+		
+		return ret; 
+	}
+	
+	public bool isComplete()
+	{
+		bool ret = false;
+		
+		if(state == ObjectiveState.COMPLETE) ret = true;
+		
+		return ret; 
+	}
+	
+	public void disableObjective()
+	{		
+		_state = Objective.ObjectiveState.INACTIVE;
+	}
+	
+	public void activateObjective()
+	{
+		_state = Objective.ObjectiveState.ACTIVE;
+	}
+	
+	public void completeObjective()
+	{		
+		_state = Objective.ObjectiveState.COMPLETE;
+	}
+	
+	public void setObjective(int value)
+	{		
+		// -1 means move to the next raw value. Any other value is cast straight to the state,
+		// including values that have no name in the enum.
+		if (value == -1) value = (int)this.state + 1;
+		
+		_state = (ObjectiveState)value;
+	} 
+
+    public void StateInitialize(ObjectiveState s)
+    {
+        _state = s;
+    }
+
+    public void StateInitialize(long s)
+    {
+        // The value is cast without any check, so a number from the server that is not a named
+        // state is stored as it is.
+        _state = (ObjectiveState)s;
+    }
+}

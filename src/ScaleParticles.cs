@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// Resizes emitter and particle sizes each frame by the world X scale, so scaled-up prefabs keep
+/// proportion.
+/// </summary>
+public class ScaleParticles : UnityEngine.MonoBehaviour
+{
+    ParticleEmitter PE;
+    ParticleAnimator PA;
+    ParticleRenderer PR;
+    float startMinSize;
+    float startMaxSize;
+    float maxParticleSize;
+    public bool EmitterOnly = false;
+	
+    void Start()
+    {
+        PE = GetComponent<ParticleEmitter>();
+        PR = GetComponent<ParticleRenderer>();
+        PA = GetComponent<ParticleAnimator>();
+        // Base sizes are captured once at Start, and are multiplied by scale on every later frame.
+        startMaxSize = PE.maxSize;
+        startMinSize = PE.minSize;
+        maxParticleSize = PR.maxParticleSize;
+    }
+   
+    void Update()
+    {		
+        PE.maxSize = startMaxSize * transform.lossyScale.x;
+        PE.minSize = startMinSize * transform.lossyScale.x;
+        PR.maxParticleSize = maxParticleSize * transform.lossyScale.x;
+        if (!EmitterOnly)
+        {
+            var particles = PE.particles;
+            for (int i = 0; i < particles.Length; i++)
+            {
+                // Size is recomputed as maxSize times (1+sizeGrow)^energy, e.g. sizeGrow 0.5,
+                // energy 2 gives 2.25 times maxSize.
+                particles[i].size = transform.lossyScale.x * (startMaxSize * UnityEngine.Mathf.Pow(1+PA.sizeGrow, particles[i].energy));
+            }
+            PE.particles = particles;
+        }
+    }
+}

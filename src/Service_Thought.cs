@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Service_Thought : Service
+{
+	public Service_Thought ()
+	{
+	}
+}
