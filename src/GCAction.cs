@@ -70,7 +70,7 @@ public class GCAction
         {
             // Type.GetType takes the plain class name, so action classes must sit in the global
             // namespace of the calling assembly.
-            return (GCAction)Activator.CreateInstance(System.Type.GetType("Action_" + input));
+            return (GCAction)System.Activator.CreateInstance(System.Type.GetType("Action_" + input));
         }
         catch(InvalidCastException)
         {

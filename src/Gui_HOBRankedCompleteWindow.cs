@@ -337,6 +337,7 @@ public class Gui_HOBRankedCompleteWindow : GuiWindow
 		yield break;
 	}
 
+	private const int CLOSE = 0, CLOSED = 0, OPENED = 0;
 	public override void Close()
 	{    
 		Service_Sound.play(SoundsManager.requestAudioClip("ui_menu_swoosh_out"), SoundType.EFFECT);

@@ -40,6 +40,7 @@ public class Gui_HOBUnrankedCompleteStandaloneWindow : GuiWindow
 
 	}
 	
+	private const int CLOSE = 0, CLOSED = 0, OPENED = 0;
 	public override void Close()
 	{    
 		Service_Sound.play(SoundsManager.requestAudioClip("ui_menu_swoosh_out"), SoundType.EFFECT);

@@ -120,7 +120,7 @@ public class Gui_TitleScreen : MonoBehaviour
 	/// </summary>
 	public void SplashComplete()
 	{
-		MusicSound.play(SoundsManager.requestAudioClip("mus_main_menu"));
+		MusicSound.play(SoundsManager.requestAudioClip("mus_main_menu"), 0);
 	}	
 
 	#region Profile Actions

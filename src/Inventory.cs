@@ -678,7 +678,11 @@ public class Inventory
 
         public virtual void RequestPurchase(Gui sender)
         {
-
+            // No store billing in this build: the request is answered unpaid at once, so the
+            // loader that Gui_PremiumItemTemplate.Purchase faded in goes away again.
+            Gui_ActivityBlocker loader = GuiManager.current.getGui("purchase_loader") as Gui_ActivityBlocker;
+            if (loader != null)
+                loader.FadeOut();
         }
     }
 	

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Gamelogic;
 using HSMiniJSON;
 
 /// <summary>
@@ -408,6 +407,7 @@ public class Main : MonoBehaviour
 					game.mouseMove();
 				}
 				game.update(Time.deltaTime);
+				WindowQueue.Instance.Update();
 			}
 		
 		}catch (System.Exception e) {

@@ -490,11 +490,14 @@ public class myLevelManager : MonoBehaviour
     
 	public IEnumerator beginBundleLoading()
 	{
+        // This build ships no asset bundles: the list is empty and everything loads from Resources.
+        bundleList = string.Empty;
         yield return 0;
 	}
 	
 	void Update()
     {
+        myBundleManager.Update();
         if (startupLoading)
         {
             // Maps startup progress from 0..1 onto 0.4..0.9, e.g. 0.5 gives 0.65.

@@ -16,8 +16,10 @@ public class SceneTransition {
 		ENTERING_SCENE,
 		RELOADING_GUI,
 		FADING_FROM_LOADING_SCREEN,
+		TX_POST_FADE_OUT,
 		FADING_FROM_BLACK,
-		COMPLETE
+		COMPLETE,
+		INVALID
 	};
 
 	public Game game;

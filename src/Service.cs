@@ -54,7 +54,7 @@ public class Service
 	{
 		// Needs a public parameterless constructor; otherwise CreateInstance throws and get logs
 		// and rethrows.
-		T newService = (T)Activator.CreateInstance(typeof(T));
+		T newService = (T)System.Activator.CreateInstance(typeof(T));
 		// Dictionary.Add throws on a duplicate key, so a second service whose type name matches an
 		// existing key fails here after the type entry was already added.
 		serviceRegistry.Add(typeof(T), newService);

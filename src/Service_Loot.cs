@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
+using GCXmlNodeList = System.Collections.Generic.List<GCXmlNode>;
 
 /// <summary>
 /// Loot tables live in a static dictionary keyed by drop table id, so every instance of this

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Reads and writes go through the current profile, and set raises varChanged after every write.
 /// </summary>
-class Service_Variables : Service
+public class Service_Variables : Service
 {
     /// <summary>
     /// Delegate for a variable updated event / notification.

@@ -51,7 +51,7 @@ public class TextureManager
 		return null;
 	}
 
-	public static void uncacheScene(Main.Scene scene)
+	public static void uncacheScene(Scene scene)
 	{
 		Resources.UnloadUnusedAssets();
 	}

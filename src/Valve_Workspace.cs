@@ -60,7 +60,7 @@ internal class Valve_Workspace : GhostGameWidget
         if (winningValue.Contains(","))
         {
             List<string> winnableNumbers = new List<string>();
-            string[] splitValues = GCTools.csvToStringList(winningValue);
+            string[] splitValues = GCTools.csvToStringList(winningValue).ToArray();
             foreach (string s in splitValues){
                 winnableNumbers.Add(s);
             }

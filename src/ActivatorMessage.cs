@@ -1,0 +1,5 @@
+public enum ActivatorMessage
+{
+	CONVO_ENDED,
+	SCENE_PANNED
+}

@@ -1,0 +1,6 @@
+public enum AppRequestType
+{
+	INVITE,
+	GIFT,
+	ASK
+}

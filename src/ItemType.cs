@@ -1,0 +1,9 @@
+public enum ItemType
+{
+	INVENTORY,
+	REGULAR,
+	MATERIAL,
+	POWERUP,
+	ENERGY,
+	UPGRADE
+}
