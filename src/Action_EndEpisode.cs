@@ -7,9 +7,20 @@ public class Action_EndEpisode : GCAction
 	}
 	
 	/// <summary>
-	/// Firing this action does nothing.
+	/// Completes the current episode: its drop is handed to the rewards window, its next exhibit
+	/// opens at level 1, and the game resumes at the hub instead of the finished episode.
 	/// </summary>
 	public override void activate()
 	{
+		string episode = Game.current.CurrentInstance;
+		EpisodeManager.SetComplete(episode, true);
+		Collection exhibit = Collection.GetCollection(EpisodeManager.GetEpisodeData(episode).NextExhibitID);
+		if (exhibit != null && exhibit.Level == 0)
+		{
+			exhibit.Level = 1;
+			exhibit.lastCollectionTime = Main.ServerTimestamp;
+		}
+		myProfileManager.currentProfile.lastScene = Constants.FIRST_SCENE_ID;
+		Main.SaveEpisodeFinish(episode);
 	}
 }

@@ -6,5 +6,6 @@ public class Action_Save : GCAction
 
 	public override void activate()
 	{
+		saveSvc.save();
 	}
 }

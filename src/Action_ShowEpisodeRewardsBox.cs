@@ -15,7 +15,11 @@ public class Action_ShowEpisodeRewardsBox : GCAction
 	{
 		base.activate();
 		
-		// Only the script is played; the unlocks attribute is read but not used here.
+		// The unlocks attribute is read but not used here.
+		if (!string.IsNullOrEmpty(episodeRewardsSvc.EpisodeID))
+		{
+			WindowQueue.Instance.Enqueue((GuiWindow)GuiManager.current.getGui("episode_rewards"));
+		}
 		if (!string.IsNullOrEmpty(scriptID))
 		{
 			scene.playScript(scriptID);

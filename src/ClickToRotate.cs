@@ -80,7 +80,7 @@ public class ClickToRotate : GhostGameWidget
 		// if our target is valid, let's set it up how we want it...
 		if (myTarget != null)
 		{
-			originalTexture = GetComponent<Renderer>().material.mainTexture as Texture2D;						
+			originalTexture = graphic.mainTexture as Texture2D;						
 			winningRotation = new Vector3();
 			// Random.Range with ints excludes the top value, so the start is one of 0 to sides-2
 			// steps, e.g. 0 or 1 step for 3 sides.

@@ -212,8 +212,8 @@ public static class GCTools
 		playGroup(go, group, forward, reset, false);
 	}
 
-	// As above, and receiver gets callback once the group has finished (at once when it has no
-	// tweens). Finish callbacks set before are dropped, also when receiver is null.
+	// As above, and receiver gets callback once, when the group has finished (at once when it has
+	// no tweens). Finish callbacks set before are dropped, also when receiver is null.
 	public static void playTweens(GameObject go, int group, bool forward, bool reset, GameObject receiver, string callback, bool includeInactive = false)
 	{
 		UITweener last = null;
@@ -231,12 +231,16 @@ public static class GCTools
 			receiver.SendMessage(callback, SendMessageOptions.DontRequireReceiver);
 			return;
 		}
-		last.eventReceiver = receiver;
-		last.callWhenFinished = callback;
+		UITweener.OnFinished done = null;
+		done = t => { t.onFinished -= done; receiver.SendMessage(callback, t, SendMessageOptions.DontRequireReceiver); };
+		last.onFinished += done;
 	}
 
 	private static List<UITweener> playGroup(GameObject go, int group, bool forward, bool reset, bool includeInactive)
 	{
+		// Playing forward shows an object that is off (VaultQuadButton fans out its hidden choices so).
+		if (forward)
+			go.SetActive(true);
 		List<UITweener> tweens = new List<UITweener>();
 		foreach (UITweener tween in go.GetComponentsInChildren<UITweener>(includeInactive))
 		{

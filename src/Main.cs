@@ -557,6 +557,16 @@ public class Main : MonoBehaviour
 		}
 	}
 	
+	public static void SetVariable(string str)
+	{
+		foreach(QuestData q in QuestManager.GetSetVariableCompleteQuests(str)) {
+			q.OfficiallyBeginQuest();
+			if(QuestManager.CanComplete(q.ID)) {
+				Service.get<Service_Quests>().AddCompletedQuest(q);
+			}
+		}
+	}
+	
 	public static void SetHOB(string str)
 	{
 		// aPuzzle is used without a null check, so an unknown name throws after the quest updates
@@ -680,10 +690,16 @@ public class Main : MonoBehaviour
 	
 	void OnApplicationQuit()
 	{
+		if(game != null && game.currentScene != null) {
+			Service.get<Service_SaveData>().save();
+		}
 	}
 	
 	void OnApplicationPause(bool paused)
 	{
+		syncing = paused;
+		if(paused) NotificationManager.SetDefualtNotifications();
+		if(!paused && game != null) game.UnPauseGame();
 	}
 
 	//! do what we need to in this event, open error dialog

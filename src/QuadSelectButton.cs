@@ -5,9 +5,24 @@ public class QuadSelectButton : GhostGameWidget
 {
 	private enum QSB_State { IN, MOVING_OUT, SELECTED, MOVING_IN }
 
+	public int value;
+
+	public override void initFromXmlNode(GCXmlNode node)
+	{
+		this.isClickable = true;
+		base.initFromXmlNode(node);
+	}
+
+	// A click selects the button; only the reset button clears it.
+	public override bool mouseDown(Point2D mouseLoc)
+	{
+		value = 1;
+		return base.mouseDown(mouseLoc);
+	}
+
 	internal void resetMe()
 	{
-		
+		value = 0;
 	}
 
 	protected override List<string> getSaveDataProperties()

@@ -24,6 +24,7 @@ public class Service_Variables : Service
 	public void set(string varName, int value)
 	{
 		myProfileManager.currentProfile.setVar( varName, value );
+		Main.SetVariable( varName );
 
         if ( varChanged != null )
             varChanged( varName, value );

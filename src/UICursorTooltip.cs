@@ -148,8 +148,8 @@ public class UICursorTooltip : MonoBehaviour
 	
 	void SetText (string tooltipText)
 	{
-		// Any call sets the target to hidden, so the text passed in has no effect.
-		mTarget = 0f;
+		if (!string.IsNullOrEmpty(tooltipText)) text.text = tooltipText;
+		mTarget = string.IsNullOrEmpty(tooltipText) ? 0f : 1f;
 	}
 	
     static public void ShowText (string tooltipText)

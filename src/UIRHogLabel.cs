@@ -86,9 +86,8 @@ public class UIRHogLabel : MonoBehaviour
         this.item = item;
         labelMode = RHogLabelMode.SHOWING;
         Label.alpha = 1;
-        // The raw id shows until updateText replaces it with the localized text. A non-RHItem item
-        // makes this cast null and throws.
-        Label.text = (item as RHItem).id;
+        // The raw id shows until updateText replaces it with the localized text.
+        Label.text = RHogBase.getObjectID(item);
         modeProgressTimer = 0;
         updateText();
     }
@@ -105,6 +104,11 @@ public class UIRHogLabel : MonoBehaviour
         if(item is RHItem)
         {
             Label.text = Localization.Localize((item as RHItem).id);
+        }
+        else if(item is RHStack)
+        {
+            int left = 0;
+            Label.text = Localization.Localize((item as RHStack).getCurrentText(ref left));
         }
     }
 

@@ -956,7 +956,7 @@ public class Widget : MonoBehaviour
 
 				foreach (Widget child in children)
 				{
-					if (child.isClickable && child.isPointWithinBounds(mouseLoc))
+					if (child.isClickable && child.isPointWithinBounds(getLocalMouseLocation(mouseLoc)))
 					{
 						mouseDownHandled = child.mouseDown(getLocalMouseLocation(mouseLoc));
 						if (mouseDownHandled)

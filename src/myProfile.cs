@@ -164,6 +164,12 @@ public class myProfile
 		Dictionary<string, int> objectiveStates = numbers(table("objectives"));
 		objectives.addData(ref objectiveStates);
 		sceneStates.ApplyStateData(table("sceneStates"));
+		EpisodeManager.Reset();
+		foreach (object e in list("episodes"))
+			EpisodeManager.SetComplete(e.ToString());
+		QuestManager.Reset();
+		QuestManager.InitializeCompleteFromServer(list("quests"));
+		QuestManager.InitializeActiveFromServer(list("activeQuests"));
 		Dictionary<string, object> exhibits = table("collections");
 		foreach (Collection c in Collection.collections)
 		{
@@ -233,7 +239,27 @@ public class myProfile
 		UserObject["objectives"] = objectiveStates;
 		UserObject["sceneStates"] = sceneStates.GetStateData();
 		UserObject["collections"] = exhibits;
+		UserObject["episodes"] = EpisodeManager.GetCompletedEpisodes().ConvertAll(e => (object)e.ID);
+		UserObject["quests"] = QuestManager.GetCompletedQuests().ConvertAll(q => (object)q.ID);
+		UserObject["activeQuests"] = QuestManager.GetActiveQuests().FindAll(q => q.ServerNotifiedActive && !q.IsComplete).ConvertAll(questState);
 		Main.SetSaveData();
+	}
+
+	/// <summary>
+	/// A begun quest as QuestManager.InitializeActiveFromServer reads it back: each task with what
+	/// it still lacks, and whether it was bought.
+	/// </summary>
+	private static object questState(QuestData q)
+	{
+		List<object> tasks = new List<object>();
+		foreach (QuestData.Task t in q.tasks)
+		{
+			Dictionary<string, object> task = new Dictionary<string, object> { { "type", t.TaskType }, { "target", t.ActionTarget }, { "quantity", t.TargetQuantity - t.CurrentQuantity } };
+			if (t.IsPurchased)
+				task["purchased"] = true;
+			tasks.Add(task);
+		}
+		return new Dictionary<string, object> { { "questId", q.ID }, { "requirements", tasks } };
 	}
 
 	public void DeleteSaveFile()

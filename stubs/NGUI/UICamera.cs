@@ -152,6 +152,8 @@ public class UICamera : MonoBehaviour
 				mLastClick = pressed;
 				mLastClickTime = Time.realtimeSinceStartup;
 			}
+			// The object under the pointer is hovered again once the press ends.
+			hoveredObject = null;
 			Hover(cur);
 		}
 

@@ -180,9 +180,9 @@ public static class Kit
 		{
 			GameObject bar = Obj(go, name);
 			Place(bar);
-			bar.AddComponent<BoxCollider>().size = new Vector3(200, 20, 1);
+			bar.AddComponent<BoxCollider>().size = new Vector3(70, 20, 1);
 			UISlider slider = (UISlider)bar.AddComponent(ft);
-			slider.foreground = AddWidget<UISprite>(Obj(bar, "Foreground"), 200, 20, 11).transform;
+			slider.foreground = AddWidget<UISprite>(Obj(bar, "Foreground"), 70, 20, 11).transform;
 			slider.eventReceiver = go;
 			return slider;
 		}

@@ -16,14 +16,15 @@ public static class Player
 	public static int Main(string[] args)
 	{
 		bool editor = false;
-		string save = null, script = null;
+		string save = null, script = null, level = "SplashScreensStandalone";
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--editor") editor = true;
 			else if (args[i] == "--save" && i + 1 < args.Length) save = args[++i];
+			else if (args[i] == "--level" && i + 1 < args.Length) level = args[++i];
 			else script = args[i];
 		}
-		Start(FindAssets(), save ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "HiddenObjectGame"), editor);
+		Start(FindAssets(), save ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "HiddenObjectGame"), editor, level);
 		TextReader input = script != null ? new StreamReader(script) : Console.In;
 		string line;
 		while (!EngineHost.QuitRequested && (line = input.ReadLine()) != null)
@@ -35,14 +36,14 @@ public static class Player
 	}
 
 	/// <summary>Starts a new run: the engine reset, the folders set, the levels registered and the first loaded.</summary>
-	public static void Start(string dataPath, string savePath, bool editor)
+	public static void Start(string dataPath, string savePath, bool editor, string level = "SplashScreensStandalone")
 	{
 		EngineHost.Reset();
 		EngineHost.DataPath = dataPath;
 		EngineHost.PersistentDataPath = savePath;
 		EngineHost.IsEditor = editor;
 		Levels.Register();
-		EngineHost.LoadLevel("SplashScreensStandalone");
+		EngineHost.LoadLevel(level);
 		EngineHost.Frame();
 	}
 
@@ -74,6 +75,8 @@ public static class Player
 				else Click(ScreenPoint(go));
 				break;
 			case "drag":
+				// "drag NAME X Y" starts where the named object shows.
+				if (w.Length == 4) { Vector3 from = ScreenPoint(Find(w[1]) ?? throw new ArgumentException("no active object")); w = new[] { w[0], from.x.ToString(C), from.y.ToString(C), w[2], w[3] }; }
 				Move(F(w[1]), F(w[2])); Button(true);
 				for (int i = 1; i <= 10; i++) { Move(F(w[1]) + (F(w[3]) - F(w[1])) * i / 10, F(w[2]) + (F(w[4]) - F(w[2])) * i / 10); EngineHost.Frame(); }
 				Button(false);
@@ -87,9 +90,11 @@ public static class Player
 				EngineHost.SetKey(k, true); EngineHost.RunSeconds(F(w[2])); EngineHost.SetKey(k, false); EngineHost.Frame();
 				break;
 			case "sendmessage":
+				if (rest.StartsWith("\"")) w = new[] { w[0], rest.Substring(1, rest.IndexOf('"', 1) - 1) }.Concat(rest.Substring(rest.IndexOf('"', 1) + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries)).ToArray();
 				GameObject target = GameObject.Find(w[1]);
+				string arg = string.Join(" ", w.Skip(3));
 				if (target == null) output.WriteLine("? no active object '" + w[1] + "'");
-				else if (w.Length > 3) target.SendMessage(w[2], string.Join(" ", w.Skip(3)));
+				else if (w.Length > 3) target.SendMessage(w[2], bool.TryParse(arg, out bool on) ? on : arg);
 				else target.SendMessage(w[2]);
 				EngineHost.Frame();
 				break;
@@ -97,7 +102,6 @@ public static class Player
 				foreach (GameObject root in EngineHost.SceneRoots())
 					if (root.activeInHierarchy) Dump(root.transform, rest, rest.Length == 0, 0, output);
 				break;
-			case "dbg": output.WriteLine("hover=" + (UICamera.hoveredObject ? UICamera.hoveredObject.name : "null") + " sel=" + (UICamera.selectedObject ? UICamera.selectedObject.name : "null")); break;
 			case "quit": Application.Quit(); EngineHost.Frame(); break;
 			default: output.WriteLine("? unknown command '" + w[0] + "'"); break;
 		}
@@ -109,11 +113,17 @@ public static class Player
 	static void Key(KeyCode k) { EngineHost.SetKey(k, true); EngineHost.Frame(); EngineHost.SetKey(k, false); EngineHost.Frame(); }
 	static void Click(Vector3 p) { Move(p.x, p.y); EngineHost.Frame(); Button(true); Button(false); }
 
-	/// <summary>The active object with this name, or this path from a root ("A/B/C").</summary>
+	/// <summary>The active object with this name ("*end": a name ending so), or this path from a root ("A/B/C") or from the object A found so.</summary>
 	public static GameObject Find(string name)
 	{
 		GameObject byPath = GameObject.Find(name);
 		if (byPath != null) return byPath;
+		int slash = name.IndexOf('/');
+		if (slash > 0)
+		{
+			Transform t = Find(name.Substring(0, slash))?.transform.Find(name.Substring(slash + 1));
+			return t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+		}
 		GameObject found = null;
 		foreach (GameObject root in EngineHost.SceneRoots())
 			if (root.activeInHierarchy) Search(root.transform, name, ref found);
@@ -123,7 +133,7 @@ public static class Player
 	static void Search(Transform t, string name, ref GameObject found)
 	{
 		if (!t.gameObject.activeInHierarchy) return;
-		if (t.name == name && (found == null || (found.GetComponent<Collider>() == null && t.GetComponent<Collider>() != null))) found = t.gameObject;
+		if ((t.name == name || name.StartsWith("*") && t.name.EndsWith(name.Substring(1))) && (found == null || (found.GetComponent<Collider>() == null && t.GetComponent<Collider>() != null))) found = t.gameObject;
 		foreach (Transform c in t) Search(c, name, ref found);
 	}
 
@@ -154,7 +164,9 @@ public static class Player
 				else if (c is UICheckbox cb) s.Append(" checked=").Append(cb.isChecked);
 				else if (c is UISlider sl) s.Append(" value=").Append(sl.sliderValue.ToString("0.##", C));
 				else if (c is UIButton b && !b.isEnabled) s.Append(" disabled");
+				else if (c is AudioSource a && a.isPlaying) s.Append(" playing=").Append(a.clip.name).Append(" volume=").Append(a.volume.ToString("0.##", C));
 				if (c is UIWidget w && w.alpha < 1f) s.Append(" alpha=").Append(w.alpha.ToString("0.##", C));
+				if (c is UIWidget h && !h.enabled) s.Append(" hidden");
 			}
 			if (t.GetComponent<Collider>() != null || t.GetComponent<UIWidget>() != null)
 			{

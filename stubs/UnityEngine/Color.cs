@@ -66,6 +66,7 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 		public bool Contains(Vector3 p) { Vector3 a = min, b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
+		public bool Intersects(Bounds b) { Vector3 p = min, q = max, r = b.min, t = b.max; return p.x <= t.x && r.x <= q.x && p.y <= t.y && r.y <= q.y && p.z <= t.z && r.z <= q.z; }
 		public override string ToString() => "Center: " + center + ", Extents: " + extents;
 	}
 

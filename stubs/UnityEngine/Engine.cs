@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the runtime core (scene registry, messages by reflection, frame loop, cloning).
+// Stand-in for the Unity engine (UnityEngine): the runtime core (scene registry, messages by reflection, frame loop, trigger contacts, cloning).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,11 +35,12 @@ namespace UnityEngine
 			buildLevel = -1;
 			defer = 0;
 			hover = pressed = null;
+			touching.Clear();
 		}
 
 		internal static IEnumerable<GameObject> Roots() => objects.Where(g => !g.destroyed && g.transform.parentT == null).ToArray();
 
-		// Messages, looked up by name on the class chain, any access level.
+		// Messages, looked up by name on the class chain, any access level, static ones too (pages send to Main's static entries).
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Dictionary<(Type, string), MethodInfo[]> methods = new Dictionary<(Type, string), MethodInfo[]>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods0 = new Dictionary<(Type, string), MethodInfo>();
@@ -51,7 +52,7 @@ namespace UnityEngine
 			if (methods.TryGetValue((t, name), out var m)) return m;
 			var l = new List<MethodInfo>();
 			for (var x = t; x != null && x != typeof(MonoBehaviour) && x != typeof(object); x = x.BaseType)
-				l.AddRange(x.GetMethods(Declared).Where(i => i.Name == name && !i.IsGenericMethodDefinition));
+				l.AddRange(x.GetMethods(Declared | BindingFlags.Static).Where(i => i.Name == name && !i.IsGenericMethodDefinition));
 			return methods[(t, name)] = l.ToArray();
 		}
 		internal static MethodInfo Method0(Type t, string name)
@@ -229,7 +230,7 @@ namespace UnityEngine
 			if (!fields.TryGetValue(t, out var fs))
 			{
 				var l = new List<FieldInfo>();
-				for (var x = t; x != typeof(Object) && x != typeof(Component) && x != typeof(Behaviour) && x != typeof(MonoBehaviour); x = x.BaseType)
+				for (var x = t; x != typeof(object) && x != typeof(Object) && x != typeof(Component) && x != typeof(Behaviour) && x != typeof(MonoBehaviour); x = x.BaseType)
 					l.AddRange(x.GetFields(Declared));
 				fields[t] = fs = l.ToArray();
 			}
@@ -237,17 +238,25 @@ namespace UnityEngine
 			{
 				var v = f.GetValue(k);
 				if (v is Delegate) f.SetValue(k, null);
-				else if (v is Object || v is IList || v is IDictionary) f.SetValue(k, Copy(v, map));
+				else if (v is Object || v is IList || v is IDictionary || Serial(v)) f.SetValue(k, Copy(v, map));
 			}
 		}
+		// The game's own [Serializable] classes are copied by value, as Unity serialises them.
+		static bool Serial(object v) => v != null && v.GetType().IsSerializable && v.GetType().Assembly != typeof(object).Assembly && !(v is Object) && !(v is Delegate);
 		static object Copy(object v, Dictionary<object, object> map)
 		{
 			if (v is Object o) return map.TryGetValue(o, out var n) ? n : o;
 			if (v is Array a)
 			{
 				var r = (Array)a.Clone();
-				if (r.Rank == 1) for (int i = 0; i < r.Length; i++) if (r.GetValue(i) is Object e) r.SetValue(Copy(e, map), i);
+				if (r.Rank == 1) for (int i = 0; i < r.Length; i++) if (r.GetValue(i) is Object || Serial(r.GetValue(i))) r.SetValue(Copy(r.GetValue(i), map), i);
 				return r;
+			}
+			if (Serial(v) && !v.GetType().IsValueType)
+			{
+				var c = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+				Remap(c, map);
+				return c;
 			}
 			try
 			{
@@ -275,6 +284,7 @@ namespace UnityEngine
 			Input.BeginFrame();
 			StartPhase();
 			Phase("FixedUpdate");
+			Triggers();
 			MouseEvents();
 			Phase("Update");
 			foreach (var i in invokes.ToArray())
@@ -318,6 +328,22 @@ namespace UnityEngine
 		{
 			foreach (var b in behaviours.ToArray())
 				if (b.isOn && b.started && !b.destroyed) Message(b, name);
+		}
+
+		// Trigger contacts: a collider with a rigidbody (on it or above) whose bounds meet another, one of them a trigger, sends both OnTriggerEnter once.
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		static void Triggers()
+		{
+			var all = others.OfType<Collider>().Where(c => !c.destroyed && c.enabled && c.go.activeInHierarchy).ToArray();
+			var now = new HashSet<(Collider, Collider)>();
+			foreach (var a in all.Where(c => c.GetComponentInParent<Rigidbody>() != null))
+				foreach (var b in all)
+				{
+					if (b == a || !a.isTrigger && !b.isTrigger || !a.bounds.Intersects(b.bounds)) continue;
+					var k = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
+					if (now.Add(k) && !touching.Contains(k)) { Send(a.go, "OnTriggerEnter", b); Send(b.go, "OnTriggerEnter", a); }
+				}
+			touching = now;
 		}
 
 		static void MouseEvents()

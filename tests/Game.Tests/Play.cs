@@ -16,12 +16,12 @@ public sealed class Play
 	/// <summary>The title screen's New Game with this name, then a few seconds in the first scene.</summary>
 	public const string NewGame = "wait 6\nclick NewGame\nwait 1\nclick inputLabel\ntype {0}\nclick OK\nwait 5\n";
 
-	public string Run(string script, bool editor = false)
+	public string Run(string script, bool editor = false, string level = null)
 	{
 		string file = Path.Combine(Save, "script.txt");
 		File.WriteAllText(file, script + "\nquit\n");
 		string player = Path.Combine(AppContext.BaseDirectory, "Player.dll");
-		var info = new ProcessStartInfo("dotnet", $"\"{player}\" {(editor ? "--editor " : "")}--save \"{Save}\" \"{file}\"")
+		var info = new ProcessStartInfo("dotnet", $"\"{player}\" {(editor ? "--editor " : "")}{(level != null ? "--level " + level + " " : "")}--save \"{Save}\" \"{file}\"")
 		{
 			RedirectStandardOutput = true,
 			RedirectStandardError = true,

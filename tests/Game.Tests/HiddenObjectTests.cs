@@ -1,0 +1,124 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The hidden-object rounds (issue 12: J24-J27): the tutorial's targets play_hob (ranked rhog_demo) and play_free
+// (unranked rhog_free, whose seven items are all listed every round and whose loot is 20 coins and a radar).
+public class HiddenObjectTests
+{
+	const string FreeItems = "rh_cup rh_clock rh_feather rh_lamp rh_book rh_coin_1 rh_coin_2";
+	const string DemoItems = "rh_cup rh_clock rh_feather rh_lamp rh_book rh_candle rh_bottle rh_hat rh_mirror rh_ring rh_bell rh_globe rh_coin_1 rh_coin_2 rh_coin_3";
+	const string FreeRound = "click play_free\nwait 6\n";
+	static readonly string FreeWon = FreeRound + Clicks(FreeItems, "") + "wait 4\n";
+	static readonly string FreeDone = FreeWon + "click close\nwait 6\n";
+
+	// Clicks on each item; a pause between misses keeps them under the misclick penalty's count.
+	static string Clicks(string items, string pause) => string.Concat(items.Split(' ').Select(i => "click " + i + "\n" + pause));
+
+	static string Run(Play play, string script) => play.Run(string.Format(Play.NewGame, "Alice") + script);
+
+	static string[] Dumps(string output, string name) => output.Split("\n" + name + "\n").Skip(1).ToArray();
+
+	// The texts of the labels named so, in the order "dump NAME" showed them.
+	static string[] Labels(string output, string name) => Regex.Matches(output, "^" + name + " label=\"([^\"]*)\"", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+
+	[Fact]
+	public void TheRankedRoundAsksThroughItsWindowAndTheUnrankedOneStartsAtOnce()
+	{
+		string output = Run(new Play(), "click play_hob\nwait 2\ndump hob_ranked_confirm\nclick PlayWithCoins\nwait 2\ndump collections_window\nclick close\nwait 2\n"
+			+ FreeRound + "dump hob_unranked_confirm\ndump rhog_bar");
+		string window = Dumps(output, "hob_ranked_confirm")[0];
+		Assert.Contains("hobTitle label=\"The Study Search\"", window);
+		Assert.Contains("playCoinButtonLabel label=\"10\"", window);
+		Assert.Contains("High score: 0", window);
+		Assert.Contains("Exhibits", Dumps(output, "collections_window")[0]);
+		Assert.Empty(Dumps(output, "hob_unranked_confirm"));
+		Assert.Contains("itemsTotalLabel label=\"7\"", Dumps(output, "rhog_bar")[0]);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void ShortOfCoinsAgainTheRankedWindowOffersDiamondsAndThenTheDiamondStore()
+	{
+		string output = Run(new Play(), "click play_hob\nwait 2\nclick PlayWithCoins\nwait 2\nclick close\nwait 2\n"
+			+ "click play_hob\nwait 2\nclick PlayWithCoins\nwait 2\ndump confirm_purchase\nclick confirm\nwait 2\ndump currency_store_window");
+		string offer = Dumps(output, "confirm_purchase")[0];
+		Assert.Contains("titleLabel label=\"10 coins\"", offer);
+		Assert.Contains("Buy the missing coins for 1 diamonds?", offer);
+		Assert.Contains("diamonds_100", Dumps(output, "currency_store_window")[0]);
+	}
+
+	[Fact]
+	public void TheBarListsTheItemsAndEachClickFindsOne()
+	{
+		string output = Run(new Play(), FreeRound + "dump rhog_bar\nclick rh_cup\nclick rh_coin_1\ndump rhog_bar");
+		string[] bar = Dumps(output, "rhog_bar");
+		foreach (string name in new[] { "Cup", "Clock", "Feather", "Lamp", "Book", "Coins" }) Assert.Contains("label=\"" + name + "\"", bar[0]);
+		Assert.Contains("itemsFoundLabel label=\"0\"", bar[0]);
+		Assert.Contains("itemsFoundLabel label=\"1\"", bar[1]);
+		Assert.Contains("label=\"Coin\"", bar[1]);
+		Assert.Contains("scoreLabel label=\"", bar[1]);
+		Assert.DoesNotContain("scoreLabel label=\"0\"", bar[1]);
+	}
+
+	[Fact]
+	public void CombosRaiseTheScoreAndMisclicksDropThemAndBringThePenalty()
+	{
+		string miss = "clickat 240 460\n";
+		string output = Run(new Play(), FreeRound + "click rh_cup\ndump scoreLabel\nclick rh_clock\ndump comboLabel\ndump scoreLabel\n" + miss + "dump comboLabel\n"
+			+ miss + miss + miss + miss + "dump penaltyHelp\nclick rh_lamp\ndump itemsFoundLabel\nwait 5\ndump penaltyHelp\nclick rh_lamp\ndump itemsFoundLabel");
+		string[] score = Labels(output, "scoreLabel");
+		Assert.Equal("100", score[0]);
+		Assert.True(int.Parse(score[1].Replace(",", "")) > 300, "the second find in a row scores its combo level and time bonus");
+		Assert.Equal(new[] { "3", "2" }, Labels(output, "comboLabel"));
+		Assert.Single(Dumps(output, "penaltyHelp"));
+		Assert.Equal(new[] { "2", "3" }, Labels(output, "itemsFoundLabel"));
+	}
+
+	[Fact]
+	public void TheHintMeterPointsAtAnItemAndPowerupsNeedStockElseTheShopOpens()
+	{
+		string output = Run(new Play(), FreeDone + FreeRound + "click radarButton\nwait 1\nclick comboButton\nwait 1\ndump hobshop\nclick hobshop/close\nwait 40\nclick hintButton\nframes 2\ndump");
+		Assert.Equal(5, output.Split("RadarPing_Small_Prefab(Clone)").Length - 1);
+		Assert.Contains("1_obj_radar_hint", Dumps(output, "hobshop")[0]);
+		Assert.Contains("(Particle) rh_", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void TheEndTalliesPaysTheLootAndKeepsTheHighScore()
+	{
+		var play = new Play();
+		string output = Run(play, FreeWon + "dump hob_unranked_complete\nclick close\nwait 6\ndump MainScene");
+		string window = Dumps(output, "hob_unranked_complete")[0];
+		Assert.Contains("itemNameLabel label=\"Radar\"", window);
+		Assert.Contains("episode_0/scene_tutorial", Dumps(output, "MainScene")[0]);
+		var profile = play.Profile("Alice");
+		Assert.True(profile.GetProperty("highScores").GetProperty("rhog_free").GetInt32() > 700);
+		Assert.Equal(20, profile.GetProperty("NCurrency").GetInt32());
+		Assert.Equal((int)Puzzle.Status.COMPLETED, profile.GetProperty("puzzles").GetProperty("rhog_free").GetInt32());
+		var vars = profile.GetProperty("vars");
+		Assert.Equal(1, vars.GetProperty("hob_rhog_free_completed").GetInt32());
+		Assert.Equal(1, vars.GetProperty("total_hobs_completed").GetInt32());
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void ARankedRoundSpendsCoinsRanksUpPaysTheStartRanksLootAndReplays()
+	{
+		var play = new Play();
+		string output = Run(play, FreeDone + "click play_hob\nwait 2\nclick PlayWithCoins\nwait 6\ndump rhog_bar\n" + Clicks(DemoItems, "wait 0.8\n")
+			+ "wait 3\ndump hob_ranked_complete\nclick replayButton\nwait 6\ndump rhog_bar");
+		string window = Dumps(output, "hob_ranked_complete")[0];
+		Assert.Contains("StarLabel label=\"+1\"", window);
+		Assert.Contains("nameLabel label=\"You\"", window);
+		// A round lists 6 entries plus one for each rank.
+		Assert.Equal(new[] { 6, 7 }, Dumps(output, "rhog_bar").Select(bar => Regex.Matches(bar, "^    Label label=\"[^\"]+\"", RegexOptions.Multiline).Count));
+		var profile = play.Profile("Alice");
+		Assert.Equal(20 - 10 + 30 - 10, profile.GetProperty("NCurrency").GetInt32());
+		Assert.Equal(0, profile.GetProperty("PCurrency").GetInt32());
+		Assert.True(profile.GetProperty("highScores").GetProperty("rhog_demo").GetInt32() > 0);
+		Assert.Equal(1, profile.GetProperty("vars").GetProperty("total_hob_stars").GetInt32());
+		Assert.DoesNotContain("Exception", output);
+	}
+}
