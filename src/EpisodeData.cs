@@ -6,7 +6,11 @@ using System.Collections.Generic;
 /// </summary>
 public class EpisodeData
 {
-	public static class Status { public const int UNLOCKED = 1; }
+	public static class Status
+	{
+		public const int UNLOCKED = 1;
+	}
+
 	#region Exposed Properties
 	public string ID
 	{

@@ -232,7 +232,11 @@ public static class GCTools
 			return;
 		}
 		UITweener.OnFinished done = null;
-		done = t => { t.onFinished -= done; receiver.SendMessage(callback, t, SendMessageOptions.DontRequireReceiver); };
+		done = delegate(UITweener t)
+		{
+			t.onFinished -= done;
+			receiver.SendMessage(callback, t, SendMessageOptions.DontRequireReceiver);
+		};
 		last.onFinished += done;
 	}
 
@@ -285,7 +289,8 @@ public static class GCTools
 		return shown;
 	}
 
-	// Nothing is drawn on this player, so the debug outlines and their text are not shown.
+	// Widget.DrawDebugRectangle outlines a debug clickbox and labels it with these; the game draws no
+	// debug lines or text, so a debug clickbox shows nothing.
 	public static void renderLine(Material material, Vector3 start, Vector3 end, float width, Color color)
 	{
 	}

@@ -92,7 +92,7 @@ public class Gui_Cursor : Gui
 			if (coolDownTimer > 0f) return;
 
 			clicks.Add(Time.time);
-			clicks.RemoveAll(t => Time.time - t > Constants.MULTI_CLICK_TIMER);
+			clicks.RemoveAll(delegate(float t) { return Time.time - t > Constants.MULTI_CLICK_TIMER; });
 			if (clicks.Count >= Constants.CLICKS_IN_A_ROW)
 			{
 				clicks.Clear();

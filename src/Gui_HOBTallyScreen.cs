@@ -88,8 +88,6 @@ public class Gui_HOBTallyScreen : GuiWindow
 			t.eventReceiver = null;
 		}
 		GCTools.playTweens(darkenerObject, 0, true);
-		// bringInScore hid the banner at the end of the last tally.
-		NGUITools.SetActive(sceneCompleteObject, true);
 		GCTools.playTweens(sceneCompleteObject, 0, true);
 	}
 	

@@ -40,7 +40,9 @@ public class Gui_HOBUnrankedCompleteStandaloneWindow : GuiWindow
 
 	}
 	
-	private const int CLOSE = 0, CLOSED = 0, OPENED = 0;
+	private const int CLOSE = 0;
+	private const int CLOSED = 0;
+	private const int OPENED = 0;
 	public override void Close()
 	{    
 		Service_Sound.play(SoundsManager.requestAudioClip("ui_menu_swoosh_out"), SoundType.EFFECT);

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// A friend on the friend bar or a leaderboard row: the player (SELF), a neighbour, or a stand-in
-/// score.
+/// A friend on the friend bar or a leaderboard row: the player (SELF), a neighbour, or one of the
+/// default rows the ranked complete window reads from its own score slots.
 /// </summary>
 public class NeighbourItem
 {

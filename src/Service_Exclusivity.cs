@@ -40,6 +40,6 @@ public class Service_Exclusivity : Service
 
 	public override void sceneChange()
 	{
-		holders.RemoveAll(holder => holder is Widget);
+		holders.RemoveAll(delegate(MonoBehaviour holder) { return holder is Widget; });
 	}
 }

@@ -21,8 +21,8 @@ public class myProfile
 	public Dictionary<string, object> todaysInfo = new Dictionary<string, object>();
 	public List<object> pendingOrders = new List<object>();
 
-	public bool IsLoaded { get; private set; }
-	public bool IsLoading { get; private set; }
+	public bool IsLoaded;
+	public bool IsLoading;
 
 	public Inventory inventory;
 	public PuzzleSet puzzles;
@@ -110,25 +110,25 @@ public class myProfile
 		lastEpisode = text("lastEpisode");
 		lastExplorationScene = text("lastExplorationScene");
 		scene = text("scene");
-		m_ncurrency = Convert.ToUInt64(read("NCurrency") ?? 0);
-		m_pcurrency = Convert.ToUInt64(read("PCurrency") ?? 0);
-		Stars = Convert.ToInt32(read("stars") ?? 0);
-		RankStarOffset = Convert.ToInt32(read("rankStarOffset") ?? 0);
-		doubleCoinExpiry = new DateTime(Convert.ToInt64(read("doubleCoinExpiry") ?? 0L));
+		m_ncurrency = Convert.ToUInt64(read("NCurrency", 0));
+		m_pcurrency = Convert.ToUInt64(read("PCurrency", 0));
+		Stars = Convert.ToInt32(read("stars", 0));
+		RankStarOffset = Convert.ToInt32(read("rankStarOffset", 0));
+		doubleCoinExpiry = new DateTime(Convert.ToInt64(read("doubleCoinExpiry", 0L)));
 		foreach (object roll in list("lootRolls"))
 			LootRolls.Add(Convert.ToInt32(roll));
-		LootCounter = Convert.ToInt32(read("lootCounter") ?? 0);
+		LootCounter = Convert.ToInt32(read("lootCounter", 0));
 		pendingOrders = list("pendingOrders");
-		if (Convert.ToInt64(read("todaysDate") ?? 0L) == DateTime.Today.Ticks)
+		if (Convert.ToInt64(read("todaysDate", 0L)) == DateTime.Today.Ticks)
 			todaysInfo = table("todaysInfo");
-		TutorialMode = Convert.ToBoolean(read("tutorialMode") ?? false);
+		TutorialMode = Convert.ToBoolean(read("tutorialMode", false));
 		Default_portrait = text("defaultPortrait");
-		MusicOn = Convert.ToBoolean(read("musicOn") ?? true);
-		SoundEffectsOn = Convert.ToBoolean(read("soundEffectsOn") ?? true);
-		volumeMusic = Convert.ToSingle(read("volumeMusic") ?? volumeMusic);
-		volumeEffects = Convert.ToSingle(read("volumeEffects") ?? volumeEffects);
-		volumeVoices = Convert.ToSingle(read("volumeVoices") ?? volumeVoices);
-		volumeMute = Convert.ToBoolean(read("volumeMute") ?? volumeMute);
+		MusicOn = Convert.ToBoolean(read("musicOn", true));
+		SoundEffectsOn = Convert.ToBoolean(read("soundEffectsOn", true));
+		volumeMusic = Convert.ToSingle(read("volumeMusic", volumeMusic));
+		volumeEffects = Convert.ToSingle(read("volumeEffects", volumeEffects));
+		volumeVoices = Convert.ToSingle(read("volumeVoices", volumeVoices));
+		volumeMute = Convert.ToBoolean(read("volumeMute", volumeMute));
 
 		inventory = new Inventory();
 		puzzles = new PuzzleSet();
@@ -200,12 +200,12 @@ public class myProfile
 		puzzles.getRawData(ref status);
 		Dictionary<string, object> scores = new Dictionary<string, object>();
 		foreach (Puzzle p in puzzles.puzzles)
-			scores[p.id] = new List<object> { p.Ranking, p.Score, p.CumulativeScore };
+			scores[p.id] = new List<object>(new object[] { p.Ranking, p.Score, p.CumulativeScore });
 		Dictionary<string, int> objectiveStates = new Dictionary<string, int>();
 		objectives.getData(ref objectiveStates);
 		Dictionary<string, object> exhibits = new Dictionary<string, object>();
 		foreach (Collection c in Collection.collections)
-			exhibits[c.ID] = new List<object> { c.Level, c.lastCollectionTime.Ticks };
+			exhibits[c.ID] = new List<object>(new object[] { c.Level, c.lastCollectionTime.Ticks });
 
 		UserObject["vars"] = vars;
 		UserObject["userProperties"] = userProperties;
@@ -239,9 +239,9 @@ public class myProfile
 		UserObject["objectives"] = objectiveStates;
 		UserObject["sceneStates"] = sceneStates.GetStateData();
 		UserObject["collections"] = exhibits;
-		UserObject["episodes"] = EpisodeManager.GetCompletedEpisodes().ConvertAll(e => (object)e.ID);
-		UserObject["quests"] = QuestManager.GetCompletedQuests().ConvertAll(q => (object)q.ID);
-		UserObject["activeQuests"] = QuestManager.GetActiveQuests().FindAll(q => q.ServerNotifiedActive && !q.IsComplete).ConvertAll(questState);
+		UserObject["episodes"] = EpisodeManager.GetCompletedEpisodes().ConvertAll<object>(delegate(EpisodeData e) { return e.ID; });
+		UserObject["quests"] = QuestManager.GetCompletedQuests().ConvertAll<object>(delegate(QuestData q) { return q.ID; });
+		UserObject["activeQuests"] = QuestManager.GetActiveQuests().FindAll(delegate(QuestData q) { return q.ServerNotifiedActive && !q.IsComplete; }).ConvertAll<object>(questState);
 		Main.SetSaveData();
 	}
 
@@ -254,12 +254,18 @@ public class myProfile
 		List<object> tasks = new List<object>();
 		foreach (QuestData.Task t in q.tasks)
 		{
-			Dictionary<string, object> task = new Dictionary<string, object> { { "type", t.TaskType }, { "target", t.ActionTarget }, { "quantity", t.TargetQuantity - t.CurrentQuantity } };
+			Dictionary<string, object> task = new Dictionary<string, object>();
+			task["type"] = t.TaskType;
+			task["target"] = t.ActionTarget;
+			task["quantity"] = t.TargetQuantity - t.CurrentQuantity;
 			if (t.IsPurchased)
 				task["purchased"] = true;
 			tasks.Add(task);
 		}
-		return new Dictionary<string, object> { { "questId", q.ID }, { "requirements", tasks } };
+		Dictionary<string, object> state = new Dictionary<string, object>();
+		state["questId"] = q.ID;
+		state["requirements"] = tasks;
+		return state;
 	}
 
 	public void DeleteSaveFile()
@@ -272,6 +278,12 @@ public class myProfile
 		object v;
 		UserObject.TryGetValue(key, out v);
 		return v;
+	}
+
+	private object read(string key, object otherwise)
+	{
+		object v = read(key);
+		return v != null ? v : otherwise;
 	}
 
 	private string text(string key)
