@@ -101,16 +101,13 @@ public class UIButtonScale : MonoBehaviour
 // A click flips it; in a radio group (the checkboxes under radioButtonRoot) checking one unchecks the others.
 public class UICheckbox : MonoBehaviour
 {
-	public delegate void OnStateChange(bool state);
 	public static UICheckbox current;
 
 	public UISprite checkSprite;
 	public bool startsChecked = false;
 	public Transform radioButtonRoot;
-	public bool optionCanBeNone = false;
 	public GameObject eventReceiver;
 	public string functionName = "OnActivate";
-	public OnStateChange onStateChange;
 
 	bool mChecked, mStarted;
 
@@ -118,7 +115,7 @@ public class UICheckbox : MonoBehaviour
 	public bool isChecked
 	{
 		get { return mStarted ? mChecked : startsChecked; }
-		set { if (radioButtonRoot == null || value || optionCanBeNone || !mStarted) Set(value); }
+		set { if (radioButtonRoot == null || value || !mStarted) Set(value); }
 	}
 
 	void Start()
@@ -140,7 +137,6 @@ public class UICheckbox : MonoBehaviour
 		mChecked = state;
 		if (checkSprite != null) checkSprite.alpha = state ? 1f : 0f;
 		current = this;
-		if (onStateChange != null) onStateChange(state);
 		if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 			eventReceiver.SendMessage(functionName, state, SendMessageOptions.DontRequireReceiver);
 		current = null;
@@ -159,14 +155,11 @@ public class UIProgressBar : MonoBehaviour
 public class UISlider : UIProgressBar
 {
 	public enum Direction { Horizontal, Vertical }
-	public delegate void OnValueChange(float val);
 	public static UISlider current;
 
 	public Direction direction = Direction.Horizontal;
-	public int numberOfSteps = 0;
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
-	public OnValueChange onValueChange;
 	float rawValue = 1f;
 
 	Vector3 mFullScale;
@@ -174,7 +167,7 @@ public class UISlider : UIProgressBar
 
 	public float sliderValue
 	{
-		get { return numberOfSteps > 1 ? Mathf.Round(rawValue * (numberOfSteps - 1)) / (numberOfSteps - 1) : rawValue; }
+		get { return rawValue; }
 		set
 		{
 			float before = sliderValue;
@@ -182,7 +175,6 @@ public class UISlider : UIProgressBar
 			ForceUpdate();
 			if (before == sliderValue) return;
 			current = this;
-			if (onValueChange != null) onValueChange(sliderValue);
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 				eventReceiver.SendMessage(functionName, sliderValue, SendMessageOptions.DontRequireReceiver);
 			current = null;
@@ -223,13 +215,10 @@ public class UIScrollBar : UISlider { }
 // Keeps the chosen item; a click opens or closes the list, losing the selection closes it.
 public class UIPopupList : MonoBehaviour
 {
-	public delegate void OnSelectionChange(string item);
-
 	public List<string> items = new List<string>();
 	public UILabel textLabel;
 	public GameObject eventReceiver;
 	public string functionName = "OnSelectionChange";
-	public OnSelectionChange onSelectionChange;
 
 	string mSelection;
 	bool mOpen;
@@ -245,7 +234,6 @@ public class UIPopupList : MonoBehaviour
 			mSelection = value;
 			mOpen = false;
 			if (textLabel != null) textLabel.text = value;
-			if (onSelectionChange != null) onSelectionChange(value);
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 				eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 		}
@@ -262,7 +250,6 @@ public class UIInput : MonoBehaviour
 	public static UIInput current;
 
 	public UILabel label;
-	public int maxChars = 0;
 	public string caratChar = "|";
 	public GameObject eventReceiver;
 	public string functionName = "OnSubmit";
@@ -309,7 +296,7 @@ public class UIInput : MonoBehaviour
 		{
 			if (c == '\b') { if (mText.Length > 0) mText = mText.Substring(0, mText.Length - 1); }
 			else if (c == '\n' || c == '\r') { Submit(); return; }
-			else if (c >= ' ' && (maxChars <= 0 || mText.Length < maxChars)) mText += c;
+			else if (c >= ' ') mText += c;
 		}
 		UpdateLabel();
 	}
@@ -330,17 +317,15 @@ public class UIInput : MonoBehaviour
 	}
 }
 
-// Lays out its children in cells, row by row (Horizontal) or column by column.
+// Lays out its active children in cells, in one row (Horizontal) or one column.
 public class UIGrid : MonoBehaviour
 {
 	public enum Arrangement { Horizontal, Vertical }
 
 	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	void Start() { Reposition(); }
@@ -354,26 +339,19 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		int x = 0, y = 0;
-		foreach (Transform t in NGUITools.Children(transform, hideInactive, sorted))
+		int x = 0;
+		foreach (Transform t in NGUITools.Children(transform, sorted))
 		{
 			float z = t.localPosition.z;
-			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, -cellHeight * y, z) : new Vector3(cellWidth * y, -cellHeight * x, z);
-			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+			t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * x, 0f, z) : new Vector3(0f, -cellHeight * x, z);
+			++x;
 		}
 	}
 }
 
-// Lays out its children by their widgets' bounds, columns to a row (0: all in one row), rows downwards or upwards.
+// Lays out its active children side by side in one row, by their widgets' bounds, hanging down from its top.
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
-
-	public int columns = 0;
-	public Direction direction = Direction.Down;
-	public Vector2 padding = Vector2.zero;
-	public bool sorted = false;
-	public bool hideInactive = true;
 	public bool repositionNow = false;
 
 	void Start() { Reposition(); }
@@ -387,24 +365,14 @@ public class UITable : MonoBehaviour
 
 	public void Reposition()
 	{
-		float x = 0f, y = 0f, rowHeight = 0f;
-		int col = 0;
-		foreach (Transform t in NGUITools.Children(transform, hideInactive, sorted))
+		float x = 0f;
+		foreach (Transform t in NGUITools.Children(transform, false))
 		{
 			Bounds b = NGUIMath.CalculateRelativeWidgetBounds(t);
 			Vector3 s = t.localScale;
 			Vector3 min = Vector3.Scale(b.min, s), max = Vector3.Scale(b.max, s);
-			float py = direction == Direction.Down ? -y - padding.y - max.y : y + padding.y - min.y;
-			t.localPosition = new Vector3(x + padding.x - min.x, py, t.localPosition.z);
-			x += max.x - min.x + padding.x * 2f;
-			rowHeight = Mathf.Max(rowHeight, max.y - min.y + padding.y * 2f);
-			if (columns > 0 && ++col >= columns)
-			{
-				col = 0;
-				x = 0f;
-				y += rowHeight;
-				rowHeight = 0f;
-			}
+			t.localPosition = new Vector3(x - min.x, -max.y, t.localPosition.z);
+			x += max.x - min.x;
 		}
 	}
 }

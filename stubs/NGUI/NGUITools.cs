@@ -140,10 +140,10 @@ public static class NGUITools
 	}
 
 	// The children in order, the inactive ones left out and sorted by name when asked (grids and tables).
-	internal static List<Transform> Children(Transform t, bool activeOnly, bool sorted)
+	internal static List<Transform> Children(Transform t, bool sorted)
 	{
 		List<Transform> list = new List<Transform>();
-		foreach (Transform c in t) if (!activeOnly || c.gameObject.activeSelf) list.Add(c);
+		foreach (Transform c in t) if (c.gameObject.activeSelf) list.Add(c);
 		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 		return list;
 	}
@@ -228,12 +228,11 @@ public class ByteReader
 	}
 }
 
-// The strings of the current language, read from the Resources text asset named after the language.
+// The strings of the current language (English until one is set), read from the Resources text asset named after it.
 public class Localization : MonoBehaviour
 {
 	static Localization mInstance;
 
-	public string startingLanguage = "English";
 	string mLanguage;
 	Dictionary<string, string> mDictionary = new Dictionary<string, string>();
 
@@ -270,7 +269,7 @@ public class Localization : MonoBehaviour
 	{
 		get
 		{
-			if (mLanguage == null) Load(startingLanguage);
+			if (mLanguage == null) Load("English");
 			return mLanguage;
 		}
 		set
@@ -293,7 +292,7 @@ public class Localization : MonoBehaviour
 	// The value of the key, or the key itself when the language has none.
 	public string Get(string key)
 	{
-		if (mLanguage == null) Load(startingLanguage);
+		if (mLanguage == null) Load("English");
 		string val;
 		return key != null && mDictionary.TryGetValue(key, out val) ? val : key;
 	}

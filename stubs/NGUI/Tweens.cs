@@ -5,10 +5,8 @@ using AnimationOrTween;
 
 namespace AnimationOrTween
 {
-	public enum Trigger { OnClick, OnHover, OnPress, OnHoverTrue, OnHoverFalse, OnPressTrue, OnPressFalse }
-	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
 	public enum EnableCondition { DoNothing, EnableThenPlay }
-	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
+	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0 }
 }
 
 public abstract class UITweener : MonoBehaviour
@@ -32,7 +30,6 @@ public abstract class UITweener : MonoBehaviour
 	bool mStarted;
 
 	public float tweenFactor { get { return mFactor; } }
-	public Direction direction { get { return mDir < 0f ? Direction.Reverse : Direction.Forward; } }
 
 	void Update()
 	{
@@ -280,41 +277,23 @@ public class SpringPanel : MonoBehaviour
 	}
 }
 
-// Plays the tweens of a group on the target (and its children) when triggered or told to, and reports once all have ended.
+// Plays the group-0 tweens on the target forward when clicked, or either way when told to, and reports once all have ended.
 public class UIButtonTween : MonoBehaviour
 {
 	public GameObject tweenTarget;
-	public int tweenGroup = 0;
-	public Trigger trigger = Trigger.OnClick;
-	public Direction playDirection = Direction.Forward;
-	public bool resetOnPlay = false;
-	public bool includeChildren = false;
 	public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
 	public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	public UITweener.OnFinished onFinished;
 
 	List<UITweener> mTweens = new List<UITweener>();
 	GameObject mTarget;
 	bool mForward;
 	bool mPlaying;
 
-	void OnHover(bool isOver)
-	{
-		if (enabled && (trigger == Trigger.OnHover || (trigger == Trigger.OnHoverTrue && isOver) || (trigger == Trigger.OnHoverFalse && !isOver)))
-			Play(isOver);
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (enabled && (trigger == Trigger.OnPress || (trigger == Trigger.OnPressTrue && isPressed) || (trigger == Trigger.OnPressFalse && !isPressed)))
-			Play(isPressed);
-	}
-
 	void OnClick()
 	{
-		if (enabled && trigger == Trigger.OnClick) Play(true);
+		if (enabled) Play(true);
 	}
 
 	public void Play(bool forward)
@@ -325,20 +304,14 @@ public class UIButtonTween : MonoBehaviour
 			if (ifDisabledOnPlay != EnableCondition.EnableThenPlay) return;
 			NGUITools.SetActive(mTarget, true);
 		}
-		if (playDirection == Direction.Reverse) forward = !forward;
 		mTweens.Clear();
-		foreach (UITweener tw in includeChildren ? mTarget.GetComponentsInChildren<UITweener>() : mTarget.GetComponents<UITweener>())
+		foreach (UITweener tw in mTarget.GetComponents<UITweener>())
 		{
-			if (tw.tweenGroup != tweenGroup) continue;
-			if (playDirection == Direction.Toggle) tw.Toggle();
-			else
-			{
-				tw.Play(forward);
-				if (resetOnPlay) tw.Reset();
-			}
+			if (tw.tweenGroup != 0) continue;
+			tw.Play(forward);
 			mTweens.Add(tw);
 		}
-		mForward = playDirection == Direction.Toggle ? (mTweens.Count == 0 || mTweens[0].direction == Direction.Forward) : forward;
+		mForward = forward;
 		mPlaying = mTweens.Count > 0;
 	}
 
@@ -347,10 +320,9 @@ public class UIButtonTween : MonoBehaviour
 		if (!mPlaying) return;
 		foreach (UITweener tw in mTweens) if (tw != null && tw.enabled) return;
 		mPlaying = false;
-		if ((disableWhenFinished == DisableCondition.DisableAfterForward && mForward) || (disableWhenFinished == DisableCondition.DisableAfterReverse && !mForward))
+		if (disableWhenFinished == DisableCondition.DisableAfterReverse && !mForward)
 			NGUITools.SetActive(mTarget, false);
 		UITweener last = mTweens[mTweens.Count - 1];
-		if (onFinished != null) onFinished(last);
 		if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
 			eventReceiver.SendMessage(callWhenFinished, last, SendMessageOptions.DontRequireReceiver);
 	}
@@ -369,9 +341,7 @@ public class UISpriteAnimation : MonoBehaviour
 	protected bool mActive = true;
 	protected List<string> mSpriteNames = new List<string>();
 
-	public int framesPerSecond { get { return mFPS; } set { mFPS = value; } }
 	public string namePrefix { get { return mPrefix; } set { if (mPrefix != value) { mPrefix = value; RebuildSpriteList(); } } }
-	public bool isPlaying { get { return mActive; } }
 
 	void Start() { RebuildSpriteList(); }
 

@@ -21,8 +21,9 @@ public class UICamera : MonoBehaviour
 
 	public LayerMask eventReceiverMask = -1;
 	public float tooltipDelay = 1f;
-	public float mouseDragThreshold = 4f;
-	public float mouseClickThreshold = 10f;
+	// A press drags once the pointer has moved this far, and clicks if it let go within the other.
+	const float mouseDragThreshold = 4f;
+	const float mouseClickThreshold = 10f;
 
 	Camera mCam;
 	public Camera cachedCamera { get { if (mCam == null) mCam = GetComponent<Camera>(); return mCam; } }
@@ -233,17 +234,11 @@ public class UIForwardEvents : MonoBehaviour
 // Sends functionName to the target (itself when none) when its trigger happens, e.g. a button clicked.
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+	public enum Trigger { OnClick, OnPress, OnRelease }
 
 	public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren = false;
-
-	void OnHover(bool isOver)
-	{
-		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut))) Send();
-	}
 
 	void OnPress(bool isPressed)
 	{
@@ -251,13 +246,11 @@ public class UIButtonMessage : MonoBehaviour
 	}
 
 	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
-	void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
 
 	void Send()
 	{
 		if (string.IsNullOrEmpty(functionName)) return;
 		GameObject go = target != null ? target : gameObject;
-		if (!includeChildren) go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		else foreach (Transform t in go.GetComponentsInChildren<Transform>()) t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+		go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

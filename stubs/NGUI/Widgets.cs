@@ -128,7 +128,6 @@ public class UIAtlas : MonoBehaviour
 	{
 		public string name;
 		public Rect outer = new Rect(0f, 0f, 1f, 1f);
-		public Rect inner = new Rect(0f, 0f, 1f, 1f);
 	}
 
 	public Material spriteMaterial;
@@ -157,19 +156,16 @@ public class UIPanel : MonoBehaviour
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { PixelPerfect, FixedSize }
-
 	static List<UIRoot> mList = new List<UIRoot>();
 	public static List<UIRoot> list { get { mList.RemoveAll(r => r == null); return mList; } }
 
-	public Scaling scalingStyle = Scaling.PixelPerfect;
 	public int manualHeight = 800;
 	public int minimumHeight = 320;
 	public int maximumHeight = 1536;
 
 	public int activeHeight
 	{
-		get { return scalingStyle == Scaling.FixedSize ? manualHeight : Mathf.Clamp(Screen.height, minimumHeight, maximumHeight); }
+		get { return Mathf.Clamp(Screen.height, minimumHeight, maximumHeight); }
 	}
 
 	void OnEnable() { mList.Add(this); }
@@ -188,7 +184,6 @@ public class UIAnchor : MonoBehaviour
 	public enum Side { BottomLeft, Left, TopLeft, Top, TopRight, Right, BottomRight, Bottom, Center }
 
 	public Camera uiCamera;
-	public UIWidget widgetContainer;
 	public UIPanel panelContainer;
 	public Side side = Side.Center;
 	public Vector2 relativeOffset = Vector2.zero;
@@ -198,18 +193,12 @@ public class UIAnchor : MonoBehaviour
 		if (uiCamera == null) uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 	}
 
-	// Puts the object on the chosen side of its container: a widget, a clipped panel, or the camera's view.
+	// Puts the object on the chosen side of its container: a clipped panel, or the camera's view.
 	// A panel without clipping has no area, so the object stays where it is.
 	void Update()
 	{
 		Vector3 a, b;
-		if (widgetContainer != null)
-		{
-			Vector3[] c = widgetContainer.localCorners;
-			a = widgetContainer.transform.TransformPoint(c[0]);
-			b = widgetContainer.transform.TransformPoint(c[2]);
-		}
-		else if (panelContainer != null)
+		if (panelContainer != null)
 		{
 			if (!panelContainer.isClipped) return;
 			Vector4 r = panelContainer.clipRange;

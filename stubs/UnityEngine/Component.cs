@@ -70,20 +70,13 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = this, Root = routine };
+			var c = new Coroutine { owner = this };
 			c.stack.Push(routine);
 			routines.Add(c);
 			Engine.coroutines.Add(c);
 			Engine.Step(c);
 			return c;
 		}
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine == null) return;
-			routine.done = true;
-			routines.Remove(routine);
-		}
-		public void StopCoroutine(IEnumerator routine) => StopCoroutine(routines.Find(c => c.Root == routine));
 		public void StopAllCoroutines()
 		{
 			foreach (var c in routines) c.done = true;
@@ -110,7 +103,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-		internal IEnumerator Root;
 		internal object wait;
 		internal double until;
 		internal int frame;

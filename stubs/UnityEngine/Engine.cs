@@ -77,7 +77,6 @@ namespace UnityEngine
 		}
 		internal static void Fail(Exception ex)
 		{
-			EngineHost.Exceptions.Add(ex);
 			Debug.LogException(ex);
 		}
 		internal static bool Send(GameObject go, string name, object arg)

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): EngineHost, the handle the Player and the tests drive the engine with.
+// Stand-in for the Unity engine (UnityEngine): EngineHost, through which the Player (stubs/Player) sets the engine up,
+// registers its levels and prefabs, feeds it the script's input and runs its frames (the tests only run the Player).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -9,7 +9,6 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		public static TextWriter Output { get; set; } = Console.Out;
-		public static readonly List<Exception> Exceptions = new List<Exception>();
 		public static bool QuitRequested { get; internal set; }
 
 		public static void Reset()
@@ -23,14 +22,12 @@ namespace UnityEngine
 			Input.Reset();
 			Screen.SetResolution(1280, 800, false);
 			Cursor.visible = true;
-			Exceptions.Clear();
 			QuitRequested = false;
 		}
 
 		public static string DataPath { get => Application.dataPath; set => Application.dataPath = Path.GetFullPath(value); }
 		public static string PersistentDataPath { get => Application.persistentDataPath; set => Application.persistentDataPath = Path.GetFullPath(value); }
 		public static bool IsEditor { get => Application.isEditor; set => Application.isEditor = value; }
-		public static float Step { get => Time.step; set => Time.step = value; }
 
 		public static void RegisterLevel(string name, Action build) => Application.levels.Add((name, build));
 		public static void RegisterPrefab(string resourcePath, Func<GameObject> build) => Resources.prefabBuilders[resourcePath.Replace('\\', '/').Trim('/')] = build;
@@ -57,7 +54,6 @@ namespace UnityEngine
 			if (held) Input.keys.Add(key);
 			else Input.keys.Remove(key);
 		}
-		public static void SetScreenSize(int width, int height) => Screen.SetResolution(width, height, Screen.fullScreen);
 
 		public static GameObject[] SceneRoots() => Engine.Roots().ToArray();
 	}

@@ -28,7 +28,6 @@ namespace UnityEngine
 		void Set(string name, object value) => props[name] = value;
 		public Color GetColor(string name) => Get(name, name == "_Color" ? Color.white : new Color(0, 0, 0, 0));
 		public void SetColor(string name, Color value) => Set(name, value);
-		public float GetFloat(string name) => Get(name, 0f);
 		public void SetFloat(string name, float value) => Set(name, value);
 		public Texture GetTexture(string name) => Get<Texture>(name, null);
 		public void SetTexture(string name, Texture value) => Set(name, value);

@@ -21,7 +21,6 @@ namespace UnityEngine
 		public static string inputString => typed;
 		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !keysBefore.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && keysBefore.Contains(key);
 		public static int touchCount => 0;
 		public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
 

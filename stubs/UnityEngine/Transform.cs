@@ -70,12 +70,6 @@ namespace UnityEngine
 
 		public Transform root => parentT == null ? this : parentT.root;
 		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
-		public bool IsChildOf(Transform p)
-		{
-			for (var x = this; x != null; x = x.parentT) if (ReferenceEquals(x, p)) return true;
-			return false;
-		}
 		public Transform Find(string name)
 		{
 			var t = this;
