@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Xunit;
 
-// The in-game console and the keyboard cheats, in the editor where `?` switches them on (issue 15: J60, J61).
+// The in-game console and the keyboard cheats, in the editor where `?` switches them on.
 public class ConsoleTests
 {
 	// Opens the console with the cheat key, types the command and submits it.
@@ -26,14 +26,6 @@ public class ConsoleTests
 	}
 
 	[Fact]
-	public void PromoOpensTheOfferWindow()
-	{
-		string output = Run(new Play(), Console("promo2") + "dump promo_window");
-		Assert.Contains("titleLabel label=\"Special offer!\"", output);
-		Assert.Contains("quantityLabel label=\"120\"", output);
-	}
-
-	[Fact]
 	public void SaveasWritesAProfileThatLoadSwitchesTo()
 	{
 		var play = new Play();
@@ -47,6 +39,7 @@ public class ConsoleTests
 	{
 		var play = new Play();
 		string output = Run(play, Console("deletesave") + "dump MainScene");
+		Assert.Contains("Save File Deleted.", output);
 		Assert.False(File.Exists(Path.Combine(play.Save, "Alice.sav")));
 		Assert.DoesNotContain("MainScene", output);
 	}
@@ -85,7 +78,8 @@ public class ConsoleTests
 	[Fact]
 	public void OutsideTheEditorTheCheatsStayOff()
 	{
-		string output = Run(new Play(), "key dsc\nwait 1\ndump InGameConsole", editor: false);
+		string output = Run(new Play(), "key dsc\nwait 1\ndump InGameConsole\ndump MainScene", editor: false);
+		Assert.Contains("MainScene\n  episode_0/scene_tutorial", output);
 		Assert.DoesNotContain("Debug Mode", output);
 		Assert.DoesNotContain("forcing Save", output);
 		Assert.DoesNotContain("EntryLabel", output);

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Start-up, title screen, profiles, settings, credits, pause and error screens (J1-J11).</summary>
+/// <summary>Start-up, title screen, profiles, settings, credits, and error screens.</summary>
 public class FrontEndTests
 {
 	const string Enter = "wait 6\nclick Continue\nwait 3\n";
@@ -115,14 +115,6 @@ public class FrontEndTests
 		Assert.Contains(@"label=""[ffcc66]Made by[-]\nThe Team\n[ffcc66]Thanks for playing![-]""", output);
 		Assert.DoesNotContain("Credits Root", output);
 		Assert.Contains("TitleScreen", output);
-	}
-
-	[Fact]
-	public void PauseShowsTheSaveScreen()
-	{
-		string output = Saves("Alice", "scene_tutorial", "Alice").Run(Enter + "sendmessage \"Game Manager\" OnApplicationPause true\nwait 1\ndump save_screen\n"
-			+ "sendmessage \"Game Manager\" OnApplicationPause false\nwait 1\ndump save_screen");
-		Assert.Single(Regex.Matches(output, "^save_screen", RegexOptions.Multiline));
 	}
 
 	[Fact]

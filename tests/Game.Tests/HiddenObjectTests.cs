@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The hidden-object rounds (issue 12: J24-J27): the tutorial's targets play_hob (ranked rhog_demo) and play_free
+// The hidden-object rounds: the tutorial's targets play_hob (ranked rhog_demo) and play_free
 // (unranked rhog_free, whose seven items are all listed every round and whose loot is 20 coins and a radar).
 public class HiddenObjectTests
 {
@@ -86,16 +86,22 @@ public class HiddenObjectTests
 	}
 
 	[Fact]
-	public void TheEndTalliesPaysTheLootAndKeepsTheHighScore()
+	public void TheEndTalliesPaysTheLootKeepsTheHighScoreAndFeedsItsQuest()
 	{
+		// The hub's target search plays the same round for the quest The Search (the hub has paid 125 coins by then);
+		// the round's closing script goes to the tutorial.
 		var play = new Play();
-		string output = Run(play, FreeWon + "dump hob_unranked_complete\nclick close\nwait 6\ndump MainScene");
+		string output = Run(play, MetaTests.Hub + "click search\nwait 6\n" + Clicks(FreeItems, "") + "wait 4\ndump hob_unranked_complete\nclick close\nwait 6\n"
+			+ "dump MainScene\ndump quest_complete_window");
 		string window = Dumps(output, "hob_unranked_complete")[0];
 		Assert.Contains("itemNameLabel label=\"Radar\"", window);
 		Assert.Contains("episode_0/scene_tutorial", Dumps(output, "MainScene")[0]);
+		string done = Dumps(output, "quest_complete_window")[0];
+		Assert.Contains("nameLabel label=\"The Search\"", done);
+		Assert.Contains("quantityLabel label=\"x25\"", done);
 		var profile = play.Profile("Alice");
 		Assert.True(profile.GetProperty("highScores").GetProperty("rhog_free").GetInt32() > 700);
-		Assert.Equal(20, profile.GetProperty("NCurrency").GetInt32());
+		Assert.Equal(125 + 20, profile.GetProperty("NCurrency").GetInt32());
 		Assert.Equal((int)Puzzle.Status.COMPLETED, profile.GetProperty("puzzles").GetProperty("rhog_free").GetInt32());
 		var vars = profile.GetProperty("vars");
 		Assert.Equal(1, vars.GetProperty("hob_rhog_free_completed").GetInt32());

@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// Story items, inventory use, objectives and hints, thoughts and help boxes, variables and scene effects (issue 11: J18-J23).
+// Story items, inventory use, objectives and hints, thoughts and help boxes, variables and scene effects.
 public class ItemTests
 {
 	const string FindKey = "click obj_key\nwait 3\n";

@@ -4,15 +4,15 @@ using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Quests, episodes and the map, loot, the store, powerups, exhibits, the social windows, saving, the window queue,
-// sound, language, analytics and notifications (issue 14: J46-J59). The tutorial's target to_hub finishes episode_0
+// Quests, episodes and the map, loot, the store and its promos, powerups, exhibits, the social windows, saving, the
+// window queue, sound, language, analytics, pausing and notifications. The tutorial's target to_hub finishes episode_0
 // and goes to the hub; its chest gives the powerups.
 public class MetaTests
 {
 	const string ToHub = "click to_hub\nwait 5\n";
 	// The episode's rewards, the first quest's rewards, then the next quest's info window closed.
 	const string Claims = "click claim\nwait 2\nclick claim\nwait 2\nclick close\nwait 1\n";
-	const string Hub = ToHub + Claims;
+	internal const string Hub = ToHub + Claims;
 
 	static string Run(Play play, string script, bool editor = false) => play.Run(string.Format(Play.NewGame, "Alice") + script, editor);
 
@@ -43,16 +43,6 @@ public class MetaTests
 		Assert.Equal(100 + 25 + 40, profile.GetProperty("NCurrency").GetInt32());
 		Assert.Equal(2, Uses(profile, "obj_quest_hint"));
 		Assert.Equal(1, profile.GetProperty("vars").GetProperty("total_secondary_quests_completed").GetInt32());
-	}
-
-	[Fact]
-	public void AHiddenObjectRoundFeedsItsQuest()
-	{
-		string round = string.Concat("rh_cup rh_clock rh_feather rh_lamp rh_book rh_coin_1 rh_coin_2".Split(' ').Select(i => "click " + i + "\n"));
-		string output = Run(new Play(), Hub + "click search\nwait 6\n" + round + "wait 4\nclick close\nwait 6\ndump quest_complete_window");
-		string done = Dumps(output, "quest_complete_window")[0];
-		Assert.Contains("nameLabel label=\"The Search\"", done);
-		Assert.Contains("quantityLabel label=\"x25\"", done);
 	}
 
 	[Fact]
@@ -134,9 +124,13 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void APromoCountsDownAndTakesThePlaceOfItsTier()
+	public void APromoOpensItsOfferCountsDownAndTakesThePlaceOfItsTier()
 	{
-		string output = Run(new Play(), "key ?\nkey c\nwait 1\ntype promo2\nsubmit\nwait 1\nclick close\nwait 1\ndump cashbar\nclick addCoins\nwait 1\ndump currency_store_window", editor: true);
+		string output = Run(new Play(), "key ?\nkey c\nwait 1\ntype promo2\nsubmit\nwait 1\ndump promo_window\nclick close\nwait 1\ndump cashbar\nclick addCoins\nwait 1\n"
+			+ "dump currency_store_window", editor: true);
+		string offer = Dumps(output, "promo_window")[0];
+		Assert.Contains("titleLabel label=\"Special offer!\"", offer);
+		Assert.Contains("quantityLabel label=\"120\"", offer);
 		Assert.Matches("timerText label=\"0[01]:[0-9][0-9]\"", Dumps(output, "cashbar")[0]);
 		string store = Dumps(output, "currency_store_window")[0];
 		Assert.Contains("_diamondPromo2", store);
@@ -239,19 +233,22 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void FunnelStepsReachTheAnalyticsStandInOnce()
+	public void FunnelStepsAreRecordedOnceEachInTheAnalyticsFile()
 	{
 		var play = new Play();
 		string output = Run(play, Hub + "click mapButton\nwait 1\nclick gallery\nwait 4\nclick mapButton\nwait 1\nclick hub\nwait 4");
-		Assert.Contains("GoogleAnalyticsV3 event FTUE/funnelStep/newPlayer/0", output);
-		Assert.Single(Regex.Matches(output, "GoogleAnalyticsV3 event FTUE/funnelStep/hub_reached/1"));
-		Assert.Contains("hub_reached", File.ReadAllText(Path.Combine(play.Save, "analytics.txt")));
+		// The game keeps each step it has sent as a key of analytics.txt in the save folder; a step sent twice would throw.
+		var steps = JsonDocument.Parse(File.ReadAllText(Path.Combine(play.Save, "analytics.txt"))).RootElement;
+		Assert.Equal(new[] { "newPlayer", "hub_reached" }, steps.EnumerateObject().Select(s => s.Name));
+		Assert.DoesNotContain("Exception", output);
 	}
 
 	[Fact]
-	public void PausingSchedulesTheReminders()
+	public void PausingShowsTheSaveScreenAndSchedulesTheReminders()
 	{
-		string output = Run(new Play(), Hub + "sendmessage \"Game Manager\" OnApplicationPause true\nsendmessage \"Game Manager\" OnApplicationPause false");
+		string output = Run(new Play(), Hub + "sendmessage \"Game Manager\" OnApplicationPause true\nwait 1\ndump save_screen\n"
+			+ "sendmessage \"Game Manager\" OnApplicationPause false\nwait 1\ndump save_screen");
+		Assert.Single(Regex.Matches(output, "^save_screen", RegexOptions.Multiline));
 		// 7 and 30 days, the levelled exhibit's fill time and the next episode.
 		Assert.Equal(4, Regex.Matches(output, "Local Notifications are not supported on this platform").Count);
 	}

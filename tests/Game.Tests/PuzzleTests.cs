@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The mini-puzzles of the puzzle room (episode_0/scene_puzzles), each in its close-up (issue 13).
+// The mini-puzzles of the puzzle room (episode_0/scene_puzzles), each in its close-up.
 // A close-up point (x,y) shows on screen at (240+x, 650-y); pieces are dropped a little inside their pegs.
 public class PuzzleTests
 {

@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // The mini-puzzles of the puzzle gallery (episode_0/scene_puzzles2, one close-up each) and the prefab-hosted
-// contraptions (episode_0/scene_puzzles3), with the skip bar and puzzle status (issue 13: J37-J45).
+// contraptions (episode_0/scene_puzzles3), with the skip bar and puzzle status.
 public class PuzzleTests2
 {
 	const string Gallery = "click to_puzzles\nwait 3\nclick to_puzzles2\nwait 3\n";

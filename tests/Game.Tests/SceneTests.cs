@@ -2,6 +2,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
+// Exploring a scene: moving between scenes, panning and zooming, cursor and tooltips, scripts and timed actions,
+// activators, close-ups, conditionals.
 public class SceneTests
 {
 	// A new game, then the nav arrow from the tutorial into the hall (episode_0/scene_hall.xml).

@@ -1,6 +1,7 @@
 using System.IO;
 using Xunit;
 
+// The start: a new game from the title screen reaches the first scene and saves the new profile.
 public class StartTests
 {
 	[Fact]
