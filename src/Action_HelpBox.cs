@@ -72,15 +72,13 @@ public class Action_HelpBox : GCAction
 			// The form "getitem:window.item" picks an item from an ItemWindow.
 			if (this.targetGui.Contains("getitem:"))
 			{
-				// This rewrites the stored field, so a second activation no longer sees the prefix
-				// and takes the dotted path branch instead.
-				this.targetGui = this.targetGui.Replace("getitem:", string.Empty);
+				string itemPath = this.targetGui.Replace("getitem:", string.Empty);
 				
 				// This throws if there is no dot, the window is missing, or the window is not an
 				// ItemWindow.
-				ItemWindow g = GuiManager.current.getGui(this.targetGui.Substring(0, this.targetGui.IndexOf("."))) as ItemWindow;
+				ItemWindow g = GuiManager.current.getGui(itemPath.Substring(0, itemPath.IndexOf("."))) as ItemWindow;
 				
-				gui = g.GetItem(this.targetGui.Substring(this.targetGui.LastIndexOf(".")+1));
+				gui = g.GetItem(itemPath.Substring(itemPath.LastIndexOf(".")+1));
 			}
 			else if (this.targetGui.Contains("."))
 			{

@@ -85,8 +85,14 @@ public class Action_SceneTransition : GCAction
 			transData.secondSceneID = node.getAttribute("scene");
 		}
 
+		// "%current%" reloads the scene this action belongs to.
+		if (transData.secondSceneID == "%current%")
+		{
+			transData.instanceID = Game.current.CurrentInstance;
+			transData.secondSceneID = scene.id;
+		}
 		// if destination scene has a prefix, set that instance
-		if (transData.secondSceneID.Contains("/"))
+		else if (transData.secondSceneID.Contains("/"))
 		{
 			// A prefixed id like "museum/hall" splits at its last slash into instance "museum" and
 			// scene "scene_hall", giving "museum/scene_hall".
@@ -120,13 +126,6 @@ public class Action_SceneTransition : GCAction
 		transData.fadeToColor = GCTools.csvRGBAToColor(node.getAttribute("transition_color", "0,0,0,0"));
 		// The fade-in colour falls back to transition_color, then to transparent black.
 		transData.fadeFromColor = GCTools.csvRGBAToColor(node.getAttribute("transition_in_color", node.getAttribute("transition_color", "0,0,0,0")));
-		
-		// Runs after the prefixing above, so a plain "%current%" becomes "scene_%current%" (or
-		// carries an instance prefix) and this match only holds for that exact id.
-		if (transData.secondSceneID == "%current%")
-		{
-			transData.secondSceneID = scene.id;
-		}
 		
 		transData.movieID = node.getAttribute("movie");
 	}

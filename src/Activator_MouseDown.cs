@@ -23,8 +23,7 @@ public class Activator_MouseDown : Activator
 	public override bool mouseDown(Point2D mouseLoc)
 	//------------------------------------------------------------------------------
 	{
-		// Always reports the click as handled, even when activation is rejected.
-		activate();
-		return true;
+		// A rejected activation leaves the click to the widgets under it.
+		return activate();
 	}
 }

@@ -36,9 +36,6 @@ public class AmbientSound : UnityEngine.Object
                 UnityEngine.Object.DestroyObject(fadingAmbientSources[channel]);
 
             fadingAmbientSources[channel] = ambientSources[channel];
-
-            // The fade starts from full current volume, not from the track's actual level.
-            fadingAmbientSources[channel].volume = maxVol;
             ambientSources[channel] = null;
         }
     }

@@ -103,8 +103,8 @@ public class BoxSlide : MonoBehaviour
         RaycastHit hit = new RaycastHit();
         float topPoint = -10000f;
         float bottomPoint = -10000f;
-        float topDist = -10000f;
-        float botDist = -10000f;
+        float topDist = float.MaxValue;
+        float botDist = float.MaxValue;
 
         // Two rays are cast, one near each corner, because a wall may overlap only part of the
         // crate's side.
@@ -122,8 +122,8 @@ public class BoxSlide : MonoBehaviour
             botDist = hit.distance;
         }
 
-        // The nearer hit is the real limit. A missed ray keeps its -10000 distance, so it always
-        // counts as nearer. Its -10000 point is then returned as if the side were open.
+        // The nearer hit is the real limit; a missed ray is never nearer. When both miss, the
+        // far point is returned as if the side were open.
         if (topDist > botDist)
             return bottomPoint;
         else if (topDist <= botDist)
@@ -138,10 +138,10 @@ public class BoxSlide : MonoBehaviour
     {
         Vector3 pos = transform.localPosition + new Vector3(transform.localScale.x / 2 - pixelRayOffset, transform.localScale.y / 2 - pixelRayOffset);
         RaycastHit hit = new RaycastHit();
-        float topPoint = -10000f;
-        float bottomPoint = -10000f;
-        float topDist = -10000f;
-        float botDist = -10000f;
+        float topPoint = 10000f;
+        float bottomPoint = 10000f;
+        float topDist = float.MaxValue;
+        float botDist = float.MaxValue;
 
         if (Physics.Raycast(pos, Vector3.right, out hit))
         {
@@ -157,7 +157,7 @@ public class BoxSlide : MonoBehaviour
             botDist = hit.distance;
         }
 
-        // Same rule as getLeftWall: the nearer of the two rays wins, and a miss returns -10000.
+        // Same rule as getLeftWall: the nearer of the two rays wins.
         if (topDist > botDist)
             return bottomPoint;
         else if (topDist <= botDist)
@@ -170,10 +170,10 @@ public class BoxSlide : MonoBehaviour
     {
         Vector3 pos = transform.localPosition + new Vector3(-(transform.localScale.x / 2 - pixelRayOffset), transform.localScale.y / 2 - pixelRayOffset);
         RaycastHit hit = new RaycastHit();
-        float leftPoint = -10000f;
-        float rightPoint = -10000f;
-        float leftDist = -10000f;
-        float rightDist = -10000f;
+        float leftPoint = 10000f;
+        float rightPoint = 10000f;
+        float leftDist = float.MaxValue;
+        float rightDist = float.MaxValue;
 
         if (Physics.Raycast(pos, Vector3.up, out hit))
         {
@@ -189,7 +189,7 @@ public class BoxSlide : MonoBehaviour
             rightDist = hit.distance;
         }
 
-        // Same rule as getLeftWall: the nearer of the two rays wins, and a miss returns -10000.
+        // Same rule as getLeftWall: the nearer of the two rays wins.
         if (leftDist > rightDist)
             return rightPoint;
         else if (leftDist <= rightDist)
@@ -204,8 +204,8 @@ public class BoxSlide : MonoBehaviour
         RaycastHit hit = new RaycastHit();
         float leftPoint = -10000f;
         float rightPoint = -10000f;
-        float leftDist = -10000f;
-        float rightDist = -10000f;
+        float leftDist = float.MaxValue;
+        float rightDist = float.MaxValue;
 
         if (Physics.Raycast(pos, Vector3.down, out hit))
         {
@@ -221,7 +221,7 @@ public class BoxSlide : MonoBehaviour
             rightDist = hit.distance;
         }
 
-        // Same rule as getLeftWall: the nearer of the two rays wins, and a miss returns -10000.
+        // Same rule as getLeftWall: the nearer of the two rays wins.
         if (leftDist > rightDist)
             return rightPoint;
         else if (leftDist <= rightDist)
@@ -250,30 +250,26 @@ public class BoxSlide : MonoBehaviour
             Vector3 off3 = newPos + new Vector3(0f, transform.localScale.y / 2f);
             Vector3 off4 = newPos - new Vector3(0f, transform.localScale.y / 2f);
 
-            switch (mySlidingDirection)
+            // BOTH takes both clamps.
+            if (mySlidingDirection != SlideDir.VERT)
             {
-                case SlideDir.HORI:
-                    // The clamp is done in screen x because the crate camera is tilted. When the
-                    // left edge passes the wall, the centre is placed half a width from the wall.
-                    if (angledCamera.WorldToScreenPoint(off).x <= angledCamera.WorldToScreenPoint(new Vector3(leftWallLoc, 0, 0)).x)
-                        newPos.x = leftWallLoc + transform.localScale.x / 2;
-                    else if (angledCamera.WorldToScreenPoint(off2).x >= angledCamera.WorldToScreenPoint(new Vector3(rightWallLoc, 0, 0)).x)
-                        newPos.x = rightWallLoc - transform.localScale.x / 2;
-                    break;
+                // The clamp is done in screen x because the crate camera is tilted. When the
+                // left edge passes the wall, the centre is placed half a width from the wall.
+                if (angledCamera.WorldToScreenPoint(off).x <= angledCamera.WorldToScreenPoint(new Vector3(leftWallLoc, 0, 0)).x)
+                    newPos.x = leftWallLoc + transform.localScale.x / 2;
+                else if (angledCamera.WorldToScreenPoint(off2).x >= angledCamera.WorldToScreenPoint(new Vector3(rightWallLoc, 0, 0)).x)
+                    newPos.x = rightWallLoc - transform.localScale.x / 2;
+            }
 
-                case SlideDir.VERT:
-                    // The 15° tilt shifts projected y, so angleOffset (18) pads the edge before
-                    // comparing. Both sides are flipped to top-down screen y, which inverts the
-                    // comparison.
-                    if ((Screen.height - (angledCamera.WorldToScreenPoint(off3).y + angleOffset)) <= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, topWallLoc, 0)).y)
-                        newPos.y = topWallLoc - transform.localScale.y / 2;
-                    else if ((Screen.height - (angledCamera.WorldToScreenPoint(off4).y + angleOffset)) >= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, bottomWallLoc, 0)).y)
-                        newPos.y = bottomWallLoc + transform.localScale.y / 2;
-                    break;
-
-                // BOTH is never clamped, so such a crate can pass through walls.
-                case SlideDir.BOTH:
-                    break;
+            if (mySlidingDirection != SlideDir.HORI)
+            {
+                // The 15° tilt shifts projected y, so angleOffset (18) pads the edge before
+                // comparing. Both sides are flipped to top-down screen y, which inverts the
+                // comparison.
+                if ((Screen.height - (angledCamera.WorldToScreenPoint(off3).y + angleOffset)) <= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, topWallLoc, 0)).y)
+                    newPos.y = topWallLoc - transform.localScale.y / 2;
+                else if ((Screen.height - (angledCamera.WorldToScreenPoint(off4).y + angleOffset)) >= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, bottomWallLoc, 0)).y)
+                    newPos.y = bottomWallLoc + transform.localScale.y / 2;
             }
 
             // The crate moves in FixedUpdate, not in the drag handler, so the clamp always applies

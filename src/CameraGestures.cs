@@ -22,8 +22,8 @@ public class CameraGestures : MonoBehaviour
 		// If there are two touches on the device...
 		if (Input.touchCount == 2) {
 
-			// ... if they both just started touching, ...
-			if (Input.GetTouch(0).phase == TouchPhase.Began && Input.GetTouch(1).phase == TouchPhase.Began) {
+			// ... if either of them moved, ...
+			if (Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Moved) {
 
 				// Store both touches.
 				Touch touchOne = Input.GetTouch(0);
@@ -38,8 +38,6 @@ public class CameraGestures : MonoBehaviour
 				// Find their magnitude.
 				float deltaMagnitudeDiff = dist.magnitude - prevPos.magnitude;
 
-				// Zoom only fires on the frame where both touches begin together; moving fingers
-				// afterwards sends no further pinch.
 				m_main.Pinching = true;
 				m_main.OnPinch(deltaMagnitudeDiff * Time.deltaTime * 2);
 			}

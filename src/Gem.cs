@@ -78,7 +78,7 @@ public class Gem : GhostGameWidget
 
 	public void highlight()
 	{
-		// Each call creates a new effect without removing any earlier one.
+		// Each call creates a new effect; GemManager clears the earlier ones before it highlights.
 		if (!string.IsNullOrEmpty(highlightEffectName))
 		{
 			Object effect = myBundleManager.loadPrefabFromAssetBundle( highlightEffectName );

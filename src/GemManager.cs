@@ -38,12 +38,11 @@ public class GemManager : GhostGameWidget
 
 	public void Select(GemSwap target)
 	{
-		// Linked highlights are cleared only when a selection effect exists.
+		clearHighlights();
 		if (selectedEffect != null)
 		{
 			Destroy(selectedEffect);
 			selectedEffect = null;
-			clearHighlights();
 		}
 
 		Selected = target;

@@ -106,9 +106,7 @@ public class Gui_TitleScreen : MonoBehaviour
 		List<string> directoryContents = GCTools.GetDirectoryContents(Application.persistentDataPath, "*.sav");
 		foreach(string file in directoryContents)
 		{
-			// Keeps only the text after the last backslash and strips ".sav", so
-			// "C:\saves\Anna.sav" becomes "Anna". Paths using forward slashes keep their folder
-			// part.
+			// The names come without their folder; stripping ".sav" turns "Anna.sav" into "Anna".
 			profileList.Add(file.Substring(file.LastIndexOf("\\") + 1).Replace(".sav", string.Empty));
 		}
 	}	

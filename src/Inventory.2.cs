@@ -114,8 +114,8 @@ public class Powerup_EpisodeKey : Powerup
     }
 
     /// <summary>
-    /// The rank stars are charged whenever the episode data exists, even when the scene change
-    /// below is skipped because the episode is not unlocked or its exhibit level is 0.
+    /// The rank stars are charged only when the episode is unlocked and its exhibit level is above
+    /// 0, that is when the scene change below happens.
     /// </summary>
     public override bool Activate()
     {
@@ -137,14 +137,14 @@ public class Powerup_EpisodeKey : Powerup
                 trData.secondSceneID = trData.instanceID + "/scene_" + sceneGoTo;
             }
 
-            // The cost is subtracted from the stars and added to RankStarOffset, so the two values
-            // move in opposite directions by the same amount.
-            myProfileManager.currentProfile.addRankStars(-epData.Cost);
-            myProfileManager.currentProfile.RankStarOffset += epData.Cost;
             // The transition only runs when the episode is unlocked and its exhibit collection has
             // been leveled at least once.
             if (EpisodeManager.CanBegin(epData.ID) == EpisodeData.Status.UNLOCKED && Collection.GetCollection(epData.ExhibitID).Level > 0)
             {
+                // The cost is subtracted from the stars and added to RankStarOffset, so the two values
+                // move in opposite directions by the same amount.
+                myProfileManager.currentProfile.addRankStars(-epData.Cost);
+                myProfileManager.currentProfile.RankStarOffset += epData.Cost;
                 trData.fadeToBlack = true;
                 trData.fadeFromBlack = true;
                 trData.fadeOutMusic = true;

@@ -493,13 +493,7 @@ public class Main : MonoBehaviour
 		}
 		
 		
-		// Only the first episode ever started is recorded; any later one returns early when
-		// lastEpisode is already set.
 		if(myProfileManager.currentProfile.lastEpisode == str) {
-			return;
-		}
-		
-		if(myProfileManager.currentProfile.lastEpisode != string.Empty && myProfileManager.currentProfile.lastEpisode != null) {
 			return;
 		}
 		

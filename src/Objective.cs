@@ -23,12 +23,11 @@ public class Objective {
     public Alignment portraitSide;
  	public string speaker;
 
-    public Objective(GCXmlNode initNode)
+    public Objective(GCXmlNode initNode, int place)
 	{
 		id = initNode.getAttribute("id");
-		// If the priority attribute is missing, it defaults to 1. The service keeps only one
-		// objective per priority, so objectives without a priority clash with each other.
-		priority = GCTools.stringToInt(initNode.getAttribute("priority", "1"));
+		// If the priority attribute is missing, the objective's place in the list is its priority.
+		priority = GCTools.stringToInt(initNode.getAttribute("priority", place.ToString()));
 
 		journalText = initNode.getAttribute("journal_text");
 		journalLink = initNode.getAttribute("journal_link");

@@ -608,11 +608,15 @@ public class RHogBase : GhostGameWidget
 				int bling_bonus = Mathf.Min( 2 + rank, 4 );
 				int glitter_bonus = Mathf.Max( rank - 2, 0 );
 				
-				for( int i = 0; i < numItemsToAdd; i++ )
+				// A rejected pick is never acceptable later, so each pick leaves the candidates and
+				// the loop ends when the pool has no acceptable item left.
+				List<object> candidates = new List<object>( randomItemPool );
+				for( int i = 0; i < numItemsToAdd && candidates.Count > 0; i++ )
 				{
 					object selectedItem = null;
-					int pickItem = GCTools.getRandomInt( 0, randomItemPool.Count );
-					selectedItem = randomItemPool[pickItem];
+					int pickItem = GCTools.getRandomInt( 0, candidates.Count );
+					selectedItem = candidates[pickItem];
+					candidates.RemoveAt( pickItem );
 					int difficulty = 0;
 					if( selectedItem is RHItem ) difficulty = (selectedItem as RHItem).Difficulty;
 					else if( selectedItem is RHStack ) difficulty = (selectedItem as RHStack).Difficulty;
@@ -620,8 +624,6 @@ public class RHogBase : GhostGameWidget
 					switch( difficulty )
 					{
 						case 1:
-							// A rejected pick repeats the iteration; if the pool lacks enough
-							// acceptable items this loop does not end.
 							if( currentItems.Contains( selectedItem ) || mirror_bonus == 0 ) i--;
 							else
 							{

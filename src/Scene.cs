@@ -447,10 +447,9 @@ public class Scene : GhostGameWidget {
 
 	/** speficially used by script actions to unlock subscenens**/
 	internal void setSubSceneLock(string ssID, bool lockOpen) {
-		// This also makes the named sub-scene current, even when it is not being shown.
-		currentSubScene = this.getChild(ssID) as SubSceneBase;
+		SubSceneBase subScene = this.getChild(ssID) as SubSceneBase;
 
-		currentSubScene.setLocked(lockOpen);
+		subScene.setLocked(lockOpen);
 	}
 
 	public void closeCurrentSubscene() {

@@ -64,9 +64,8 @@ internal class Security_Workspace : GhostGameWidget
             for (int i = 0; i < numOfPegs; i++)
             {
                 Light_Peg tmpPeg = allPieces[Random.Range(0, allPieces.Count)];
-                // Without duplicates this loop needs at least as many pieces as pegs, or it never
-                // ends.
-                while (theSolution.Contains(tmpPeg) && !allowDuplicates)
+                // Without duplicates a piece repeats only once every piece is in the solution.
+                while (theSolution.Contains(tmpPeg) && !allowDuplicates && theSolution.Count < allPieces.Count)
                 {
                     tmpPeg = allPieces[Random.Range(0, allPieces.Count)];
                 }

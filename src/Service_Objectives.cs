@@ -52,7 +52,7 @@ public class Service_Objectives {
 			GCXmlNode rootNode = xmlFile.root;	
 			foreach(GCXmlNode node in rootNode.children) 
 			{
-				Objective on = new Objective(node);
+				Objective on = new Objective(node, objs.Count + 1);
 
                 // When priorities repeat, the first objective in the file wins and later ones are
                 // dropped with a warning. This keeps priority working as a unique key.

@@ -172,8 +172,8 @@ public class SlidingCollisionItems : MonoBehaviour
         hit = new RaycastHit();
         float leftWallLoc1 = -10000f;
         float leftWallLoc2 = -10000f;
-        float leftWallDist1 = -10000f;
-        float leftWallDist2 = -10000f;
+        float leftWallDist1 = float.MaxValue;
+        float leftWallDist2 = float.MaxValue;
         if (Physics.Raycast(upperPixel, Vector3.left, out hit))
         {
             leftWallLoc1 = hit.point.x;
@@ -186,8 +186,7 @@ public class SlidingCollisionItems : MonoBehaviour
             leftWallLoc2 = hit.point.x;
             leftWallDist2 = hit.distance;
         }
-        // A missed ray keeps its distance at -10000, which compares as closer, so the sentinel
-        // location wins whenever either ray misses.
+        // A missed ray is never the closer; when both miss, the far sentinel location is returned.
         if (leftWallDist1 > leftWallDist2)
         {
             return leftWallLoc2;
@@ -205,10 +204,10 @@ public class SlidingCollisionItems : MonoBehaviour
         Vector3 upperPixel = transform.localPosition + new Vector3(transform.localScale.x / 2 - pixelRayOffset, transform.localScale.y / 2 - pixelRayOffset);
         RaycastHit hit;
         hit = new RaycastHit();
-        float rightWallLoc1 = -10000f;
-        float rightWallLoc2 = -10000f;
-        float rightWallDist1 = -10000f;
-        float rightWallDist2 = -10000f;
+        float rightWallLoc1 = 10000f;
+        float rightWallLoc2 = 10000f;
+        float rightWallDist1 = float.MaxValue;
+        float rightWallDist2 = float.MaxValue;
         if (Physics.Raycast(upperPixel, Vector3.right, out hit))
         {
             rightWallLoc1 = hit.point.x;
@@ -241,10 +240,10 @@ public class SlidingCollisionItems : MonoBehaviour
         Vector3 upperPixel = transform.localPosition + new Vector3(-(transform.localScale.x / 2 - pixelRayOffset), transform.localScale.y / 2 - pixelRayOffset);
         RaycastHit hit;
         hit = new RaycastHit();
-        float topWallLoc1 = -10000f;
-        float topWallLoc2 = -10000f; 
-        float topWallDist1 = -10000f;
-        float topWallDist2 = -10000f;
+        float topWallLoc1 = 10000f;
+        float topWallLoc2 = 10000f;
+        float topWallDist1 = float.MaxValue;
+        float topWallDist2 = float.MaxValue;
         if (Physics.Raycast(upperPixel, Vector3.up, out hit))
         {
             topWallLoc1 = hit.point.y;
@@ -279,8 +278,8 @@ public class SlidingCollisionItems : MonoBehaviour
         hit = new RaycastHit();
         float bottomWallLoc1 = -10000f;
         float bottomWallLoc2 = -10000f;
-        float bottomWallDist1 = -10000f;
-        float bottomWallDist2 = -10000f;
+        float bottomWallDist1 = float.MaxValue;
+        float bottomWallDist2 = float.MaxValue;
         if (Physics.Raycast(upperPixel, Vector3.down, out hit))
         {
             bottomWallLoc1 = hit.point.y;
@@ -326,35 +325,32 @@ public class SlidingCollisionItems : MonoBehaviour
                 var worldWithLoc1 = newPos + new Vector3(transform.localScale.x / 2, 0f);
                 var worldHeightLoc = newPos + new Vector3(0f, transform.localScale.y / 2);
                 var worldHeightLoc2 = newPos - new Vector3(0f, transform.localScale.y / 2);
-                switch (mySlidingDirection)
+                // Blocks that move both ways take both clamps.
+                if (mySlidingDirection != SlideDir.VERT)
                 {
-                    case SlideDir.HORI:
-                        // Compared in screen space through the angled camera; an edge past the
-                        // left wall snaps the centre to half a width inside it.
-                        if (angledCamera.WorldToScreenPoint(worldWidthLoc).x <= angledCamera.WorldToScreenPoint(new Vector3(leftWallLoc, 0f, 0f)).x)
-                        {
-                            newPos.x = leftWallLoc + (transform.localScale.x / 2);
-                        }
-                        else if (angledCamera.WorldToScreenPoint(worldWithLoc1).x >= angledCamera.WorldToScreenPoint(new Vector3(rightWallLoc, 0f, 0f)).x)
-                        {
-                            newPos.x = rightWallLoc - (transform.localScale.x / 2);
-                        }
-                        break;
-                    case SlideDir.VERT:
-                        // Screen y is flipped with Screen.height on both sides, so the comparison
-                        // direction is unchanged and only angleOffset shifts the top limit.
-                        if (Screen.height - (angledCamera.WorldToScreenPoint(worldHeightLoc).y + angleOffset) <= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0f, topWallLoc, 0f)).y)
-                        {
-                            newPos.y = topWallLoc - (transform.localScale.y / 2);
-                        }
-                        else if (Screen.height - (angledCamera.WorldToScreenPoint(worldHeightLoc2).y + angleOffset) >= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0f, bottomWallLoc, 0f)).y)
-                        {
-                            newPos.y = bottomWallLoc + (transform.localScale.y / 2);
-                        }
-                        break;
-                    case SlideDir.BOTH:
-                        // Blocks that move both ways are never clamped.
-                        break;
+                    // Compared in screen space through the angled camera; an edge past the
+                    // left wall snaps the centre to half a width inside it.
+                    if (angledCamera.WorldToScreenPoint(worldWidthLoc).x <= angledCamera.WorldToScreenPoint(new Vector3(leftWallLoc, 0f, 0f)).x)
+                    {
+                        newPos.x = leftWallLoc + (transform.localScale.x / 2);
+                    }
+                    else if (angledCamera.WorldToScreenPoint(worldWithLoc1).x >= angledCamera.WorldToScreenPoint(new Vector3(rightWallLoc, 0f, 0f)).x)
+                    {
+                        newPos.x = rightWallLoc - (transform.localScale.x / 2);
+                    }
+                }
+                if (mySlidingDirection != SlideDir.HORI)
+                {
+                    // Screen y is flipped with Screen.height on both sides, so the comparison
+                    // direction is unchanged and only angleOffset shifts the top limit.
+                    if (Screen.height - (angledCamera.WorldToScreenPoint(worldHeightLoc).y + angleOffset) <= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0f, topWallLoc, 0f)).y)
+                    {
+                        newPos.y = topWallLoc - (transform.localScale.y / 2);
+                    }
+                    else if (Screen.height - (angledCamera.WorldToScreenPoint(worldHeightLoc2).y + angleOffset) >= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0f, bottomWallLoc, 0f)).y)
+                    {
+                        newPos.y = bottomWallLoc + (transform.localScale.y / 2);
+                    }
                 }
 
                 transform.position = newPos;

@@ -42,11 +42,12 @@ public class Sparkle : GhostGameWidget
         {
             // Emission follows both enabled and visible, so hiding the widget stops new particles.
             myParticleEmitter.emit = this.ActiveEnabled && visible;
-            if (particleRenderer.sharedMaterial.GetColor("_TintColor").a != alpha)
+            Color tint = particleRenderer.material.GetColor("_TintColor");
+            if (tint.a != alpha)
             {
-                // This writes to the shared material, so every object using it takes this tint,
-                // which is always white at this alpha.
-                particleRenderer.sharedMaterial.SetColor("_TintColor", new Color(1, 1, 1, alpha));
+                // The renderer's own material takes the alpha; its tint keeps its colour.
+                tint.a = alpha;
+                particleRenderer.material.SetColor("_TintColor", tint);
             }
         }
     }

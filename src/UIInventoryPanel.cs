@@ -22,13 +22,12 @@ public class UIInventoryPanel : MonoBehaviour
 	
 	void pagerightbutton_onMouseClick()
 	{
-		// Page buttons move a fixed 5 cells whatever itemsPerPage is.
-		ScrollItems(-inventoryGrid.cellWidth * 5.0f);
+		ScrollItems(-inventoryGrid.cellWidth * itemsPerPage);
 	}
 	
 	void pageleftbutton_onMouseClick()
 	{
-		ScrollItems(inventoryGrid.cellWidth * 5.0f);
+		ScrollItems(inventoryGrid.cellWidth * itemsPerPage);
 	}
 	
 	void scrollrightbutton_onMouseClick()

@@ -150,9 +150,6 @@ public class Valve : GhostGameWidget
             }
         }
         currentState = newState;
-        // The angle uses one step fewer than Open and Close, e.g. HALF gives 0 here but -180
-        // there.
-        newState--;
         float newAngle = -180 * (int)newState;
         TweenRotationZ.Begin(gameObject, .6f, newAngle, currentAngle);
         currentAngle = newAngle;

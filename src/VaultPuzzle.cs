@@ -8,6 +8,7 @@ public class VaultPuzzle : MonoBehaviour
 {
 	VaultQuadButton[] buttonArray;
 	public string ScriptID;
+	bool solved = false;
 
 	// Use this for initialization
 	void Start ()
@@ -83,15 +84,14 @@ public class VaultPuzzle : MonoBehaviour
 			}
 		}
 
-		if(isSolved)
+		if(isSolved && !solved)
 		{
+			solved = true;
 			if(Game.current != null)
 			{
 				Game.current.gameCamera.eventReceiverMask = LayerMask.NameToLayer("Nothing");
 			}
 			
-			// This runs on every solved check, so picking again after solving runs the script
-			// again.
 			Service.get<Service_Scripting>().runScript(ScriptID);
 		}
 	}

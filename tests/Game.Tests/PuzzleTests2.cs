@@ -129,7 +129,7 @@ public class PuzzleTests2
 	[Fact]
 	public void TheVaultOpensWhenEverySlotShowsItsSymbol()
 	{
-		string output = Run(new Play(), Workshop + "click start_vault\nwait 1\nclick Slot1\nclick Slot1_star\nclick Slot2\nclick Slot2_star\nframes 2\ndump Slot1\nclick Slot1\nclick Slot1_moon\nframes 2");
+		string output = Run(new Play(), Workshop + "click start_vault\nwait 1\nclick Slot1\nclick Slot1_star\nclick Slot2\nclick Slot2_star\nframes 2\ndump Slot1\nclick Slot1\nclick Slot1_moon\nframes 2\nclick start_vault\nwait 1\nclick Slot1\nclick Slot1_moon\nframes 2");
 		Assert.Contains("sprite=sym_star @500,600", Dumps(output, "Slot1")[0]);
 		Assert.DoesNotContain("vault open", Parts(output, "Slot1")[0]);
 		Assert.Equal(1, Count(output, "vault open"));
