@@ -13,12 +13,6 @@ public class Game
 		
 		cameraRef = camera;
 
-		GameObject consoleObject;
-		consoleObject = GameObject.Find("InGameConsole");
-		if(consoleObject != null)
-		{
-			ConsoleRef = consoleObject.GetComponent<InGameConsole>();
-		}
         current = this;
 	}
 
@@ -26,6 +20,16 @@ public class Game
 	//--------------------
 	public void start(bool reload)
     {
+		// The console belongs to the level and the title empties the service tables, so each start
+		// takes the console and the services as they are now.
+		finalization = Service.get<Service_Finalization>();
+		exclusivity = Service.get<Service_Exclusivity>();
+		GameObject consoleObject;
+		consoleObject = GameObject.Find("InGameConsole");
+		if(consoleObject != null)
+		{
+			ConsoleRef = consoleObject.GetComponent<InGameConsole>();
+		}
 		// On reload the GUI manager and scene root from the first start are reused rather than
 		// rebuilt.
 		if (!reload)
@@ -248,8 +252,8 @@ public class Game
 
 	public InGameConsole ConsoleRef;
 
-	private Service_Finalization finalization = Service.get<Service_Finalization>();
-	private Service_Exclusivity exclusivity = Service.get<Service_Exclusivity>();
+	private Service_Finalization finalization;
+	private Service_Exclusivity exclusivity;
     #endregion
     // Scene Stuff
     #region Scene primary Methods

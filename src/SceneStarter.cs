@@ -81,6 +81,10 @@ public class myBootLoader : MonoBehaviour {
             GameObject guiManagerObject = (GameObject)Instantiate(GUIManager);
             guiManagerObject.name = "UIManager";
         }
+        // A Game already running belongs to the kept Game Manager, whose Main does not start
+        // twice: it restarts here on the current profile, with the UIManager just made.
+        if (Game.current != null)
+            Game.current.start(true);
     }
 }
 

@@ -11,6 +11,13 @@ public class myProfileManager
 	/// </summary>
 	public static void ResetProfile()
 	{
+		// The scene in play belongs to the profile being replaced: it is saved to that profile and
+		// put away, so that nothing of it runs on or reaches the next one.
+		if (Game.current != null && Game.current.currentScene != null)
+		{
+			Game.current.cleanupScene();
+			currentProfile.SaveProfile();
+		}
 		currentProfile = new myProfile();
 	}
 }

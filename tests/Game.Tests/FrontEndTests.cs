@@ -109,6 +109,24 @@ public class FrontEndTests
 	}
 
 	[Fact]
+	public void MainMenuAnotherProfileThenContinuePlaysThatProfile()
+	{
+		var play = Saves("Carol", "scene_hall", "Carol");
+		File.WriteAllText(Path.Combine(play.Save, "Alice.sav"), "{\"lastScene\":\"episode_0/scene_tutorial\"}");
+		int row = Directory.GetFiles(play.Save, "*.sav").ToList().FindIndex(f => f.EndsWith("Alice.sav"));
+		// On the title, a click where the hall's bell was; then Alice, Continue, and in her scene the console, which holds
+		// the clicks (the painting's line would show).
+		string output = play.Run(Enter + "click optionsToggle\nclick mainmenu\nwait 1\nclickat 150 150\n"
+			+ $"click SwitchProfile\nwait 1\nclickat {640 + 200 * row} 400\nclick Close\nwait 1\nclick Continue\nwait 3\ndump MainScene\n"
+			+ "key ?\nkey c\nwait 1\ndump InGameConsole\nclick painting\nwait 1\ndump thought", editor: true);
+		Assert.Contains("MainScene\n  episode_0/scene_tutorial", output);
+		Assert.DoesNotContain("fired MouseDown", output);
+		Assert.Contains("InGameConsole\n  EntryLabel", output);
+		Assert.DoesNotContain("Grandpa painted this.", output);
+		Assert.False(play.Profile("Alice").GetProperty("sceneStates").TryGetProperty("episode_0/scene_hall", out _));
+	}
+
+	[Fact]
 	public void CreditsShowLocalisedAndGoBack()
 	{
 		string output = new Play().Run("wait 6\nclick Options\nwait 1\nclick Credits\nwait 1\ndump creditsLabel\nclick continueButton\nwait 2\ndump Credits Root\ndump TitleScreen");
