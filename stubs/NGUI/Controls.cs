@@ -1,4 +1,4 @@
-// Stand-in for NGUI (Tasharen): buttons, checkbox, slider, scroll bar, popup list, input, grid, table, draggable panel, tooltip.
+// Stand-in for NGUI (Tasharen): buttons, checkbox, slider, scroll bar, popup list, input, grid, table, draggable panel, drag-and-drop, tooltip.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -428,6 +428,25 @@ public class UIDraggablePanel : MonoBehaviour
 		c.y -= d.y;
 		panel.clipRange = c;
 	}
+}
+
+// An item the pointer carries; its collider is off while it is held, so the drop goes to what lies under it.
+public class UIDragDropItem : MonoBehaviour
+{
+	void OnPress(bool pressed) { GetComponent<Collider>().enabled = !pressed; }
+
+	void OnDrag(Vector2 delta)
+	{
+		Camera cam = UICamera.currentCamera;
+		Vector3 p = UICamera.lastTouchPosition;
+		transform.position += cam.ScreenToWorldPoint(p) - cam.ScreenToWorldPoint(p - (Vector3)delta);
+	}
+}
+
+// Takes a drag-and-drop item dropped on it as its child.
+public class UIDragDropContainer : MonoBehaviour
+{
+	void OnDrop(GameObject go) { if (go != null && go.GetComponent<UIDragDropItem>() != null) go.transform.parent = transform; }
 }
 
 // Shows a line of text in its label; null or empty hides it.

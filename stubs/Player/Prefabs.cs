@@ -201,15 +201,19 @@ public static class Prefabs
 		return root;
 	}
 
-	/// <summary>Shape door: a key turned half a turn off upright; the keyhole shows once it is upright again.</summary>
+	/// <summary>Shape door: a key turned half a turn off upright; the keyhole shows behind it once it is upright again, and the key is dragged and dropped into it.</summary>
 	static GameObject ShapeDoor()
 	{
 		GameObject root = Node(null, "ShapeDoor", -450, -200);
 		ShapeDoorPuzzle door = root.AddComponent<ShapeDoorPuzzle>();
 		door.Key = Node(root, "Key", -450, -200);
-		Sprite(door.Key, "key", 40, 100);
+		Sprite(door.Key, "key", 40, 100).depth = 1;
+		door.Key.AddComponent<BoxCollider>().size = new Vector3(40, 100, 1);
+		door.Key.AddComponent<UIDragDropItem>();
 		door.Target = Node(root, "KeyHole", -450, -200);
 		Sprite(door.Target, "keyhole", 60, 120);
+		door.Target.AddComponent<BoxCollider>().size = new Vector3(60, 120, 1);
+		door.Target.AddComponent<UIDragDropContainer>();
 		door.YRotation = 180;
 		door.completeScript = "door_open";
 		RotateButton rotate = Press(root, "KeyTurn", -340, -200, "turn", 40).AddComponent<RotateButton>();

@@ -154,6 +154,14 @@ public class PuzzleTests2
 	}
 
 	[Fact]
+	public void TheShapeDoorOpensWhenTheUprightKeyIsDroppedIntoTheKeyhole()
+	{
+		string output = Run(new Play(), Workshop + "click start_door\nframes 3\n" + Repeat("click KeyTurn\nwait 1\n", 2) + "drag Key 210 230\nframes 3\ndump KeyHole");
+		Assert.Contains("  Key @", Dumps(output, "KeyHole")[0]);
+		Assert.Equal(1, Count(output, "door open"));
+	}
+
+	[Fact]
 	public void TheRedCrateSlidesOutOnceTheCrateInItsRowIsPushedAside()
 	{
 		string output = Run(new Play(), Workshop + "drag RedCrate 800 109\nframes 2\ndump RedCrate\ndrag Crate 680 300\nframes 2\ndrag RedCrate 900 109\nframes 3\ndump RedCrate");
