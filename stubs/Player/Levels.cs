@@ -72,9 +72,10 @@ public static class Levels
 		return root;
 	}
 
+	/// <summary>A black sprite over the whole screen, on a child of that name (on the parent itself when name is null).</summary>
 	static UISprite FullScreen(GameObject parent, string name, int depth)
 	{
-		UISprite s = Kit.AddWidget<UISprite>(Kit.Obj(parent, name), 1280, 800, depth);
+		UISprite s = Kit.AddWidget<UISprite>(name == null ? parent : Kit.Obj(parent, name), 1280, 800, depth);
 		s.spriteName = "solid_pixel";
 		s.color = Color.black;
 		return s;
@@ -194,7 +195,7 @@ public static class Levels
 		GameObject root = UIRootObject("UIManager");
 		root.AddComponent<GUIController>();
 
-		Panel<Gui>(root, "full_screen_darkener", false, gui => FullScreen(gui.gameObject, "Darkness", 100));
+		Panel<Gui>(root, "full_screen_darkener", false, gui => FullScreen(gui.gameObject, null, 100));
 		Panel<Gui_Gameplay>(root, "gameplay", true, gui => gui.Atlas = gui.InventoryAtlas = Kit.Atlas);
 		Panel<Gui_Cursor>(root, "cursor", true, gui => gui.cursor = Kit.Widget<UISprite>(gui.gameObject, "cursor", 32, 32, 90).gameObject.AddComponent<UICursorAnimation>());
 		Panel<Gui_Dragger>(root, "dragger", true);
