@@ -197,7 +197,7 @@ public static class Levels
 
 		Panel<Gui>(root, "full_screen_darkener", false, gui => FullScreen(gui.gameObject, null, 100));
 		Panel<Gui_Gameplay>(root, "gameplay", true, gui => gui.Atlas = gui.InventoryAtlas = Kit.Atlas);
-		Panel<Gui_Cursor>(root, "cursor", true, gui => gui.cursor = Kit.Widget<UISprite>(gui.gameObject, "cursor", 32, 32, 90).gameObject.AddComponent<UICursorAnimation>());
+		Panel<Gui_Cursor>(root, "cursor", true, gui => gui.cursor = Kit.AddWidget<UISprite>(Kit.Obj(gui.gameObject, "cursor"), 32, 32, 90).gameObject.AddComponent<UICursorAnimation>());
 		Panel<Gui_Dragger>(root, "dragger", true);
 		Panel<Gui>(root, "HintOrigin", true);
 		Panel<Gui>(root, "rhogHintOrigin", true);
@@ -262,7 +262,12 @@ public static class Levels
 		Panel<Gui_SceneLoading>(root, "scene_loader", false);
 		Panel<Gui_Cutscene>(root, "cutscene", false);
 		Panel<Gui_SaveScreen>(root, "save_screen", false);
-		Panel<Gui_HelpBox>(root, "help_box", false);
+		// The box is moved to what it points at: its text and background sit at its origin.
+		Panel<Gui_HelpBox>(root, "help_box", false, box =>
+		{
+			box.textLabel = Kit.AddWidget<UILabel>(Kit.Obj(box.gameObject, "textLabel"), 20, 20, 11);
+			box.background = Kit.AddWidget<UISprite>(Kit.Obj(box.gameObject, "background"), 1, 1, 10);
+		});
 		Panel<Gui_Thought>(root, "thought", false);
 		Panel<ErrorScreen>(root, "error_screen", false);
 		Panel<Gui_ActivityBlocker>(root, "purchase_loader", false);

@@ -36,7 +36,7 @@ public class ItemTests
 		Assert.Contains("The note says", thought[1]);
 		string[] box = Dumps(output, "help_box");
 		Assert.Single(box);
-		Assert.Contains("Click the note in the bar", box[0]);
+		Assert.Contains("Click the note in the bar to read it.\" @240,40", box[0]);
 		Assert.Contains("The clock ticks again.", thought[2]);
 		Assert.Contains("pendulumGraphic sprite= alpha=0", output);
 		Assert.DoesNotContain("Exception", output);

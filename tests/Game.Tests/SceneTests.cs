@@ -37,7 +37,7 @@ public class SceneTests
 	public void TheCursorAndTooltipChangeOverWidgetsThatNameThem()
 	{
 		string output = new Play().Run(Hall + "move 600 620\ndump cursor\nwait 0.5\ndump Tooltip\nwait 1\ndump Tooltip\nmove 80 400\nwait 1.5\ndump Tooltip\ndump cursor");
-		Assert.Single(Regex.Matches(output, "cursor sprite=look"));
+		Assert.Single(Regex.Matches(output, "cursor sprite=look @600,620"));
 		Assert.Contains("text label=\"\" alpha=0 ", output);
 		Assert.Contains("text label=\"An old family portrait\" alpha=1 @", output);
 		Assert.Contains("text label=\"Go to the study\" @", output);
