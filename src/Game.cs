@@ -514,6 +514,11 @@ public class Game
 				{
 					SaveScreen.FadeIn();
 				}
+				Service_Sound.pauseTracks();
+				if(onGamePaused != null)
+				{
+					onGamePaused();
+				}
 			}
 		}
 	
@@ -525,6 +530,11 @@ public class Game
 			if(SaveScreen != null)
 			{
 				SaveScreen.FadeOut();		
+			}
+			Service_Sound.resumeTracks();
+			if(onGameUnPaused != null)
+			{
+				onGameUnPaused();
 			}
 		}
 	}

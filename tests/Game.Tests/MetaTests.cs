@@ -249,10 +249,12 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void PausingSchedulesTheReminders()
+	public void PausingSilencesTheGramophoneAndSchedulesTheReminders()
 	{
-		string output = Run(new Play(), Hub + "sendmessage \"Game Manager\" OnApplicationPause true\nsendmessage \"Game Manager\" OnApplicationPause false");
+		string output = Run(new Play(), Hub + "click gramophone\nwait 1\nsendmessage \"Game Manager\" OnApplicationPause true\nwait 1\ndump Sound Sources\n"
+			+ "sendmessage \"Game Manager\" OnApplicationPause false\nframes 1\ndump Sound Sources");
 		// 7 and 30 days, the levelled exhibit's fill time and the next episode.
 		Assert.Equal(4, Regex.Matches(output, "Local Notifications are not supported on this platform").Count);
+		Assert.Equal(new[] { false, true }, Regex.Matches(output, "^Sound Sources.*", RegexOptions.Multiline).Select(m => m.Value.Contains("playing=ui_gramophone")));
 	}
 }
