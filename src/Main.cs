@@ -399,6 +399,7 @@ public class Main : MonoBehaviour
 				}
 			}
 			
+			ambientLightObject.intensity = desiredLightVal;
 			if(game != null) {
 				if(syncing && !game.gameIsPaused) {
 					game.PauseGame();

@@ -164,6 +164,7 @@ public static class Player
 				else if (c is UICheckbox cb) s.Append(" checked=").Append(cb.isChecked);
 				else if (c is UISlider sl) s.Append(" value=").Append(sl.sliderValue.ToString("0.##", C));
 				else if (c is UIButton b && !b.isEnabled) s.Append(" disabled");
+				else if (c is Light li) s.Append(" intensity=").Append(li.intensity.ToString("0.##", C));
 				else if (c is AudioSource a && a.isPlaying) s.Append(" playing=").Append(a.clip.name).Append(" volume=").Append(a.volume.ToString("0.##", C));
 				if (c is UIWidget w && w.alpha < 1f) s.Append(" alpha=").Append(w.alpha.ToString("0.##", C));
 				if (c is UIWidget h && !h.enabled) s.Append(" hidden");

@@ -123,6 +123,7 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
+		public float intensity { get; set; } = 1f;
 	}
 
 	public static class Graphics

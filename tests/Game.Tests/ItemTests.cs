@@ -113,7 +113,8 @@ public class ItemTests
 	[Fact]
 	public void TheCandleSetsOffTheWorkshopEffects()
 	{
-		string output = Run(new Play(), ToWorkshop + "dump MainScene\nclick candle\nwait 2\ndump MainScene");
+		string output = Run(new Play(), ToWorkshop + "dump MainScene\ndump Ambient Light\nclick candle\nwait 2\ndump MainScene\ndump Ambient Light");
+		Assert.Equal(new[] { "0.5", "1" }, output.Split("\nAmbient Light intensity=").Skip(1).Select(l => l.Split('\n')[0]));
 		string[] scene = Dumps(output, "MainScene");
 		Assert.Contains("moth\n      UISprite sprite=moth @1020,", scene[0]);
 		Assert.Contains("board sprite=sign @1000,400", scene[0]);
