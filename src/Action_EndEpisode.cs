@@ -7,13 +7,14 @@ public class Action_EndEpisode : GCAction
 	}
 	
 	/// <summary>
-	/// Completes the current episode: its drop is handed to the rewards window, its next exhibit
-	/// opens at level 1, and the game resumes at the hub instead of the finished episode.
+	/// Completes the current episode: its drop is handed to the rewards window on its first
+	/// completion only, its next exhibit opens at level 1, and the game resumes at the hub instead
+	/// of the finished episode.
 	/// </summary>
 	public override void activate()
 	{
 		string episode = Game.current.CurrentInstance;
-		EpisodeManager.SetComplete(episode, true);
+		EpisodeManager.SetComplete(episode, !EpisodeManager.IsComplete(episode));
 		Collection exhibit = Collection.GetCollection(EpisodeManager.GetEpisodeData(episode).NextExhibitID);
 		if (exhibit != null && exhibit.Level == 0)
 		{

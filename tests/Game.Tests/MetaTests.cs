@@ -49,10 +49,11 @@ public class MetaTests
 	public void AHiddenObjectRoundFeedsItsQuest()
 	{
 		string round = string.Concat("rh_cup rh_clock rh_feather rh_lamp rh_book rh_coin_1 rh_coin_2".Split(' ').Select(i => "click " + i + "\n"));
-		string output = Run(new Play(), Hub + "click search\nwait 6\n" + round + "wait 4\nclick close\nwait 6\ndump quest_complete_window");
+		string output = Run(new Play(), Hub + "click search\nwait 6\n" + round + "wait 4\nclick close\nwait 6\ndump quest_complete_window\ndump MainScene");
 		string done = Dumps(output, "quest_complete_window")[0];
 		Assert.Contains("nameLabel label=\"The Search\"", done);
 		Assert.Contains("quantityLabel label=\"x25\"", done);
+		Assert.Contains("hub/scene_hub", Dumps(output, "MainScene")[0]);
 	}
 
 	[Fact]
@@ -78,6 +79,16 @@ public class MetaTests
 		// The episode's table links loot_bonus, which rolls its own roll: 1-50 a spyglass, else a compass.
 		int bonus = Roll(profile, profile.GetProperty("lootCounter").GetInt32() - 1);
 		Assert.Equal(bonus <= 50 ? 0 : 1, Uses(profile, "obj_compass_hint"));
+	}
+
+	[Fact]
+	public void AReplayedEpisodePaysItsDropOnlyOnce()
+	{
+		var play = new Play();
+		string output = Run(play, Hub + "click ep1_door\nwait 1\nclick buyButton\nwait 4\nclick desk\nwait 5\ndump episode_rewards\nclick claim\nwait 2\n"
+			+ "click ep1_door\nwait 1\nclick playButton\nwait 4\nclick desk\nwait 5\ndump episode_rewards");
+		Assert.Single(Dumps(output, "episode_rewards"));
+		Assert.Equal(125 + 50, play.Profile("Alice").GetProperty("NCurrency").GetInt32());
 	}
 
 	[Fact]
