@@ -437,7 +437,7 @@ public class UIDragDropItem : MonoBehaviour
 
 	void OnDrag(Vector2 delta)
 	{
-		Camera cam = UICamera.currentCamera;
+		Camera cam = NGUITools.FindCameraForLayer(gameObject.layer);
 		Vector3 p = UICamera.lastTouchPosition;
 		transform.position += cam.ScreenToWorldPoint(p) - cam.ScreenToWorldPoint(p - (Vector3)delta);
 	}
