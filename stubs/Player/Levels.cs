@@ -197,7 +197,12 @@ public static class Levels
 
 		Panel<Gui>(root, "full_screen_darkener", false, gui => FullScreen(gui.gameObject, null, 100));
 		Panel<Gui_Gameplay>(root, "gameplay", true, gui => gui.Atlas = gui.InventoryAtlas = Kit.Atlas);
-		Panel<Gui_Cursor>(root, "cursor", true, gui => gui.cursor = Kit.AddWidget<UISprite>(Kit.Obj(gui.gameObject, "cursor"), 32, 32, 90).gameObject.AddComponent<UICursorAnimation>());
+		// The game moves the cursor object to the pointer: its sprite sits at its origin (the sprite still takes its place in the order).
+		Panel<Gui_Cursor>(root, "cursor", true, gui =>
+		{
+			gui.cursor = Kit.Widget<UISprite>(gui.gameObject, "cursor", 32, 32, 90).gameObject.AddComponent<UICursorAnimation>();
+			gui.cursor.transform.localPosition = Vector3.zero;
+		});
 		Panel<Gui_Dragger>(root, "dragger", true);
 		Panel<Gui>(root, "HintOrigin", true);
 		Panel<Gui>(root, "rhogHintOrigin", true);
@@ -262,11 +267,12 @@ public static class Levels
 		Panel<Gui_SceneLoading>(root, "scene_loader", false);
 		Panel<Gui_Cutscene>(root, "cutscene", false);
 		Panel<Gui_SaveScreen>(root, "save_screen", false);
-		// The box is moved to what it points at: its text and background sit at its origin.
+		// The game moves the box to what it points at: its text and background sit at its origin (they still take their places in the order).
 		Panel<Gui_HelpBox>(root, "help_box", false, box =>
 		{
-			box.textLabel = Kit.AddWidget<UILabel>(Kit.Obj(box.gameObject, "textLabel"), 20, 20, 11);
-			box.background = Kit.AddWidget<UISprite>(Kit.Obj(box.gameObject, "background"), 1, 1, 10);
+			box.textLabel = Kit.Widget<UILabel>(box.gameObject, "textLabel");
+			box.background = Kit.Widget<UISprite>(box.gameObject, "background");
+			box.textLabel.transform.localPosition = box.background.transform.localPosition = Vector3.zero;
 		});
 		Panel<Gui_Thought>(root, "thought", false);
 		Panel<ErrorScreen>(root, "error_screen", false);
