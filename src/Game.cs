@@ -518,6 +518,11 @@ public class Game
 				{
 					SaveScreen.FadeIn();
 				}
+				Service_Sound.pauseTracks();
+				if(onGamePaused != null)
+				{
+					onGamePaused();
+				}
 			}
 		}
 	
@@ -529,6 +534,11 @@ public class Game
 			if(SaveScreen != null)
 			{
 				SaveScreen.FadeOut();		
+			}
+			Service_Sound.resumeTracks();
+			if(onGameUnPaused != null)
+			{
+				onGameUnPaused();
 			}
 		}
 	}

@@ -72,9 +72,10 @@ public static class Levels
 		return root;
 	}
 
+	/// <summary>A black sprite over the whole screen, on a child of that name (on the parent itself when name is null).</summary>
 	static UISprite FullScreen(GameObject parent, string name, int depth)
 	{
-		UISprite s = Kit.AddWidget<UISprite>(Kit.Obj(parent, name), 1280, 800, depth);
+		UISprite s = Kit.AddWidget<UISprite>(name == null ? parent : Kit.Obj(parent, name), 1280, 800, depth);
 		s.spriteName = "solid_pixel";
 		s.color = Color.black;
 		return s;
@@ -194,9 +195,14 @@ public static class Levels
 		GameObject root = UIRootObject("UIManager");
 		root.AddComponent<GUIController>();
 
-		Panel<Gui>(root, "full_screen_darkener", false, gui => FullScreen(gui.gameObject, "Darkness", 100));
+		Panel<Gui>(root, "full_screen_darkener", false, gui => FullScreen(gui.gameObject, null, 100));
 		Panel<Gui_Gameplay>(root, "gameplay", true, gui => gui.Atlas = gui.InventoryAtlas = Kit.Atlas);
-		Panel<Gui_Cursor>(root, "cursor", true, gui => gui.cursor = Kit.Widget<UISprite>(gui.gameObject, "cursor", 32, 32, 90).gameObject.AddComponent<UICursorAnimation>());
+		// The game moves the cursor object to the pointer: its sprite sits at its origin (the sprite still takes its place in the order).
+		Panel<Gui_Cursor>(root, "cursor", true, gui =>
+		{
+			gui.cursor = Kit.Widget<UISprite>(gui.gameObject, "cursor", 32, 32, 90).gameObject.AddComponent<UICursorAnimation>();
+			gui.cursor.transform.localPosition = Vector3.zero;
+		});
 		Panel<Gui_Dragger>(root, "dragger", true);
 		Panel<Gui>(root, "HintOrigin", true);
 		Panel<Gui>(root, "rhogHintOrigin", true);
@@ -261,7 +267,13 @@ public static class Levels
 		Panel<Gui_SceneLoading>(root, "scene_loader", false);
 		Panel<Gui_Cutscene>(root, "cutscene", false);
 		Panel<Gui_SaveScreen>(root, "save_screen", false);
-		Panel<Gui_HelpBox>(root, "help_box", false);
+		// The game moves the box to what it points at: its text and background sit at its origin (they still take their places in the order).
+		Panel<Gui_HelpBox>(root, "help_box", false, box =>
+		{
+			box.textLabel = Kit.Widget<UILabel>(box.gameObject, "textLabel");
+			box.background = Kit.Widget<UISprite>(box.gameObject, "background");
+			box.textLabel.transform.localPosition = box.background.transform.localPosition = Vector3.zero;
+		});
 		Panel<Gui_Thought>(root, "thought", false);
 		Panel<ErrorScreen>(root, "error_screen", false);
 		Panel<Gui_ActivityBlocker>(root, "purchase_loader", false);

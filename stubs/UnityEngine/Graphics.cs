@@ -122,6 +122,7 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
+		public float intensity { get; set; } = 1f;
 	}
 
 	public static class Graphics

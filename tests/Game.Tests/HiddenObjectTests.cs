@@ -88,14 +88,14 @@ public class HiddenObjectTests
 	[Fact]
 	public void TheEndTalliesPaysTheLootKeepsTheHighScoreAndFeedsItsQuest()
 	{
-		// The hub's target search plays the same round for the quest The Search (the hub has paid 125 coins by then);
-		// the round's closing script goes to the tutorial.
+		// The hub's target search plays its copy of the round for the quest The Search (the hub has paid 125 coins by then);
+		// the round's closing script goes back to the hub.
 		var play = new Play();
 		string output = Run(play, MetaTests.Hub + "click search\nwait 6\n" + Clicks(FreeItems, "") + "wait 4\ndump hob_unranked_complete\nclick close\nwait 6\n"
 			+ "dump MainScene\ndump quest_complete_window");
 		string window = Dumps(output, "hob_unranked_complete")[0];
 		Assert.Contains("itemNameLabel label=\"Radar\"", window);
-		Assert.Contains("episode_0/scene_tutorial", Dumps(output, "MainScene")[0]);
+		Assert.Contains("hub/scene_hub", Dumps(output, "MainScene")[0]);
 		string done = Dumps(output, "quest_complete_window")[0];
 		Assert.Contains("nameLabel label=\"The Search\"", done);
 		Assert.Contains("quantityLabel label=\"x25\"", done);

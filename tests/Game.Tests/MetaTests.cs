@@ -71,6 +71,16 @@ public class MetaTests
 	}
 
 	[Fact]
+	public void AReplayedEpisodePaysItsDropOnlyOnce()
+	{
+		var play = new Play();
+		string output = Run(play, Hub + "click ep1_door\nwait 1\nclick buyButton\nwait 4\nclick desk\nwait 5\ndump episode_rewards\nclick claim\nwait 2\n"
+			+ "click ep1_door\nwait 1\nclick playButton\nwait 4\nclick desk\nwait 5\ndump episode_rewards");
+		Assert.Single(Dumps(output, "episode_rewards"));
+		Assert.Equal(125 + 50, play.Profile("Alice").GetProperty("NCurrency").GetInt32());
+	}
+
+	[Fact]
 	public void TheDropTableRollPicksTheRewardsAndTheRewardScreenPlaysItsStinger()
 	{
 		var play = new Play();
@@ -244,12 +254,23 @@ public class MetaTests
 	}
 
 	[Fact]
-	public void PausingShowsTheSaveScreenAndSchedulesTheReminders()
+	public void PausingShowsTheSaveScreenSilencesTheGramophoneAndSchedulesTheReminders()
 	{
-		string output = Run(new Play(), Hub + "sendmessage \"Game Manager\" OnApplicationPause true\nwait 1\ndump save_screen\n"
-			+ "sendmessage \"Game Manager\" OnApplicationPause false\nwait 1\ndump save_screen");
+		string output = Run(new Play(), Hub + "click gramophone
+wait 1
+sendmessage \"Game Manager\" OnApplicationPause true
+wait 1
+dump save_screen
+dump Sound Sources
+"
+			+ "sendmessage \"Game Manager\" OnApplicationPause false
+frames 1
+dump Sound Sources
+wait 1
+dump save_screen");
 		Assert.Single(Regex.Matches(output, "^save_screen", RegexOptions.Multiline));
 		// 7 and 30 days, the levelled exhibit's fill time and the next episode.
 		Assert.Equal(4, Regex.Matches(output, "Local Notifications are not supported on this platform").Count);
+		Assert.Equal(new[] { false, true }, Regex.Matches(output, "^Sound Sources.*", RegexOptions.Multiline).Select(m => m.Value.Contains("playing=ui_gramophone")));
 	}
 }
