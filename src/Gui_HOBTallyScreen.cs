@@ -67,6 +67,11 @@ public class Gui_HOBTallyScreen : GuiWindow
 	
 	void congratsSvc_activated()
 	{
+		// Outside a round the congratulation is Gui_CongratsBox's.
+		if (!Game.current.currentScene.name.Contains("rhog"))
+		{
+			return;
+		}
 		currentPuzzle = myProfileManager.currentProfile.puzzles.getByName(Service_RHog.lastPuzzleInstance);
 		WindowQueue.Instance.Push(this);
 	}

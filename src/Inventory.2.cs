@@ -312,6 +312,41 @@ public class Powerup_SpyglassHint : Powerup
 }
 
 /// <summary>
+/// Combo boost, usable and bought like the spyglass: for the rest of the round the combo runs down
+/// slower and misclicks cost nothing. Outside a round the spyglass's refusal shows.
+/// </summary>
+[System.Serializable]
+public class Powerup_ComboHint : Powerup_SpyglassHint
+{
+    public override bool Activate()
+    {
+        if (!CanBeUsed)
+        {
+            return base.Activate();
+        }
+        Service.get<Service_RHog>().ComboBoostActive = true;
+        return true;
+    }
+}
+
+/// <summary>
+/// Bomb, usable and bought like the spyglass: collects one listed item at once. It is not used up
+/// when no item can be collected.
+/// </summary>
+[System.Serializable]
+public class Powerup_BombHint : Powerup_SpyglassHint
+{
+    public override bool Activate()
+    {
+        if (!CanBeUsed)
+        {
+            return base.Activate();
+        }
+        return myProfileManager.currentProfile.objectives.doRhogBombHint();
+    }
+}
+
+/// <summary>
 /// Materials are purchase-only inventory and can never be used as a powerup.
 /// </summary>
 [System.Serializable]
@@ -453,8 +488,8 @@ public class Powerup_RadarHint : Powerup
 }
 
 /// <summary>
-/// Unlike the other powerups, a successful skip purchase records only the spending and is not added
-/// to the profile.
+/// Unlike the other powerups, a successful skip purchase is not added to the profile: it records the
+/// spending and at once skips the puzzle whose skip bar shows.
 /// </summary>
 [System.Serializable]
 public class Powerup_Skip : Powerup
@@ -474,6 +509,7 @@ public class Powerup_Skip : Powerup
         if (success)
         {
             myProfileManager.currentProfile.incrementVar("tab_diamonds_puzzles", myProfileManager.currentProfile.getItem(ID).GetPremiumCost());
+            Service.get<Service_Hint>().skip(true);
 			if  (myProfileManager.currentProfile.getUserProperty("conversion_premium_item") == "nothing")
 				myProfileManager.currentProfile.replaceUserProperty("conversion_premium_item", ID);
         }

@@ -9,7 +9,7 @@ public class Service_Hint : Service
 	public float fill = 0f;
 
 	private bool skipBarOn = false;
-	private float skipFill = 0f;
+	public float skipFill = 0f;
 	private string skipScript = string.Empty;
 
 	public float fillDuration
@@ -77,6 +77,7 @@ public class Service_Hint : Service
 		skipBarOn = true;
 		skipFill = 0f;
 		skipScript = script;
+		((Gui_SkipBar)GuiManager.current.getGui("skip_bar")).show(barLocation, itemForPurchase);
 	}
 
 	/// <summary>

@@ -280,6 +280,8 @@ public class Service_RHog : Service
 		showedhintthishob   = false;
 		
 		comboMeter = 0;
+		// A combo boost lasts for the round it was used in.
+		ComboBoostActive = false;
 		
 		// set our start time to when the hog opens and reset the score
         basescore = 0;

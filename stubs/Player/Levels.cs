@@ -231,9 +231,9 @@ public static class Levels
 		Panel<Gui_QuestIconBar>(root, "quest_icons", true, bar =>
 		{
 			bar.grid = Kit.Make<UIGrid>(bar.gameObject, "grid");
-			bar.grid.transform.position = new Vector3(580, 250, 0);
-			bar.grid.arrangement = UIGrid.Arrangement.Vertical;
-			bar.grid.cellHeight = 60;
+			// A row in the top right, clear of the hidden-object bar's buttons.
+			bar.grid.transform.position = new Vector3(460, 250, 0);
+			bar.grid.cellWidth = 60;
 			bar.iconTemplate = Asset("QuestIcon", () =>
 			{
 				GameObject icon = Kit.Obj(null, "QuestIcon");
@@ -257,6 +257,15 @@ public static class Levels
 			for (int i = 0; i < 9; i++) bar.registeredLabels.Add(Kit.Make<UIRHogLabel>(bar.gameObject, "item" + i));
 			bar.BoostBarEffect = Kit.Obj(bar.gameObject, "BoostBarEffect");
 			bar.BoostBarEffect.AddComponent<ParticleSystem>();
+		});
+		Panel<Gui_SkipBar>(root, "skip_bar", false, bar =>
+		{
+			// The bar, with its skip button to the left and its buy button to the right of it.
+			bar.fillBar = Kit.AddWidget<UISprite>(Kit.Obj(bar.gameObject, "fillBar"), 200, 20, 11);
+			bar.fillBar.spriteName = "solid_pixel";
+			Kit.Button(bar.gameObject, "skip", bar.gameObject, "skip_onMouseClick").transform.localPosition = new Vector3(-150, 0, 0);
+			bar.buyButton = Kit.Button(bar.gameObject, "buyButton", bar.gameObject, "buy_onMouseClick");
+			bar.buyButton.transform.localPosition = new Vector3(150, 0, 0);
 		});
 		Panel<Gui_SceneLoading>(root, "scene_loader", false);
 		Panel<Gui_Cutscene>(root, "cutscene", false);
@@ -294,6 +303,7 @@ public static class Levels
 				ts.eventReceiver = t.gameObject; ts.callWhenFinished = g == 0 ? "dismissSceneComplete" : "bringInScore";
 			}
 		});
+		Window<Gui_CongratsBox>(root, "congrats_box");
 		Window<Gui_HOBRankedCompleteWindow>(root, "hob_ranked_complete", null, HobStars);
 		Window<Gui_HOBUnrankedCompleteStandaloneWindow>(root, "hob_unranked_complete");
 		Window<Gui_QuestInfoWindow>(root, "quest_info", null, w =>

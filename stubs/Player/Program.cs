@@ -158,7 +158,11 @@ public static class Player
 			foreach (Component c in t.GetComponents<Component>())
 			{
 				if (c is UILabel l) s.Append(" label=\"").Append(l.text.Replace("\n", "\\n")).Append('"');
-				else if (c is UISprite sp) s.Append(" sprite=").Append(sp.spriteName);
+				else if (c is UISprite sp)
+				{
+					s.Append(" sprite=").Append(sp.spriteName);
+					if (sp.fillAmount < 1f) s.Append(" fill=").Append(sp.fillAmount.ToString("0.##", C));
+				}
 				else if (c is UITexture tx && tx.mainTexture != null) s.Append(" texture=").Append(tx.mainTexture.name);
 				else if (c is UIInput input) s.Append(" input=\"").Append(input.text).Append('"');
 				else if (c is UICheckbox cb) s.Append(" checked=").Append(cb.isChecked);

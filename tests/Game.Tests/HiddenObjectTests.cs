@@ -11,6 +11,8 @@ public class HiddenObjectTests
 	const string FreeRound = "click play_free\nwait 6\n";
 	static readonly string FreeWon = FreeRound + Clicks(FreeItems, "") + "wait 4\n";
 	static readonly string FreeDone = FreeWon + "click close\nwait 6\n";
+	// The first episode's rewards (ten diamonds among them) claimed, then the hub's round.
+	const string HubRound = "click to_hub\nwait 5\nclick claim\nwait 2\nclick claim\nwait 2\nclick close\nwait 1\nclick search\nwait 6\n";
 
 	// Clicks on each item; a pause between misses keeps them under the misclick penalty's count.
 	static string Clicks(string items, string pause) => string.Concat(items.Split(' ').Select(i => "click " + i + "\n" + pause));
@@ -82,6 +84,21 @@ public class HiddenObjectTests
 		Assert.Equal(5, output.Split("RadarPing_Small_Prefab(Clone)").Length - 1);
 		Assert.Contains("1_obj_radar_hint", Dumps(output, "hobshop")[0]);
 		Assert.Contains("(Particle) rh_", output);
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
+	public void ComboAndBombPowerupsBoughtFromTheShopTheirButtonsOpenAreUsedByTheButtons()
+	{
+		// Two diamonds each. The combo boost keeps the combo through a misclick; the bomb finds an item.
+		static string BuyAndUse(string p) => $"click {p}Button\nwait 1\nclick *obj_{p}_hint/buyButton\nwait 1\nclick hobshop/close\nwait 1\nclick {p}Button\nwait 1\n";
+		var play = new Play();
+		string output = Run(play, HubRound + BuyAndUse("combo") + "click rh_cup\nclick rh_clock\nclickat 240 460\ndump comboLabel\n" + BuyAndUse("bomb") + "dump itemsFoundLabel");
+		Assert.Equal(new[] { "3" }, Labels(output, "comboLabel"));
+		Assert.Equal(new[] { "3" }, Labels(output, "itemsFoundLabel"));
+		var profile = play.Profile("Alice");
+		Assert.Equal(10 - 2 - 2, profile.GetProperty("PCurrency").GetInt32());
+		foreach (string used in new[] { "obj_combo_hint", "obj_bomb_hint" }) Assert.Equal(0, profile.GetProperty("itemUses").GetProperty(used).GetInt32());
 		Assert.DoesNotContain("Exception", output);
 	}
 

@@ -39,6 +39,7 @@ public class ItemTests
 		Assert.Contains("Click the note in the bar", box[0]);
 		Assert.Contains("The clock ticks again.", thought[2]);
 		Assert.Contains("pendulumGraphic sprite= alpha=0", output);
+		Assert.DoesNotContain("can't find clip:ui_use_item", output);
 		Assert.DoesNotContain("Exception", output);
 	}
 

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -114,6 +115,28 @@ public class PuzzleTests2
 		string output = Run(new Play(), Gallery + "key ?\nclick open_gems\nframes 3\nkey r\nframes 3\nkey r\nframes 3", editor: true);
 		Assert.Equal(1, Count(output, "gems skipped"));
 		Assert.Equal(1, Count(output, "gems in place"));
+	}
+
+	[Fact]
+	public void TheSkipBarFillsInThreeMinutesThenSkipsOnAClickAndItsPaidPurchaseSkipsAtOnce()
+	{
+		// Unpaid, the buy button opens the diamond store; the skip button does nothing until the bar is full.
+		string output = Run(new Play(), Gallery + "click open_gems\nframes 3\nclick buyButton\nwait 1\ndump currency_store_window\nclick currency_store_window/close\n"
+			+ "wait 89\nclick skip\nframes 3\ndump skip_bar\nwait 91\nclick skip\nframes 3\ndump skip_bar");
+		Assert.Contains("diamonds_100", Dumps(output, "currency_store_window")[0]);
+		Assert.Contains("fillBar sprite=solid_pixel fill=0.5 @640,110", Dumps(output, "skip_bar").Single());
+		Assert.True(output.IndexOf("gems skipped") > output.IndexOf("\nskip_bar"));
+		Assert.Equal(1, Count(output, "gems in place"));
+		// With a diamond, buying skips at once; the skip is not kept.
+		var play = new Play();
+		File.WriteAllText(Path.Combine(play.Save, "CurrentUser.txt"), "Alice");
+		File.WriteAllText(Path.Combine(play.Save, "Alice.sav"), "{\"lastScene\":\"episode_0/scene_puzzles2\",\"PCurrency\":1}");
+		output = play.Run("wait 6\nclick Continue\nwait 3\nclick open_gems\nframes 3\nclick buyButton\nframes 3\ndump skip_bar");
+		Assert.Equal(1, Count(output, "gems in place"));
+		Assert.Empty(Dumps(output, "skip_bar"));
+		var profile = play.Profile("Alice");
+		Assert.Equal(0, profile.GetProperty("PCurrency").GetInt32());
+		Assert.Equal(0, profile.GetProperty("itemUses").GetProperty("obj_skip").GetInt32());
 	}
 
 	[Fact]

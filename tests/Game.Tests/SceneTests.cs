@@ -102,6 +102,17 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void AScriptedCongratulationShowsItsImageRunsItsScriptOnCloseAndTheWindowQueueGoesOn()
+	{
+		string output = new Play().Run(Hall + "click trophy\nwait 1\ndump congrats_box\nclick close\nwait 1\nclick exitMemoryButton\nwait 1\ndump exit_memory_window");
+		string[] box = output.Split("\ncongrats_box\n");
+		Assert.Contains("foundImage texture=prop @", box[1]);
+		Assert.DoesNotContain("congratulated", box[0]);
+		Assert.Contains("\ncongratulated\n", box[1]);
+		Assert.Contains("  leave @", output.Split("\nexit_memory_window\n")[1]);
+	}
+
+	[Fact]
 	public void ATransitionToAMissingSceneFileIsIgnored()
 	{
 		var play = new Play();
