@@ -11,6 +11,8 @@ public class HiddenObjectTests
 	const string FreeRound = "click play_free\nwait 6\n";
 	static readonly string FreeWon = FreeRound + Clicks(FreeItems, "") + "wait 4\n";
 	static readonly string FreeDone = FreeWon + "click close\nwait 6\n";
+	// The first episode's rewards (ten diamonds among them) claimed, then the hub's round.
+	const string HubRound = MetaTests.Hub + "click search\nwait 6\n";
 
 	// Clicks on each item; a pause between misses keeps them under the misclick penalty's count.
 	static string Clicks(string items, string pause) => string.Concat(items.Split(' ').Select(i => "click " + i + "\n" + pause));
@@ -86,12 +88,27 @@ public class HiddenObjectTests
 	}
 
 	[Fact]
+	public void ComboAndBombPowerupsBoughtFromTheShopTheirButtonsOpenAreUsedByTheButtons()
+	{
+		// Two diamonds each. The combo boost keeps the combo through a misclick; the bomb finds an item.
+		static string BuyAndUse(string p) => $"click {p}Button\nwait 1\nclick *obj_{p}_hint/buyButton\nwait 1\nclick hobshop/close\nwait 1\nclick {p}Button\nwait 1\n";
+		var play = new Play();
+		string output = Run(play, HubRound + BuyAndUse("combo") + "click rh_cup\nclick rh_clock\nclickat 240 460\ndump comboLabel\n" + BuyAndUse("bomb") + "dump itemsFoundLabel");
+		Assert.Equal(new[] { "3" }, Labels(output, "comboLabel"));
+		Assert.Equal(new[] { "3" }, Labels(output, "itemsFoundLabel"));
+		var profile = play.Profile("Alice");
+		Assert.Equal(10 - 2 - 2, profile.GetProperty("PCurrency").GetInt32());
+		foreach (string used in new[] { "obj_combo_hint", "obj_bomb_hint" }) Assert.Equal(0, profile.GetProperty("itemUses").GetProperty(used).GetInt32());
+		Assert.DoesNotContain("Exception", output);
+	}
+
+	[Fact]
 	public void TheEndTalliesPaysTheLootKeepsTheHighScoreAndFeedsItsQuest()
 	{
 		// The hub's target search plays its copy of the round for the quest The Search (the hub has paid 125 coins by then);
 		// the round's closing script goes back to the hub.
 		var play = new Play();
-		string output = Run(play, MetaTests.Hub + "click search\nwait 6\n" + Clicks(FreeItems, "") + "wait 4\ndump hob_unranked_complete\nclick close\nwait 6\n"
+		string output = Run(play, HubRound + Clicks(FreeItems, "") + "wait 4\ndump hob_unranked_complete\nclick close\nwait 6\n"
 			+ "dump MainScene\ndump quest_complete_window");
 		string window = Dumps(output, "hob_unranked_complete")[0];
 		Assert.Contains("itemNameLabel label=\"Radar\"", window);

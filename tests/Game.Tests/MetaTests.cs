@@ -256,18 +256,8 @@ public class MetaTests
 	[Fact]
 	public void PausingShowsTheSaveScreenSilencesTheGramophoneAndSchedulesTheReminders()
 	{
-		string output = Run(new Play(), Hub + "click gramophone
-wait 1
-sendmessage \"Game Manager\" OnApplicationPause true
-wait 1
-dump save_screen
-dump Sound Sources
-"
-			+ "sendmessage \"Game Manager\" OnApplicationPause false
-frames 1
-dump Sound Sources
-wait 1
-dump save_screen");
+		string output = Run(new Play(), Hub + "click gramophone\nwait 1\nsendmessage \"Game Manager\" OnApplicationPause true\nwait 1\ndump save_screen\ndump Sound Sources\n"
+			+ "sendmessage \"Game Manager\" OnApplicationPause false\nframes 1\ndump Sound Sources\nwait 1\ndump save_screen");
 		Assert.Single(Regex.Matches(output, "^save_screen", RegexOptions.Multiline));
 		// 7 and 30 days, the levelled exhibit's fill time and the next episode.
 		Assert.Equal(4, Regex.Matches(output, "Local Notifications are not supported on this platform").Count);
