@@ -14,8 +14,7 @@ public class Action_CreditsTransition : GCAction
 	
 	/// <summary>
 	/// Lowers the master darkness alpha by deltaTime each frame, so a full fade from 1 takes about
-	/// one second. Credits load once alpha reaches 0 and keep being requested every frame after
-	/// that.
+	/// one second. Credits load once, when alpha reaches 0.
 	/// </summary>
 	public override void update (float deltaTime)
 	{
@@ -31,6 +30,7 @@ public class Action_CreditsTransition : GCAction
 			if(newColor.a == 0f)
 			{
 				Application.LoadLevel("Credits");
+				this.running = false;
 			}
 		}
 	}

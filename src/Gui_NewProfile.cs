@@ -54,9 +54,9 @@ public class Gui_NewProfile : MonoBehaviour
 	public void Open()
 	{
 		NGUITools.SetActive(this.gameObject, true);
-		// The text is set from defaultText before defaultText itself is changed.
-		inputLabel.text = inputLabel.defaultText;
+		inputLabel.text = string.Empty;
 		inputLabel.defaultText = Localization.Localize("ui_newprofile_entername");
+		errorLabel.text = string.Empty;
 		confirmed = false;
 
 		Service_Sound.play(SoundsManager.requestAudioClip("ui_menu_swoosh_in"), SoundType.EFFECT);

@@ -55,9 +55,11 @@ public class FrontEndTests
 	public void NewProfileRejectsEmptyAndTakenNames()
 	{
 		var play = Saves("", "scene_tutorial", "Alice");
-		string output = play.Run("wait 6\nclick NewGame\nwait 1\nclick OK\ndump errorLabel\nclick inputLabel\ntype Alice\nclick OK\nwait 2\ndump errorLabel\ndump MainScene");
-		Assert.Contains("errorLabel label=\"Please enter a name.\"", output);
-		Assert.Contains("errorLabel label=\"That name is already taken.\"", output);
+		// Cancelled and opened again, the window shows an empty name and no error.
+		string output = play.Run("wait 6\nclick NewGame\nwait 1\nclick OK\ndump errorLabel\nclick inputLabel\ntype Alice\nclick OK\nwait 2\ndump errorLabel\n"
+			+ "click Cancel\nwait 1\nclick NewGame\nwait 1\ndump errorLabel\nclick OK\nwait 2\ndump errorLabel\ndump MainScene");
+		Assert.Equal(new[] { "Please enter a name.", "That name is already taken.", "", "Please enter a name." },
+			Regex.Matches(output, "errorLabel label=\"([^\"]*)\"").Select(m => m.Groups[1].Value));
 		Assert.DoesNotContain("MainScene", output);
 		Assert.Single(Directory.GetFiles(play.Save, "*.sav"));
 	}
@@ -114,6 +116,14 @@ public class FrontEndTests
 		string output = new Play().Run("wait 6\nclick Options\nwait 1\nclick Credits\nwait 1\ndump creditsLabel\nclick continueButton\nwait 2\ndump Credits Root\ndump TitleScreen");
 		Assert.Contains(@"label=""[ffcc66]Made by[-]\nThe Team\n[ffcc66]Thanks for playing![-]""", output);
 		Assert.DoesNotContain("Credits Root", output);
+		Assert.Contains("TitleScreen", output);
+	}
+
+	[Fact]
+	public void TheCreditsTransitionFadesIntoTheCreditsOnce()
+	{
+		string output = new Play().Run(string.Format(Play.NewGame, "Alice") + "click to_hall\nwait 3\nclick stage_door\nwait 2\ndump creditsLabel\nclick continueButton\nwait 3\ndump TitleScreen");
+		Assert.Contains("creditsLabel label=\"[ffcc66]Made by[-]", output);
 		Assert.Contains("TitleScreen", output);
 	}
 
