@@ -86,9 +86,7 @@ public class CircuitPuzzle : RotateButtonPuzzle
 
     public void completePuzzle()
     {
-        // NameToLayer returns a layer index rather than a bit mask, and the result is assigned to
-        // the mask as is.
-        Game.current.gameCamera.eventReceiverMask = LayerMask.NameToLayer("Nothing");
+        Game.current.gameCamera.eventReceiverMask = 0;
         if (eventCatcher != null)
         {
             eventCatcher.GetComponent<Collider>().enabled = false;

@@ -82,9 +82,9 @@ public class ClickToRotate : GhostGameWidget
 		{
 			originalTexture = graphic.mainTexture as Texture2D;						
 			winningRotation = new Vector3();
-			// Random.Range with ints excludes the top value, so the start is one of 0 to sides-2
-			// steps, e.g. 0 or 1 step for 3 sides.
-			myTarget.transform.Rotate(Axis, RotationAmount * UnityEngine.Random.Range(0,sides-1), Space.Self);				
+			// Random.Range with ints excludes the top value, so the start is one of 1 to sides-1
+			// steps, e.g. 1 or 2 steps for 3 sides.
+			myTarget.transform.Rotate(Axis, RotationAmount * UnityEngine.Random.Range(1,sides), Space.Self);				
 			
 			if(clickTexture != null)			
 				GetComponent<Renderer> ().material = GetComponent<Renderer> ().material;
@@ -167,14 +167,12 @@ public class ClickToRotate : GhostGameWidget
 						UnityEngine.Object[] arrayOfClickToRotateArrows = UnityEngine.Object.FindObjectsOfType(typeof(ClickToRotate));
 						foreach (ClickToRotate temp in arrayOfClickToRotateArrows)
 						{
-							// The loop runs this arrow's winning script and sound once per arrow
-							// in the scene.
 							temp.hasWon = true;		// set all of our objects to have won..
-							if (winningScript != string.Empty)
-	                            Service.get<Service_Scripting>().runScript(winningScript);
-							if (winningSound != null)
-								Service_Sound.play(winningSound, SoundType.EFFECT);
 						}																	
+						if (winningScript != string.Empty)
+							Service.get<Service_Scripting>().runScript(winningScript);
+						if (winningSound != null)
+							Service_Sound.play(winningSound, SoundType.EFFECT);
 					}					
 				}
 				
@@ -225,8 +223,7 @@ public class ClickToRotate : GhostGameWidget
 		if (!requiredToWin)
 			return true;
 		
-		// Only the Y euler angle is compared, truncated to whole degrees.
-		return (int)myTarget.transform.localEulerAngles.y == (int)winningRotation.y;
+		return Quaternion.Angle(myTarget.transform.localRotation, Quaternion.Euler(winningRotation)) < 1f;
 	}
 	public void skipPuzzle()
 	{

@@ -54,7 +54,7 @@ public class ShapeDoorPuzzle : MonoBehaviour
         
         if (isComplete)
         {
-            Game.current.gameCamera.eventReceiverMask = LayerMask.NameToLayer("Nothing");
+            Game.current.gameCamera.eventReceiverMask = 0;
             NGUITools.SetActive(gameObject, false);
             Service.get<Service_Scripting>().runScript(completeScript);
             // Disabling the component stops Update, so the script runs only once.

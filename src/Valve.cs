@@ -117,9 +117,10 @@ public class Valve : GhostGameWidget
         switch (propertyID)
         {
             case "currentValveState":
-                // Restores from the saved value as a number, while getProperty saves the enum name
-                // such as "HALF"; stringToInt's handling of a name is not shown.
-                this.currentState = (ValveState)(GCTools.stringToInt(propertyValue.ToString()));
+                // getProperty saves the enum name, such as "HALF".
+                this.currentState = (ValveState)Enum.Parse(typeof(ValveState), propertyValue.ToString());
+                currentAngle = (int)currentState * -180;
+                transform.localRotation = Quaternion.Euler(0f, 0f, currentAngle);
                 break;
         }
         base.setProperty(propertyID, propertyValue);

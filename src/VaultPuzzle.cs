@@ -87,7 +87,7 @@ public class VaultPuzzle : MonoBehaviour
 		{
 			if(Game.current != null)
 			{
-				Game.current.gameCamera.eventReceiverMask = LayerMask.NameToLayer("Nothing");
+				Game.current.gameCamera.eventReceiverMask = 0;
 			}
 			
 			// This runs on every solved check, so picking again after solving runs the script

@@ -61,7 +61,7 @@ public static class Prefabs
 		return go;
 	}
 
-	/// <summary>A turning drum: a mesh the click-to-rotate arrows turn about its vertical axis.</summary>
+	/// <summary>A turning drum: a mesh that click-to-rotate arrows turn.</summary>
 	static GameObject Rotor()
 	{
 		GameObject go = new GameObject("Rotor");

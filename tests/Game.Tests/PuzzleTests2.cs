@@ -9,6 +9,8 @@ public class PuzzleTests2
 {
 	const string Gallery = "click to_puzzles\nwait 3\nclick to_puzzles2\nwait 3\n";
 	const string Workshop = Gallery + "click to_puzzles3\nwait 3\n";
+	// Once a contraption is solved, the nav arrow still takes the player back to the gallery.
+	const string Leave = "click to_puzzles2\nwait 3\ndump MainScene";
 
 	static string Run(Play play, string script, bool editor = false)
 	{
@@ -34,11 +36,12 @@ public class PuzzleTests2
 	static int Status(Play play, string puzzle) => play.Profile("Alice").GetProperty("puzzles").GetProperty(puzzle).GetInt32();
 
 	[Fact]
-	public void ClickToRotateTurnsTheDrumUntilItStandsRightThenStops()
+	public void ClickToRotateTurnsTheDrumsUntilAllStandRightThenStops()
 	{
-		// Each arrow turns the drum 0-2 quarter turns off at random; four turns pass upright once. The win runs once per arrow in the scene.
-		string output = Run(new Play(), Gallery + "click open_rotate\nframes 3\n" + Repeat("click turn_right\nwait 1\n", 4));
-		Assert.Equal(2, Count(output, "rotor set"));
+		// Each drum starts a half turn off its upright rotation: the rotor about its vertical axis, the wheel about its depth axis.
+		string output = Run(new Play(), Gallery + "click open_rotate\nframes 3\nclick turn_rotor\nwait 1\ndump rotate\n" + Repeat("click turn_wheel\nwait 1\n", 2));
+		Assert.DoesNotContain("rotor set", Parts(output, "rotate")[0]);
+		Assert.Equal(1, Count(output, "rotor set"));
 	}
 
 	[Fact]
@@ -83,10 +86,12 @@ public class PuzzleTests2
 	[Fact]
 	public void ValvesSumToTheWinningPressureWithOverAndUnderScriptsOnTheWay()
 	{
-		// Valve values per state: v1 0/1/2, v2 0/2/4, v3 0/3/6; the goal is 5. Once won, nothing more runs.
-		string output = Open("valves", Clicks("v3_open", "v3_open", "v3_close", "v1_open", "v1_open", "v2_open", "v2_open"));
+		// Valve values per state: v1 0/1/2, v2 0/2/4, v3 0/3/6; the goal is 5. v3 keeps its state when the scene is left, and on the
+		// return the puzzle tells its pressure again. Once won, nothing more runs.
+		string output = Open("valves", Clicks("v3_open", "v3_open", "v3_close")
+			+ "click closeButton\nwait 1\nclick to_puzzles3\nwait 3\nclick to_puzzles2\nwait 3\nclick open_valves\nframes 3\n" + Clicks("v1_open", "v1_open", "v2_open"));
 		string[] said = output.Split('\n').Where(l => l.StartsWith("pressure")).ToArray();
-		Assert.Equal(new[] { "pressure too low", "pressure too high", "pressure too low", "pressure too low", "pressure right" }, said);
+		Assert.Equal(new[] { "pressure too low", "pressure too high", "pressure too low", "pressure too low", "pressure too low", "pressure right" }, said);
 	}
 
 	[Fact]
@@ -120,29 +125,32 @@ public class PuzzleTests2
 	public void TheRatLeavesTheMazeOnceTheSwitchHasOpenedTheGate()
 	{
 		string output = Run(new Play(), Workshop + "click start_maze\nframes 3\nclick RatRight\nwait 1\nclick RatDown\nwait 1\ndump Rat\n"
-			+ Clicks("RatUp", "RatLeft", "RatDown", "RatUp", "RatRight", "RatDown", "RatRight") + "dump Switch");
+			+ Clicks("RatUp", "RatLeft", "RatDown", "RatUp", "RatRight", "RatDown", "RatRight") + "dump Switch\n" + Leave);
 		Assert.DoesNotContain("RatRight", Dumps(output, "Rat")[0]);
 		Assert.Contains("sprite=switch_on", Dumps(output, "Switch")[0]);
 		Assert.Equal(1, Count(output, "the rat is out"));
+		Assert.Contains("episode_0/scene_puzzles2", Dumps(output, "MainScene")[0]);
 	}
 
 	[Fact]
 	public void TheVaultOpensWhenEverySlotShowsItsSymbol()
 	{
-		string output = Run(new Play(), Workshop + "click start_vault\nwait 1\nclick Slot1\nclick Slot1_star\nclick Slot2\nclick Slot2_star\nframes 2\ndump Slot1\nclick Slot1\nclick Slot1_moon\nframes 2");
+		string output = Run(new Play(), Workshop + "click start_vault\nwait 1\nclick Slot1\nclick Slot1_star\nclick Slot2\nclick Slot2_star\nframes 2\ndump Slot1\nclick Slot1\nclick Slot1_moon\nframes 2\n" + Leave);
 		Assert.Contains("sprite=sym_star @500,600", Dumps(output, "Slot1")[0]);
 		Assert.DoesNotContain("vault open", Parts(output, "Slot1")[0]);
 		Assert.Equal(1, Count(output, "vault open"));
+		Assert.Contains("episode_0/scene_puzzles2", Dumps(output, "MainScene")[0]);
 	}
 
 	[Fact]
 	public void TheCircuitClosesWhenEveryTrayIsTurnedStraightAndTheUnpoweredOneCannotTurn()
 	{
 		// Tray1 starts straight, Tray0 and the unpowered Tray2 a quarter turn off.
-		string output = Run(new Play(), Workshop + "click start_circuit\nframes 3\n" + Clicks("Turn2", "Turn0") + "dump Tray1\nclick power\nframes 3\n" + Clicks("Turn2") + "dump Turn0");
+		string output = Run(new Play(), Workshop + "click start_circuit\nframes 3\n" + Clicks("Turn2", "Turn0") + "dump Tray1\nclick power\nframes 3\n" + Clicks("Turn2") + "dump Turn0\n" + Leave);
 		Assert.DoesNotContain("circuit closed", Parts(output, "Tray1")[0]);
 		Assert.Equal(1, Count(output, "circuit closed"));
 		Assert.StartsWith(" disabled", Dumps(output, "Turn0")[0]);
+		Assert.Contains("episode_0/scene_puzzles2", Dumps(output, "MainScene")[0]);
 	}
 
 	[Fact]
