@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ComplexMovie : GhostGameWidget
 {
-    private int currentStage = 0;
+    public int currentStage = 0;
     public int stageToPlayTo = 0;
     private float nextStageTimer = 0;
     private bool bLooping = false;
@@ -69,6 +69,7 @@ public class ComplexMovie : GhostGameWidget
             stageToPlayTo = stageIndex;
 
         setSprite(stages[currentStage].spriteName);
+        nextStageTimer = stages[currentStage].frameDelay;
 
         // A stage with no script attribute may hold null, which differs from the empty string
         // checked here.
@@ -111,8 +112,7 @@ public class ComplexMovie : GhostGameWidget
 		if (!visible || !ActiveEnabled)
 			return;
 	
-        // nextStageTimer is never refilled from the stage's duration, so once it is 0 stages
-        // advance on every update.
+        // Each stage shows for its duration before the next one.
         if (bLooping || stageToPlayTo > currentStage)
         {          
             if (GCTools.approachValue(ref nextStageTimer, 0, deltaTime))
@@ -132,10 +132,20 @@ public class ComplexMovie : GhostGameWidget
     {
         List<string> properties = base.getSaveDataProperties();
 
-        // Only the target stage is saved; the current stage restarts from its initial value.
         properties.Add("stageToPlayTo");
+        properties.Add("currentStage");
 
         return properties;
+    }
+
+    /// <summary>
+    /// After a load the saved stage is shown again, without running its script.
+    /// </summary>
+    public override void postApplyState()
+    {
+        base.postApplyState();
+        if (currentStage < stages.Count)
+            setSprite(stages[currentStage].spriteName);
     }
 
     private class Stage

@@ -113,7 +113,11 @@ public class ItemTests
 	[Fact]
 	public void TheCandleSetsOffTheWorkshopEffects()
 	{
-		string output = Run(new Play(), ToWorkshop + "dump MainScene\nclick candle\nwait 2\ndump MainScene");
+		// The film shows each stage for its duration and is still at its last stage after leaving the scene.
+		string output = Run(new Play(), ToWorkshop + "dump MainScene\nclick candle\nwait 1\ndump film\nwait 1\ndump MainScene\nclick to_tutorial\nwait 3\nclick to_workshop\nwait 3\ndump film");
+		string[] film = Dumps(output, "film");
+		Assert.Contains("sprite=film_1", film[0]);
+		Assert.Contains("sprite=film_2", film[1]);
 		string[] scene = Dumps(output, "MainScene");
 		Assert.Contains("moth\n      UISprite sprite=moth @1020,", scene[0]);
 		Assert.Contains("board sprite=sign @1000,400", scene[0]);
