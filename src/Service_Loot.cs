@@ -105,15 +105,28 @@ public class Service_Loot: Service {
     //check loot roll is for HIP drops
     public LootResult GetLootResult(string id, bool checkLootRoll)
     {
+        int counter = myProfileManager.currentProfile.LootCounter;
+        LootResult lootResult = GetLootResult(id, checkLootRoll, ref counter);
+
+        if (myProfileManager.currentProfile.DoubleCoinBoost)
+        {
+            lootResult.NCurrency *= 2;
+        }
+
+        return lootResult;
+    }
+
+    private LootResult GetLootResult(string id, bool checkLootRoll, ref int counter)
+    {
         var lootResult = new LootResult();
         if (DropTables.ContainsKey(id))
         {
             LootDrop droptable = DropTables[id];
 
-            // Only reads the roll at the current LootCounter and does not advance it, so a preview
-            // shows the roll that the next Loot call will use. It throws if LootCounter is past
-            // the end of LootRolls.
-            int LootRoll = myProfileManager.currentProfile.LootRolls[myProfileManager.currentProfile.LootCounter];
+            // Reads the rolls from the current LootCounter on without advancing it, so a preview
+            // shows the rolls that the next Loot call will use, links included. It throws if
+            // LootCounter is past the end of LootRolls.
+            int LootRoll = myProfileManager.currentProfile.LootRolls[counter++];
             
             foreach(LootDrop.drop itemDrop in droptable.ItemDrops)
             {
@@ -148,14 +161,17 @@ public class Service_Loot: Service {
                         break;
                 }
             }
-            // Links are followed with no range check, and each call to Loot grants the rewards to
-            // the profile and advances LootCounter, so previewing a table with links is not free
-            // of side effects.
             foreach(LootDrop.drop dropLink in droptable.Links)
             {
+                if (checkLootRoll && (LootRoll < dropLink.StartRange ||
+                    LootRoll > dropLink.EndRange))
+                {
+                    continue;
+                }
+
                 for(int i = dropLink.Quantity; i > 0; i--)
                 {
-                    var linkResult = Loot(dropLink.ID);
+                    var linkResult = GetLootResult(dropLink.ID, checkLootRoll, ref counter);
                     lootResult.NCurrency += linkResult.NCurrency;
                     lootResult.PCurrency += linkResult.PCurrency;
                     foreach (var item in linkResult.Items)
@@ -166,13 +182,6 @@ public class Service_Loot: Service {
                 }
             }
             
-        }
-
-        // Linked results have already been doubled inside Loot and get doubled again here. For
-        // example, 10 credits from a link become 20, then 40.
-        if (myProfileManager.currentProfile.DoubleCoinBoost)
-        {
-            lootResult.NCurrency *= 2;
         }
 
         return lootResult;
@@ -243,9 +252,11 @@ public class Service_Loot: Service {
                         case "xp":
                             break;
                         case "credits":
-                            // The cast to ulong turns a negative quantity into a very large grant.
-                            myProfileManager.currentProfile.GrantNCurrency((ulong)itemDrop.Quantity, false);
-                            lootResult.NCurrency += itemDrop.Quantity;
+                            // The double coin boost doubles what is granted. The cast to ulong
+                            // turns a negative quantity into a very large grant.
+                            int credits = myProfileManager.currentProfile.DoubleCoinBoost ? itemDrop.Quantity * 2 : itemDrop.Quantity;
+                            myProfileManager.currentProfile.GrantNCurrency((ulong)credits, false);
+                            lootResult.NCurrency += credits;
                             break;
                         case "cash":
                             myProfileManager.currentProfile.GrantPCurrency((ulong)itemDrop.Quantity, false);
@@ -303,13 +314,6 @@ public class Service_Loot: Service {
         else
         {
             Debug.Log("Loot table '" + id + "' is not defined!");
-        }
-
-        // The double coin boost applies at every level of recursion, so credits from nested tables
-        // are multiplied by 2 once for each level they pass through.
-        if (myProfileManager.currentProfile.DoubleCoinBoost)
-        {
-            lootResult.NCurrency *= 2;
         }
 
         return lootResult;

@@ -38,8 +38,8 @@ public class Service_Quests: Service
         if (quest_gui != null)
         {
             ActiveGui = quest_gui;
-            // checkLootRoll is true, so the window shows the roll that is next in line. Any linked
-            // tables are granted here through Loot.
+            // checkLootRoll is true, so the window shows the roll that is next in line; the claim
+            // grants it through Loot.
             ActiveGui.openWindow(lootSvc.GetLootResult(quest.DropTableID, true), quest.ID);            
         }
     }

@@ -39,6 +39,10 @@ public class MetaTests
 		Assert.Contains("nameLabel label=\"Quest Hint\"", done);
 		Assert.DoesNotContain("q_gallery", Dumps(output, "quest_icons")[0]);
 		var profile = play.Profile("Alice");
+		// The gallery's table links loot_bonus (1-50 a spyglass, else a compass): the window shows the link's roll, the claim grants it once.
+		bool spyglass = Roll(profile, profile.GetProperty("lootCounter").GetInt32() - 1) <= 50;
+		Assert.Contains(spyglass ? "nameLabel label=\"Spyglass\"" : "nameLabel label=\"Compass\"", done);
+		Assert.Equal((Roll(profile, 0) <= 50 ? 1 : 0) + 1, Uses(profile, "obj_spyglass_hint") + Uses(profile, "obj_compass_hint"));
 		Assert.Equal(new[] { "q_tutorial", "q_gallery" }, profile.GetProperty("quests").EnumerateArray().Select(q => q.GetString()));
 		Assert.Equal(100 + 25 + 40, profile.GetProperty("NCurrency").GetInt32());
 		Assert.Equal(2, Uses(profile, "obj_quest_hint"));
@@ -153,6 +157,7 @@ public class MetaTests
 		Assert.Contains("(Particle) obj_key", output);
 		Assert.Contains("quantityLabel label=\"x200\"", Dumps(output, "episode_rewards")[0]);
 		var profile = play.Profile("Alice");
+		Assert.Equal(200, profile.GetProperty("NCurrency").GetInt32());
 		Assert.Equal(1, Uses(profile, "obj_compass_hint"));
 		Assert.True(Uses(profile, "obj_spyglass_hint") >= 1 && Uses(profile, "obj_radar_hint") >= 1);
 		foreach (string used in new[] { "obj_skip", "obj_double_coins", "obj_quest_hint" }) Assert.Equal(0, Uses(profile, used));
