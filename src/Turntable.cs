@@ -38,9 +38,9 @@ public class Turntable : Dial
 
 	public override void SnapToAngle(float angle, bool checkWin)
 	{
-		// The number of whole snap steps in the angle, taken as a positive value. The turntable is
-		// then drawn rotated the other way.
-		int sectorCount = Mathf.Abs((int)Mathf.Round((angle % 360)/this.snapAngle));
+		// The number of snap steps (0 to 7) that the angle lies back from 0; the turntable is drawn
+		// that many steps back, which is the same angle.
+		int sectorCount = ((int)Mathf.Round(-(angle % 360)/this.snapAngle) + 8) % 8;
 	
 		this.setRotation(-sectorCount * this.snapAngle);
 		

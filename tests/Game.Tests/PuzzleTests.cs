@@ -31,8 +31,8 @@ public class PuzzleTests
 	[Fact]
 	public void TheTurntablePathMustReachItsOwnFinish()
 	{
-		// A quarter turn back leads the path into the trap; three eighths forward lead it out.
-		string[] parts = Solve("turntables", "drag 640 340 700 400\nframes 2\ndump t1\ndrag 700 400 598 358\nframes 2").Split("\nt1\n");
+		// Each click turns the table an eighth forward from five eighths: the first leads the path into the trap, the fourth (past upright) out.
+		string[] parts = Solve("turntables", "click t1\nframes 2\ndump t1\nclick t1\nclick t1\nclick t1\nframes 2").Split("\nt1\n");
 		Assert.Contains("path broken", parts[0]);
 		Assert.DoesNotContain("solved", parts[0]);
 		Assert.Contains("path connected", parts[1]);
