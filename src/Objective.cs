@@ -4,8 +4,7 @@ using UnityEngine;
 public class Objective {
 					
 	/// <summary>
-	/// COMPLETE is 31 and not 2. setObjective(-1) from ACTIVE gives 2, which is not a named state,
-	/// so isActive and isComplete are both false for it.
+	/// COMPLETE is 31 and not 2; setObjective(-1) steps from ACTIVE straight to it.
 	/// </summary>
 	public enum ObjectiveState {						
 		INACTIVE = 0,		
@@ -103,9 +102,9 @@ public class Objective {
 	
 	public void setObjective(int value)
 	{		
-		// -1 means move to the next raw value. Any other value is cast straight to the state,
+		// -1 means move to the next state. Any other value is cast straight to the state,
 		// including values that have no name in the enum.
-		if (value == -1) value = (int)this.state + 1;
+		if (value == -1) value = (this.state == ObjectiveState.ACTIVE) ? (int)ObjectiveState.COMPLETE : (int)this.state + 1;
 		
 		_state = (ObjectiveState)value;
 	} 

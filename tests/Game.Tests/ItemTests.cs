@@ -67,6 +67,14 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void AnIncrementMovesTheActiveObjectiveOnToComplete()
+	{
+		var play = new Play();
+		Run(play, "click to_hall\nwait 3\nclick key_hook\nframes 2\nclick to_tutorial\nwait 3");
+		Assert.Equal(31, play.Profile("Alice").GetProperty("objectives").GetProperty("obj_find_key").GetInt32());
+	}
+
+	[Fact]
 	public void InAnotherSceneTheHintIsAThoughtAndAUsedHintIsNotChargedAgain()
 	{
 		string output = Run(new Play(), "click to_hall\nwait 60\nclick episodehintButton\nframes 3\ndump thought\ndump episodehintButton\n"
