@@ -665,8 +665,7 @@ public class Service_RHog : Service
 		
 		if (unfoundItems.Count > 0)
 		{
-			// The bounds are passed as 0 and Count-1, so the upper bound is taken as inclusive.
-			int hintNum = GCTools.getRandomInt(0,unfoundItems.Count-1);
+			int hintNum = GCTools.getRandomInt(0,unfoundItems.Count);
 
 			object findObj = unfoundItems[hintNum];
 
@@ -682,7 +681,7 @@ public class Service_RHog : Service
 				
 				List<RHItem> _nonFoundItems = hintItem.getNonFoundItems();
 				
-				hintNum = GCTools.getRandomInt(0, _nonFoundItems.Count-1);
+				hintNum = GCTools.getRandomInt(0, _nonFoundItems.Count);
 				
 				RHItem findItem = _nonFoundItems[hintNum];
 				
@@ -721,7 +720,7 @@ public class Service_RHog : Service
 			// that last hint.
 			for (int i = 0; i < 16; i++)
 			{
-				hintNum = GCTools.getRandomInt(0,validItems.Count-1);
+				hintNum = GCTools.getRandomInt(0,validItems.Count);
 				
 				findObj = validItems[hintNum];
 				
@@ -738,7 +737,7 @@ public class Service_RHog : Service
 					
 					List<RHItem> _nonFoundItems = hintItem.getNonFoundItems();
 					
-					hintNum = GCTools.getRandomInt(0, _nonFoundItems.Count-1);
+					hintNum = GCTools.getRandomInt(0, _nonFoundItems.Count);
 					
 					if (_nonFoundItems[hintNum] != lastHintUsed)
 					{ currentHint = lastHintUsed = _nonFoundItems[hintNum]; return _nonFoundItems[hintNum]; }

@@ -86,6 +86,17 @@ public class HiddenObjectTests
 	}
 
 	[Fact]
+	public void TheNextHintPointsAtAnotherUnfoundItemThanTheLast()
+	{
+		// The book and the two-coin stack are left; between the hints a coin is found, so any unfound item may be hinted next.
+		string output = Run(new Play(), FreeRound + Clicks("rh_cup rh_clock rh_feather rh_lamp", "") + "wait 60\nclick hintButton\nframes 2\ndump\n"
+			+ "click rh_coin_2\nwait 60\nclick hintButton\nframes 2\ndump");
+		string[] hinted = Regex.Matches(output, "^\\(Particle\\) (\\w+)", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
+		Assert.Equal(2, hinted.Length);
+		Assert.NotEqual(hinted[0], hinted[1]);
+	}
+
+	[Fact]
 	public void TheEndTalliesPaysTheLootAndKeepsTheHighScore()
 	{
 		var play = new Play();
