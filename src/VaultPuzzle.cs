@@ -89,7 +89,7 @@ public class VaultPuzzle : MonoBehaviour
 			solved = true;
 			if(Game.current != null)
 			{
-				Game.current.gameCamera.eventReceiverMask = LayerMask.NameToLayer("Nothing");
+				Game.current.gameCamera.eventReceiverMask = 0;
 			}
 			
 			Service.get<Service_Scripting>().runScript(ScriptID);

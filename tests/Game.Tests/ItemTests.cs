@@ -68,6 +68,14 @@ public class ItemTests
 	}
 
 	[Fact]
+	public void AnIncrementMovesTheActiveObjectiveOnToComplete()
+	{
+		var play = new Play();
+		Run(play, "click to_hall\nwait 3\nclick key_hook\nframes 2\nclick to_tutorial\nwait 3");
+		Assert.Equal(31, play.Profile("Alice").GetProperty("objectives").GetProperty("obj_find_key").GetInt32());
+	}
+
+	[Fact]
 	public void InAnotherSceneTheHintIsAThoughtAndAUsedHintIsNotChargedAgain()
 	{
 		string output = Run(new Play(), "click to_hall\nwait 60\nclick episodehintButton\nframes 3\ndump thought\ndump episodehintButton\n"
@@ -114,8 +122,12 @@ public class ItemTests
 	[Fact]
 	public void TheCandleSetsOffTheWorkshopEffects()
 	{
-		string output = Run(new Play(), ToWorkshop + "dump MainScene\ndump Ambient Light\nclick candle\nwait 2\ndump MainScene\ndump Ambient Light");
+		// The film shows each stage for its duration and is still at its last stage after leaving the scene; the light follows the scene's keyframes.
+		string output = Run(new Play(), ToWorkshop + "dump MainScene\ndump Ambient Light\nclick candle\nwait 1\ndump film\nwait 1\ndump MainScene\ndump Ambient Light\nclick to_tutorial\nwait 3\nclick to_workshop\nwait 3\ndump film");
 		Assert.Equal(new[] { "0.5", "1" }, output.Split("\nAmbient Light intensity=").Skip(1).Select(l => l.Split('\n')[0]));
+		string[] film = Dumps(output, "film");
+		Assert.Contains("sprite=film_1", film[0]);
+		Assert.Contains("sprite=film_2", film[1]);
 		string[] scene = Dumps(output, "MainScene");
 		Assert.Contains("moth\n      UISprite sprite=moth @1020,", scene[0]);
 		Assert.Contains("board sprite=sign @1000,400", scene[0]);
