@@ -101,12 +101,12 @@ public class HiddenObjectTests
 	[Fact]
 	public void ComboAndBombPowerupsBoughtFromTheShopTheirButtonsOpenAreUsedByTheButtons()
 	{
-		// Two diamonds each. The combo boost keeps the combo through a misclick; the bomb finds an item.
+		// Two diamonds each. The combo boost keeps the combo through a misclick; the bomb finds one of the items left.
 		static string BuyAndUse(string p) => $"click {p}Button\nwait 1\nclick *obj_{p}_hint/buyButton\nwait 1\nclick hobshop/close\nwait 1\nclick {p}Button\nwait 1\n";
 		var play = new Play();
-		string output = Run(play, HubRound + BuyAndUse("combo") + "click rh_cup\nclick rh_clock\nclickat 240 460\ndump comboLabel\n" + BuyAndUse("bomb") + "dump itemsFoundLabel");
+		string output = Run(play, HubRound + BuyAndUse("combo") + "click rh_cup\nclick rh_clock\nclickat 240 460\ndump comboLabel\nclick rh_coin_1\nclick rh_coin_2\ndump itemsFoundLabel\n" + BuyAndUse("bomb") + "dump itemsFoundLabel");
 		Assert.Equal(new[] { "3" }, Labels(output, "comboLabel"));
-		Assert.Equal(new[] { "3" }, Labels(output, "itemsFoundLabel"));
+		Assert.Equal(new[] { "3", "4" }, Labels(output, "itemsFoundLabel"));
 		var profile = play.Profile("Alice");
 		Assert.Equal(10 - 2 - 2, profile.GetProperty("PCurrency").GetInt32());
 		foreach (string used in new[] { "obj_combo_hint", "obj_bomb_hint" }) Assert.Equal(0, profile.GetProperty("itemUses").GetProperty(used).GetInt32());
