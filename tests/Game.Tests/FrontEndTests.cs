@@ -145,6 +145,7 @@ public class FrontEndTests
 		Assert.Contains("TitleScreen", output);
 	}
 
+	[Fact]
 	public void ErrorScreenShowsTheMessage()
 	{
 		string output = Saves("Alice", "scene_tutorial", "Alice").Run(Enter + "sendmessage \"Game Manager\" ShowError\ndump error_screen");
