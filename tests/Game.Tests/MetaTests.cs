@@ -226,9 +226,13 @@ public class MetaTests
 	public void MusicSoundsAndAmbienceFollowTheScriptsAndTheVolumes()
 	{
 		string output = Run(new Play(), "click optionsToggle\nwait 1\nclick settings\nwait 1\nclick MusicSlider\nclick SoundFXSlider\nclick Close\nwait 3\ndump Sound Manager\n"
+			+ "sendmessage \"Game Manager\" OnApplicationPause true\nframes 1\ndump Ambient Sources\nsendmessage \"Game Manager\" OnApplicationPause false\nframes 1\ndump Ambient Sources\nwait 1\n"
 			+ Hub + "click gramophone\nframes 2\ndump Sound Manager\nclick gramophone_stop\nwait 2\ndump Sound Manager");
 		string[] sound = Dumps(output, "Sound Manager");
 		Assert.Contains("Music Sources playing=mus_ep0 volume=0.3", sound[0]);
+		// The tutorial's own ambience pauses with the game and plays again after; the episode's end fades it out.
+		Assert.Contains("Ambient Sources playing=amb_room", sound[0]);
+		Assert.Equal(new[] { false, true }, Regex.Matches(output, "^Ambient Sources.*", RegexOptions.Multiline).Select(m => m.Value.Contains("playing=amb_room")));
 		Assert.Contains("Sound Sources playing=ui_gramophone volume=0.3", sound[1]);
 		Assert.Contains("Ambient Sources playing=amb_hub", sound[1]);
 		Assert.Contains("Music Sources playing=mus_hub volume=0.3", sound[1]);

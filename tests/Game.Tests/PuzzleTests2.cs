@@ -117,7 +117,10 @@ public class PuzzleTests2
 	public void TheSkipBarSkipsThePuzzleItWasShownFor()
 	{
 		// In the editor "?" turns the cheats on and "r" skips the puzzle whose skip bar shows; its script solves the gems.
-		string output = Run(new Play(), Gallery + "key ?\nclick open_gems\nframes 3\nkey r\nframes 3\nkey r\nframes 3", editor: true);
+		// Closed unsolved, the close-up takes its bar away; opened again, the bar starts empty.
+		string output = Run(new Play(), Gallery + "key ?\nclick open_gems\nwait 9\nclick closeButton\nwait 1\ndump skip_bar\nkey r\nframes 3\n"
+			+ "click open_gems\nframes 3\ndump skip_bar\nkey r\nframes 3\nkey r\nframes 3", editor: true);
+		Assert.Contains("fillBar sprite=solid_pixel fill=0 ", Dumps(output, "skip_bar").Single());
 		Assert.Equal(1, Count(output, "gems skipped"));
 		Assert.Equal(1, Count(output, "gems in place"));
 	}
