@@ -234,7 +234,7 @@ internal class FaceBookWrapper
         Debug.Log("Logged in. ID: " + UserId);
 
         // Grant diamonds upon first login.
-        if ( myProfileManager.currentProfile.getVar ("facebook_login_diamonds_granted") == 0 )
+        if ( myProfileManager.currentProfile != null && myProfileManager.currentProfile.getVar ("facebook_login_diamonds_granted") == 0 )
         {
             myProfileManager.currentProfile.GrantPCurrency(5, false);
             myProfileManager.currentProfile.setVar("facebook_login_diamonds_granted", 1);

@@ -1746,7 +1746,7 @@ public class QuestData
                             // the server reports zero remaining.
                             try
                             {
-                                (t as QuestData.VisitHobTask).Visited = (t.TargetQuantity - quantity) == 0;
+                                (t as QuestData.VisitHobTask).Visited = quantity == 0;
                             }
                             catch
                             {

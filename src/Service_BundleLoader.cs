@@ -156,7 +156,7 @@ public class Service_BundleLoader : Service
 
 				Debug.Log ("loading bundle from: " + Path);
 
-				m_www = new WWW(Path);
+				m_www = WWW.LoadFromCacheOrDownload(Path, Version);
 				
 				if ( m_www != null )
 				{
@@ -232,7 +232,7 @@ public class Service_BundleLoader : Service
 				// If we aren't done loading the bundle, just
 				// move over to the Background loading state	
 
-				if ( IsCached == false )
+				if ( IsCached == false && m_www.isDone == false )
 				{
 					newState = BundleState.BackgroundLoading;
 					m_bundleState = newState;
@@ -265,7 +265,8 @@ public class Service_BundleLoader : Service
 				return;
 			}
 
-			if ( (newState != BundleState.Loading) && ( newState != BundleState.Loaded ) )
+			// A finished download may also drop to Unloaded, as a failed one does.
+			if ( (newState != BundleState.Loading) && ( newState != BundleState.Loaded ) && ( (newState != BundleState.Unloaded) || (m_www.isDone == false) ) )
 			{
 				return;
 			}
@@ -296,6 +297,12 @@ public class Service_BundleLoader : Service
 				}
 				
 				Unload();
+			}
+			else if ( newState == BundleState.Unloaded )
+			{
+				m_bundleState = newState;
+				m_www.Dispose();
+				m_www = null;
 			}
 		}
 
@@ -339,6 +346,10 @@ public class Service_BundleLoader : Service
 
 		public void Update()
 		{
+			foreach (Bundle b in m_patchBundles)
+			{
+				b.Update ();
+			}
 
 			if ( (m_bundleState == BundleState.Loading) || (m_bundleState == BundleState.BackgroundLoading) )
 			{
@@ -349,8 +360,8 @@ public class Service_BundleLoader : Service
 						if ( m_www.error != null )
 						{
 							Debug.LogError("Bundle finished loading but there was an error!!!!:" + m_www.error + " Path:" + m_path);
-							// A failed download drops the bundle back to Unloaded, or to
-							// BackgroundLoading if it is not cached, so IsLoaded stays false.
+							// A failed download drops the bundle back to Unloaded, so IsLoaded
+							// stays false.
 							ChangeState(BundleState.Unloaded);
 						}
 						else

@@ -154,8 +154,7 @@ public class Service_Loot: Service {
                             if (item.name != itemDrop.ID) continue;
                             
                             // Dictionary.Add throws if the same inventory item is added twice, for
-                            // example two drop rows with the same id or a linked table giving the
-                            // same item.
+                            // example two drop rows with the same id.
                             lootResult.Items.Add(item, itemDrop.Quantity);
                         }
                         break;
@@ -176,8 +175,10 @@ public class Service_Loot: Service {
                     lootResult.PCurrency += linkResult.PCurrency;
                     foreach (var item in linkResult.Items)
                     {
-                        // This also throws on an item key that is already present.
-                        lootResult.Items.Add(item.Key, item.Value);
+                        // An item already present, e.g. from an earlier repeat, adds to its count.
+                        int count;
+                        lootResult.Items.TryGetValue(item.Key, out count);
+                        lootResult.Items[item.Key] = count + item.Value;
                     }
                 }
             }
@@ -305,7 +306,9 @@ public class Service_Loot: Service {
                         lootResult.PCurrency += linkResult.PCurrency;
                         foreach (KeyValuePair<InventoryItem, int> item in linkResult.Items)
                         {
-                            lootResult.Items.Add(item.Key, item.Value);
+                            int count;
+                            lootResult.Items.TryGetValue(item.Key, out count);
+                            lootResult.Items[item.Key] = count + item.Value;
                         }
                     }
                 }

@@ -42,6 +42,11 @@ public class Service_Quests: Service
             // grants it through Loot.
             ActiveGui.openWindow(lootSvc.GetLootResult(quest.DropTableID, true), quest.ID);            
         }
+        else
+        {
+            // Kept first in line until the window can be fetched.
+            QuestList.Insert(0, quest);
+        }
     }
 
     public void WindowDismissed(Gui_QuestCompleteWindow gui)

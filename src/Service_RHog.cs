@@ -366,7 +366,7 @@ public class Service_RHog : Service
 	
 	/// <summary>
 	/// Marks the whole puzzle as found. Backlog entries are reported as found without scoring, and
-	/// single items go through setItemFound, which scores each one.
+	/// single items not found yet go through setItemFound, which scores each one.
 	/// </summary>
 	public void SetComplete()
 	{
@@ -382,9 +382,6 @@ public class Service_RHog : Service
 		}
 		
 		
-		// Zeroed first because setItemFound decrements it for each single item, so it can end up
-		// below zero.
-		totalnumitems = 0;  
 		if (currentItems != null && currentItems.Count > 0)
 		{	
 		    foreach ( object setHogItem in  currentItems )
@@ -393,14 +390,15 @@ public class Service_RHog : Service
 				{
 					RHStack stack =(RHStack)setHogItem;
 					foreach ( RHItem item in stack.items )
-						stack.foundItems.Add(item);
-					if (stack.getToFindCount() == 0)
+						if (!stack.foundItems.Contains(item))
+							stack.foundItems.Add(item);
+					if (stack.getToFindCount() == 0 && !foundItems.Contains(stack))
 						addFoundItem(stack);
 
 					if (onListUpdated != null )
 						onListUpdated();
 				} 
-				else if (setHogItem is RHItem)
+				else if (setHogItem is RHItem && !foundItems.Contains(setHogItem))
 				{
 					RHItem item = (RHItem)setHogItem;
 					setItemFound( item );
@@ -413,6 +411,8 @@ public class Service_RHog : Service
 		{
 			Debug.Log("No RHOG currently active.");
 		}
+		// Zeroed last, as setItemFound above decrements it for each single item it finds.
+		totalnumitems = 0;
 	}
 	
 	/// <summary>

@@ -22,6 +22,9 @@ namespace UnityEngine
 			else error = "Cannot connect to destination host";
 		}
 
+		// Nothing is cached here, so this downloads as the constructor does.
+		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url);
+
 		public string url { get; }
 		public string error { get; }
 		public bool isDone => true;

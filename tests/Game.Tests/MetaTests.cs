@@ -46,6 +46,9 @@ public class MetaTests
 		Assert.Equal(new[] { "q_tutorial", "q_gallery" }, profile.GetProperty("quests").EnumerateArray().Select(q => q.GetString()));
 		Assert.Equal(100 + 25 + 40, profile.GetProperty("NCurrency").GetInt32());
 		Assert.Equal(2, Uses(profile, "obj_quest_hint"));
+		// Its link to skip_bonus repeats twice, so one skip twice over is shown and granted.
+		Assert.Contains("nameLabel label=\"Skip\"", done);
+		Assert.Equal(2, Uses(profile, "obj_skip"));
 		Assert.Equal(1, profile.GetProperty("vars").GetProperty("total_secondary_quests_completed").GetInt32());
 	}
 
