@@ -307,10 +307,10 @@ public class PieceableItem : DraggableItem
 				}
 			}
 		}
-		// Each joined piece is placed at its solved offset from this one.
+		// Each joined piece is placed at its solved offset from this one, turned as attemptSnap turns it.
 		foreach (PieceableItem item in cs)
 		{
-			Point2D relative = item.target - this.target;
+			Point2D relative = rotatePoint(item.target - this.target, new Point2D(), -this.getRotation());
 			item.location = relative + this.location;
 		}
 	}

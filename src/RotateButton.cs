@@ -30,8 +30,7 @@ public class RotateButton : MonoBehaviour
             Destroy(tmpTransform.gameObject);
 
             //Make sure we have something listening for a callback...
-            if(twee.onFinished == null)
-                twee.onFinished += rotationFinished;
+            twee.onFinished = rotationFinished;
 
 			// Disabling the button blocks new presses until rotationFinished turns it back on.
 			enabled = false;

@@ -33,6 +33,7 @@ internal class Security_Workspace : GhostGameWidget
     public override void postInit()
     {
         base.postInit();
+        isWon = false;
         allPegs = new List<Peg>();
         allPieces = new List<Light_Peg>();
         allLights = new List<Light_Indicator>();
@@ -56,6 +57,7 @@ internal class Security_Workspace : GhostGameWidget
         //set the number of pegs participating in this puzzle to the min of the number of pegs
         //and number of indicators on the board.
         numOfPegs = Mathf.Min(allPegs.Count,allLights.Count);
+        allPegs.RemoveRange(numOfPegs, allPegs.Count - numOfPegs);
         if (allPieces.Count > 0)
         {
             //create a solution of the size of the number of pegs, using only pieces 
@@ -107,7 +109,7 @@ internal class Security_Workspace : GhostGameWidget
             }
             int correct = 0;
             int right = 0;
-            for (int i = 0; i < allPegs.Count; i++)
+            for (int i = 0; i < theSolution.Count; i++)
             {
                 // An exact match counts as correct; a piece that is in the solution but on another
                 // peg counts as right.
@@ -190,7 +192,7 @@ internal class Security_Workspace : GhostGameWidget
             return;
         }
 
-        for (int i = 0; i < allPegs.Count; ++i)
+        for (int i = 0; i < theSolution.Count; ++i)
         {
             // checkWinner runs after each placement but only reports a win after the last peg is
             // filled.

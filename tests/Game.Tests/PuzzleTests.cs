@@ -79,6 +79,7 @@ public class PuzzleTests
 	public void TheCodeLockLightsShowHowCloseTheGuessIs()
 	{
 		// The code is random: the first guess opens the lock, or shows both symbols right but misplaced, and swapping them opens it.
+		// The third peg has no light, so it takes no part; skipping fills the two that do, and a new game's lock is unsolved again.
 		string output = Solve("lock", "drag 390 500 600 440\ndrag 390 320 750 440\nframes 2\ndump lock_ws\ndrag 740 450 600 440\nframes 2\ndump lock_ws");
 		string[] boards = Dumps(output, "lock_ws");
 		bool first = boards[0].Contains("light_green");
@@ -86,6 +87,10 @@ public class PuzzleTests
 		Assert.Equal(2, Regex.Matches(boards[1], "sprite=light_green").Count);
 		Assert.Equal(1, Count(output, "lock opened"));
 		Assert.Equal(first, output.Split("\nlock_ws\n")[0].Contains("lock opened"));
+		const string skip = "sendmessage lock_ws skipPuzzle\nframes 2\n";
+		output = Solve("lock", skip + "click closeButton\nwait 1\nclick optionsToggle\nclick mainmenu\nwait 1\nclick NewGame\nwait 1\nclick inputLabel\ntype Bob\nclick OK\nwait 5\n"
+			+ "click to_puzzles\nwait 3\nclick open_lock\nframes 3\n" + skip);
+		Assert.Equal(2, Count(output, "lock opened"));
 	}
 
 	[Fact]
@@ -102,13 +107,17 @@ public class PuzzleTests
 	[Fact]
 	public void JigsawPiecesSnapTogetherAndTheWholeCompletesIt()
 	{
-		string output = Solve("jigsaw", "drag 790 250 550 240\nframes 2\ndump jigsaw\ndrag 440 250 600 490\nframes 2\ndump jigsaw");
+		// In the second close-up both pieces are turned half round, so piece_e joins on piece_d's left and piece_d stays put.
+		string output = Solve("jigsaw", "drag 790 250 550 240\nframes 2\ndump jigsaw\ndrag 440 250 600 490\nframes 2\ndump jigsaw\n"
+			+ "click closeButton\nwait 1\nclick open_jigsaw2\nframes 3\ndrag 740 300 450 490\nframes 2\ndump jigsaw2");
 		string[] boards = Dumps(output, "jigsaw");
 		Assert.Contains("sprite=piece_c @540,250", boards[0]);
 		Assert.DoesNotContain("jigsaw complete", output.Split("\njigsaw\n")[0]);
 		Assert.Contains("sprite=piece_b @590,500", boards[1]);
 		Assert.Contains("sprite=piece_c @690,500", boards[1]);
 		Assert.Equal(1, Count(output, "jigsaw complete"));
+		Assert.Contains("sprite=piece_b @540,500", Dumps(output, "jigsaw2")[0]);
+		Assert.Contains("sprite=piece_c @440,500", Dumps(output, "jigsaw2")[0]);
 	}
 
 	[Fact]
