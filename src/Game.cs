@@ -415,16 +415,15 @@ public class Game
     //---------------------
     public void keyDown(string input)
 	{
-		// Keys are ignored while the console is open, so typing there triggers no cheat; this
-		// needs an InGameConsole to have been found.
-		if(ConsoleRef.IsVisible) return;
+		// Keys are ignored while the console is open, so typing there triggers no cheat.
+		if(ConsoleRef != null && ConsoleRef.IsVisible) return;
 
 		input = input.ToLower();
 
 		// Each letter in the input is checked on its own, so one string can fire several cheats.
 		if(Constants.CHEATS_ENABLED)
 		{
-			if(input.Contains("c"))
+			if(input.Contains("c") && ConsoleRef != null)
 			{ ConsoleRef.Toggle(); }
 			if(input.Contains("s"))
 			{

@@ -127,6 +127,9 @@ public class MusicSound : Object {
 			int i = 0;
 			for(int j = 0; j < trackList.Count; j++) {
 				if(allTracks[j] == null) {
+					if(trackList[j] == null) {
+						i++;
+					}
 					continue;
 				}
 				if(trackList[j] == null) {

@@ -213,19 +213,19 @@ public class Scene : GhostGameWidget {
 			}
 		}
 
+		if (Game.current != null) {
+			// The current scene pauses the ambient clips, its own or those kept from an earlier
+			// scene; OnDestroy takes the handlers off again.
+			Game.current.onGamePaused += current_onGamePaused;
+		}
+
+		if (Game.current != null) {
+			Game.current.onGameUnPaused += current_onGameUnPaused;
+		}
+
 		if (ambientNames != null && ambientNames.Count > 0) {
 			if (!AmbientSound.areClipsPlaying(ambientNames)) {
 				ambientTracks = new List<AudioClip>();
-
-				if (Game.current != null) {
-					// The pause handlers are attached only when new ambient clips start, and only
-					// while Game.current exists.
-					Game.current.onGamePaused += current_onGamePaused;
-				}
-
-				if (Game.current != null) {
-					Game.current.onGameUnPaused += current_onGameUnPaused;
-				}
 				
 				foreach(string track in ambientNames) {
 					ambientTracks.Add(SoundsManager.requestAudioClip(track));
@@ -269,6 +269,10 @@ public class Scene : GhostGameWidget {
 
 	private void OnDestroy() {
 		scripting.onRunScript -= new StringEvent(playScript);
+		if (Game.current != null) {
+			Game.current.onGamePaused -= current_onGamePaused;
+			Game.current.onGameUnPaused -= current_onGameUnPaused;
+		}
 	}
 
 	public void sendActivatorMessage(ActivatorMessage msg) {

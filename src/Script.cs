@@ -77,7 +77,10 @@ public class Script
 		// Runs the script forward by a large step so all keyframes and actions reach their end
 		// state.
 		if (isPlaying)
-			update(120f);	
+		{
+			timeIndex += 120f;
+			update(120f);
+		}
 	}
 	
 	//------------------------------------------------------------------------------

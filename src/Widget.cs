@@ -537,8 +537,8 @@ public class Widget : MonoBehaviour
 	{
 		Point2D ret = new Point2D();
 		Vector3 pos = Game.current.gameCamera.cachedCamera.WorldToScreenPoint(this.transform.position);
-		ret.x *= pos.x;
-		ret.y *= pos.y;
+		ret.x = pos.x;
+		ret.y = pos.y;
 
 		return ret;
 	}

@@ -138,9 +138,16 @@ public class XMLParser
 						collectNodeName = false;
 						inElement = false;
 					}
+					else if (c==SLASH && cn==GT)
+					{
+						// The slash of "<name/>" ends the name and is read again as the
+						// self-closing mark.
+						collectNodeName = false;
+						pos--;
+					}
 					
-					// The terminating space or '>' is not added to the name. Text gathered so far
-					// goes to the current node before the new element is opened or closed.
+					// The terminating space, '>' or "/>" is not added to the name. Text gathered so
+					// far goes to the current node before the new element is opened or closed.
 					if (!collectNodeName && nodeName.Length>0)
 					{
 						if (textValue.Length>0)

@@ -71,6 +71,7 @@ public class ConsoleTests
 		Assert.Contains("Debug Mode Activated!", output);
 		Assert.Contains("Hardcore Mode Activated!", output);
 		Assert.Contains("forcing Save to server!!", output);
+		// The vault's activator follows its empty <music/> element and still fires.
 		Assert.Contains("vault clock 30s", output);
 		Assert.DoesNotContain("Debug Mode Deactivated!", output);
 	}

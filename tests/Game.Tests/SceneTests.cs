@@ -18,8 +18,10 @@ public class SceneTests
 	public void MovingToAnotherSceneAndBackKeepsItsState()
 	{
 		var play = new Play();
-		string output = play.Run(Hall + "click candle\nclick to_tutorial\nwait 3\ndump MainScene\nclick to_hall\nwait 3\ndump MainScene");
+		string output = play.Run(Hall + "click candle\nclick to_tutorial\nframes 8\ndump Music Sources\nwait 3\ndump MainScene\nclick to_hall\nwait 3\ndump MainScene");
 		Assert.Contains("episode_0/scene_tutorial\n", output);
+		// Both scenes play mus_ep0 and name a second track that has no clip: the music goes on, not restarted.
+		Assert.Contains("\nMusic Sources playing=mus_ep0 volume=0.21\n", output);
 		Assert.Equal(new[] { "1130,530 hidden" }, Seen(output, "flame"));
 		Assert.Contains("fired SceneTransition", output);
 		Assert.Equal("episode_0/scene_hall", play.Profile("Alice").GetProperty("lastScene").GetString());
