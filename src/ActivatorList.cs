@@ -21,6 +21,8 @@ public class ActivatorList : List<Activator>
 			string type = "Activator_" + child.getAttribute("type");
 			
 			Activator a = Activator.getActivatorByType(type);
+			if (a == null)
+				continue;
 
 			// Each activator is initialised without a parent before reading its own XML node.
 			a.init(null);

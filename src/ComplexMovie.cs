@@ -186,8 +186,8 @@ public class ComplexMovie : GhostGameWidget
 
     internal void incrementStage()
     {
-        // May set a target past the last stage; setStage then rejects it with a logged error.
-        if (currentStage < stages.Count)
+        // On the last stage the target stays there.
+        if (currentStage < stages.Count - 1)
             playToStage(currentStage + 1);
     }
 

@@ -9,7 +9,7 @@ public class GraphMap
 	private List<Point2D> points = new List<Point2D >();
 	
 	/// <summary>
-	/// Points must be added in ascending x order. An x below the first point gives the first y, and
+	/// Points must be added in ascending x order. An x at or below the first point gives the first y, and
 	/// an x past the last point gives the last y.
 	/// </summary>
 	public float getY(float x)
@@ -25,9 +25,9 @@ public class GraphMap
 			return points[0].y;
 		}
 		
-		if(x < points[0].x)
+		if(x <= points[0].x)
 		{
-			// x is smaller than our first point's x, we don't have a defined outcome!
+			// x is at or before our first point's x, so the first point's y applies
 			return points[0].y;
 		}
 		

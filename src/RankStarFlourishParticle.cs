@@ -49,7 +49,16 @@ public class RankStarFlourishParticle : MonoBehaviour {
         localRotZCurve = new AnimationCurve();
         localRotZCurve.AddKey(new Keyframe(0f, 0, 0, 0));
         localRotZCurve.AddKey(new Keyframe(1.5f, 540, 0.5f, 0));
-        clip.SetCurve("", typeof(Transform), "localRotation.z", localRotZCurve);
+        // Rotation curves hold quaternion components, so the spin in degrees is sampled into z and w.
+        AnimationCurve localRotQuatZCurve = new AnimationCurve(), localRotQuatWCurve = new AnimationCurve();
+        for (int i = 0; i <= 15; i++)
+        {
+            Quaternion q = Quaternion.Euler(0, 0, localRotZCurve.Evaluate(i * 0.1f));
+            localRotQuatZCurve.AddKey(i * 0.1f, q.z);
+            localRotQuatWCurve.AddKey(i * 0.1f, q.w);
+        }
+        clip.SetCurve("", typeof(Transform), "localRotation.z", localRotQuatZCurve);
+        clip.SetCurve("", typeof(Transform), "localRotation.w", localRotQuatWCurve);
 
         localScaleCurve = new AnimationCurve();
         localScaleCurve.AddKey(new Keyframe(0f, 72.0f, 0, 0));

@@ -12,6 +12,7 @@ public class ScaleParticles : UnityEngine.MonoBehaviour
     float startMinSize;
     float startMaxSize;
     float maxParticleSize;
+    float lastScale = 1;
     public bool EmitterOnly = false;
 	
     void Start()
@@ -30,16 +31,16 @@ public class ScaleParticles : UnityEngine.MonoBehaviour
         PE.maxSize = startMaxSize * transform.lossyScale.x;
         PE.minSize = startMinSize * transform.lossyScale.x;
         PR.maxParticleSize = maxParticleSize * transform.lossyScale.x;
-        if (!EmitterOnly)
+        if (!EmitterOnly && lastScale != 0)
         {
             var particles = PE.particles;
             for (int i = 0; i < particles.Length; i++)
             {
-                // Size is recomputed as maxSize times (1+sizeGrow)^energy, e.g. sizeGrow 0.5,
-                // energy 2 gives 2.25 times maxSize.
-                particles[i].size = transform.lossyScale.x * (startMaxSize * UnityEngine.Mathf.Pow(1+PA.sizeGrow, particles[i].energy));
+                // Each particle keeps its own start size and growth; a change of scale resizes it.
+                particles[i].size *= transform.lossyScale.x / lastScale;
             }
             PE.particles = particles;
         }
+        lastScale = transform.lossyScale.x;
     }
 }

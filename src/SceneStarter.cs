@@ -354,7 +354,7 @@ public class myBundleManager
         GameObject obj = Resources.Load("data/" + filename, typeof(GameObject)) as GameObject;
         if (obj!=null)
             return obj;
-        return Resources.Load(filename) as GameObject;
+        return Resources.Load(filename, typeof(GameObject)) as GameObject;
     }
 //-------------------------------------------------------------------------------------
     public static GameObject loadPrefabFromAssetBundle(string filename, string bundle)
@@ -371,9 +371,7 @@ public class myBundleManager
             output = bundles.requestPrefab("data/" + filename, bundle);
         if (output == null)
         {
-            // This first Resources lookup has no type filter, so any asset found at the "data/"
-            // path is returned, whatever its type.
-            output = Resources.Load("data/" + filename);
+            output = Resources.Load("data/" + filename, type);
             if (output != null)
                 return output;
             return Resources.Load(filename, type);

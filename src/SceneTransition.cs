@@ -138,7 +138,7 @@ public class SceneTransition {
 			case Mode.BEGINNING_LOAD:
 				break;
 			case Mode.FADING_TO_LOADING_SCREEN:
-				if (myBundleManager.IsDoneLoadingScenes()) {
+				if (sceneLoader == null && myBundleManager.IsDoneLoadingScenes()) {
 					nextMode();
 				}
 				break;
@@ -158,7 +158,7 @@ public class SceneTransition {
 				fadeFromColor.b,
 				GCTools.approachValue(guiManager.masterDarkness.a, 0, deltaTime / Constants.FADE_DURATION));
 
-				if (guiManager.masterDarkness.a == 0) {
+				if (fadeFromBlack && guiManager.masterDarkness.a == 0) {
 					nextMode();
 				}
 				break;
@@ -244,9 +244,10 @@ public class SceneTransition {
 				}
 			break;
 			case Mode.BEGINNING_LOAD:
-				// The scene id has to contain "/" here, or LastIndexOf gives -1 and Substring
-				// throws.
-				game.CurrentInstance = secondSceneID.Substring(0, secondSceneID.LastIndexOf("/"));
+				// A scene id without "/" keeps the current instance.
+				if (secondSceneID.Contains("/")) {
+					game.CurrentInstance = secondSceneID.Substring(0, secondSceneID.LastIndexOf("/"));
+				}
 				
 				myBundleManager.newLoadStarted = true;
 				game.loadScene(secondSceneID, sceneBundle);
@@ -297,6 +298,7 @@ public class SceneTransition {
 
 			if(sceneLoader != null) {
 				sceneLoader.FadeIn(this);
+				return;
 			} else {
 				// Without a loading screen the step advances by itself; otherwise
 				// LoadingFadeComplete advances it.
@@ -332,6 +334,7 @@ public class SceneTransition {
 
 			if(sceneLoader != null) {
 				sceneLoader.FadeOut();
+				return;
 			} else {
 				nextModeSafe();
 			}

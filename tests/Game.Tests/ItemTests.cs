@@ -122,8 +122,8 @@ public class ItemTests
 	[Fact]
 	public void TheCandleSetsOffTheWorkshopEffects()
 	{
-		// The film shows each stage for its duration and is still at its last stage after leaving the scene; the light follows the scene's keyframes.
-		string output = Run(new Play(), ToWorkshop + "dump MainScene\ndump Ambient Light\nclick candle\nwait 1\ndump film\nwait 1\ndump MainScene\ndump Ambient Light\nclick to_tutorial\nwait 3\nclick to_workshop\nwait 3\ndump film");
+		// The film shows each stage for its duration, stays at its last stage when the crank steps it on, and is still there after leaving the scene; the light follows the scene's keyframes.
+		string output = Run(new Play(), ToWorkshop + "dump MainScene\ndump Ambient Light\nclick candle\nwait 1\ndump film\nwait 1\ndump MainScene\ndump Ambient Light\nclick crank\nwait 1\nclick to_tutorial\nwait 3\nclick to_workshop\nwait 3\ndump film");
 		Assert.Equal(new[] { "0.5", "1" }, output.Split("\nAmbient Light intensity=").Skip(1).Select(l => l.Split('\n')[0]));
 		string[] film = Dumps(output, "film");
 		Assert.Contains("sprite=film_1", film[0]);
@@ -144,6 +144,7 @@ public class ItemTests
 		Assert.DoesNotContain("Dust(Clone)", after);
 		Assert.Contains("music_box\n      UISprite sprite=music_box @", after);
 		Assert.Contains("OpenURL: https://example.com/workshop", output);
+		Assert.DoesNotContain("tried to go to stage", output);
 	}
 
 	[Fact]

@@ -18,7 +18,10 @@ public class SceneTests
 	public void MovingToAnotherSceneAndBackKeepsItsState()
 	{
 		var play = new Play();
-		string output = play.Run(Hall + "click candle\nclick to_tutorial\nwait 3\ndump MainScene\nclick to_hall\nwait 3\ndump MainScene");
+		string output = play.Run(string.Format(Play.NewGame, "Alice") + "click to_hall\nframes 5\ndump scene_loader\nframes 8\ndump scene_loader\nwait 3\n"
+			+ "click candle\nclick to_tutorial\nwait 3\ndump MainScene\nclick to_hall\nwait 3\ndump MainScene");
+		// The hall is entered once the loading screen has faded in, and its scene-entry script runs once the screen has faded out.
+		Assert.Contains("scene_loader\nfired GuiEntry\nscene_loader\nfired SceneEntry\n", output);
 		Assert.Contains("episode_0/scene_tutorial\n", output);
 		Assert.Equal(new[] { "1130,530 hidden" }, Seen(output, "flame"));
 		Assert.Contains("fired SceneTransition", output);
