@@ -38,7 +38,7 @@ public class Gear : PeggableItem
 		base.initFromXmlNode( node );
 
 		// Gear / Pulley Specific
-		rotationFactor = GCTools.stringToFloat( node.getAttribute("rotation_factor") );
+		rotationFactor = GCTools.stringToFloat( node.getAttribute("rotation_factor"), 1 );
 		nextGearID = node.getAttribute("transfer_to");
 		constantSpin = GCTools.stringToBool( node.getAttribute("constant_rotate") );
 		// Rate at which the spin counter climbs toward 1 each second; at the default 360 one step
@@ -203,7 +203,7 @@ public class Gear : PeggableItem
 	public void setNewRotation( float newRotation )
 	{
 		// Inform our next one, if we have one
-		base.setRotation( (Rotation + newRotation) * rotationFactor );
+		base.setRotation( Rotation + newRotation * rotationFactor );
 
 		if(occupiedPeg != null)
 		{

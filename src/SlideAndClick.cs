@@ -83,7 +83,7 @@ public class SlidableItem : GhostGameWidget
 		
 		if( destinationSize.isZero() )
 		{
-			destinationSize = size;
+			destinationSize = originSize;
 		}
 	}
 	

@@ -116,14 +116,16 @@ public class TrailPoint : GhostGameWidget
             // restarts the path here.
             if (links.Contains(trail.currentLine))
             {
-                // Repeating an existing segment restarts the path at this point and then targets
-                // itself.
+                // Repeating an existing segment restarts the path at this point.
                 if (connectedLinks.Contains(trail.currentLine))
                 {
                     trail.resetLine();
                     trail.StartLine(this);
                 }
-                trail.SetLineTarget(this);
+                else
+                {
+                    trail.SetLineTarget(this);
+                }
             }
             else
             {

@@ -69,10 +69,18 @@ public class PuzzleTests
 	[Fact]
 	public void GearsTurnOnlyWithTheCogOnItsPeg()
 	{
-		string[] parts = Solve("gears", "drag 400 260 860 280\nwait 1\ndump cog\ndrag 850 290 630 430\nwait 1").Split("\ncog\n");
+		// The gears are drawn from their corner on the peg, so a turn moves them round it: in 90 frames the motor
+		// (half of 2 degrees a frame) turns a quarter and the cog it drives (2 degrees a frame, the default factor) a half.
+		string output = Solve("gears", "drag 460 200 920 220\nwait 1\ndump cog\ndrag 910 230 690 370\nwait 1\ndump gears\nframes 90\ndump gears");
+		string[] parts = output.Split("\ncog\n");
 		Assert.Contains("cog slips", parts[0]);
 		Assert.DoesNotContain("gears turn", parts[0]);
 		Assert.Contains("gears turn", parts[1]);
+		string[] gears = Dumps(output, "gears");
+		Assert.Contains("sprite=gear @443,377", gears[0]);
+		Assert.Contains("sprite=gear @437,497", gears[1]);
+		Assert.Contains("sprite=gear @702,462", gears[0]);
+		Assert.Contains("sprite=gear @538,418", gears[1]);
 	}
 
 	[Fact]

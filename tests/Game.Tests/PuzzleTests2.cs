@@ -98,8 +98,8 @@ public class PuzzleTests2
 	[Fact]
 	public void TheTrailWinsOnlyWithExactlyTheRequiredLinks()
 	{
-		// p1-p4 is allowed but not required; clicking a point not linked to the pen's point starts over there.
-		string output = Open("trail", Clicks("p1", "p4", "p3") + "dump pen\n" + Clicks("p1", "p2", "p3", "p4"));
+		// p1-p4 is allowed but not required; clicking a point not linked to the pen's point starts over there, and so does going back along a drawn link.
+		string output = Open("trail", Clicks("p1", "p4", "p3") + "dump pen\n" + Clicks("p1", "p2", "p1", "p2", "p3", "p4"));
 		Assert.DoesNotContain("trail drawn", Parts(output, "pen")[0]);
 		Assert.Equal(1, Count(output, "trail drawn"));
 	}
