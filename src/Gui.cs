@@ -44,12 +44,11 @@ public class Gui : MonoBehaviour
 		if (!GuiManager.current.hasGui( id))
 		{
 			GuiManager.current.RegisterGui( this);
-			registered = true;
 		}
+		registered = true;
 		
 		LocalStart();
 		
-		// Start can run again from Update, so this deactivation can repeat.
 		if (!startVisible && this.GetComponent<GUIController>() == null)
 		{
 			NGUITools.SetActive(this.gameObject, false);
@@ -68,8 +67,7 @@ public class Gui : MonoBehaviour
 			return;
 		}
 		
-		// If GuiManager was missing at Start, or the id was already registered, Start is retried
-		// every frame.
+		// If GuiManager was missing at Start, Start is retried every frame.
 		if (!registered)
 		{
 			Start();

@@ -29,6 +29,10 @@ public class Gui_CashBar : Gui {
 		}
 	}
 
+	void OnDestroy() {
+		myProfileManager.currentProfile.onPCurrencyChanged -= valueChanged;
+	}
+
 	/// <summary>
 	/// Adds the handler only when onPCurrencyChanged has no subscribers at all. If any other
 	/// handler is attached, this one is not added.

@@ -35,6 +35,10 @@ public class Gui_CurrencyBar : Gui {
 		}
 	}
 
+	void OnDestroy() {
+		myProfileManager.currentProfile.onNCurrencyChanged -= valueChanged;
+	}
+
     private void valueChanged(ulong newValue, ulong oldValue) {
 		if(counter != null) {
             float value = newValue - oldValue;
@@ -70,7 +74,7 @@ public class Gui_CurrencyBar : Gui {
             valuePerCoin = Mathf.FloorToInt( (float)amount / (float)numberToSpawn );
         }
 
-        int remainder = amount - Mathf.FloorToInt( amount / valuePerCoin) * valuePerCoin;
+        int remainder = amount - (numberToSpawn - 1) * valuePerCoin;
 
         while (numberToSpawn > 0) {
             GameObject newCoin = (GameObject) Instantiate( coinParticle, source.transform.position, Quaternion.identity );

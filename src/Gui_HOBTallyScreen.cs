@@ -104,7 +104,7 @@ public class Gui_HOBTallyScreen : GuiWindow
 	private void bringInScore()
 	{
         NGUITools.SetActive(sceneCompleteObject, false);
-		dismiss();
+		GCTools.playTweens(scoreObject, 0, true);
 	}
 	
 	private void bringInTimeBonus()

@@ -45,8 +45,8 @@ public class Gui_HOBUnrankedCompleteWindow : GuiWindow
         }
         else
         {
-            // Without a login the share goes through the upsell; each click adds another handler,
-            // so it may post more than once.
+            // Without a login the share goes through the upsell.
+            Gui_UpsellFacebook.instance.onUpsellComplete -= publishHobComplete;
             Gui_UpsellFacebook.instance.onUpsellComplete += publishHobComplete;
             Gui_UpsellFacebook.instance.Open();
         }	

@@ -202,8 +202,7 @@ public class Gui_InboxItemTemplate : MonoBehaviour
 		}
 		else
 		{
-			// Subscribes before sign-in, and the handler is never removed, so each press adds
-			// another handler to onLoginComplete.
+			FaceBookWrapper.onLoginComplete -= signInCompleteFromAccept;
 			FaceBookWrapper.onLoginComplete += signInCompleteFromAccept;
 
 			FaceBookWrapper.SignIn();
@@ -249,6 +248,7 @@ public class Gui_InboxItemTemplate : MonoBehaviour
 			}
 			else
 			{
+				FaceBookWrapper.onLoginComplete -= signInCompleteFromCancel;
 				FaceBookWrapper.onLoginComplete += signInCompleteFromCancel;
 
 				FaceBookWrapper.SignIn();

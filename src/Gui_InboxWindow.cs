@@ -107,20 +107,21 @@ public class Gui_InboxWindow : GuiWindow
 	{
 		if (FaceBookWrapper.IsLoggedIn)
 		{
-			// Adds the handler on every call, and nothing here removes it. Repeated calls can
-			// build the rows more than once.
+			FaceBookWrapper.OnRequestsRecieved -= InitializeInboxRequests;
 			FaceBookWrapper.OnRequestsRecieved += InitializeInboxRequests;
 			
 			FaceBookWrapper.GetUserPendingRequests();
 		}
 		else if (Gui_UpsellFacebook.instance != null)
 		{
+			Gui_UpsellFacebook.instance.onUpsellComplete -= upsellComplete;
 			Gui_UpsellFacebook.instance.onUpsellComplete += upsellComplete;
 	
 			Gui_UpsellFacebook.instance.Open();
 		}
 		else
 		{
+			FaceBookWrapper.onLoginComplete -= signInComplete;
 			FaceBookWrapper.onLoginComplete += signInComplete;
 	
 			FaceBookWrapper.SignIn();

@@ -240,8 +240,7 @@ public class Gui_InventoryBar : Gui
 		}
 		else
 		{
-			// Subscribes on every logged-out click, so repeated clicks stack handlers on the
-			// upsell window.
+			Gui_UpsellFacebook.instance.onUpsellComplete -= upsellComplete;
 			Gui_UpsellFacebook.instance.onUpsellComplete += upsellComplete;
 			Gui_UpsellFacebook.instance.Open();
 		}
@@ -598,9 +597,8 @@ public class Gui_InventoryBar : Gui
 		if (ToggleButton.isChecked)
 		{
 			ToggleButton.isChecked = false;
-			
-			m_hideDelay = 0.0f;
 		}
+		m_hideDelay = 0.0f;
 	}
 
 	private bool m_canToggle = true;

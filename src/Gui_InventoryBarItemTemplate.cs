@@ -98,7 +98,7 @@ public class Gui_InventoryBarItemTemplate : MonoBehaviour
 			}
 			
 			// Dropping from the inventory fires onItemLost, and the bar then removes this widget.
-			if((inventoryItem.Quantity <= 0) && (inventoryItem.ItemClass != null))
+			if((inventoryItem.Quantity <= 0) && (inventoryItem.Quantity != -1) && (inventoryItem.ItemClass != null))
 			{
 				// ugly way of removing the widget
 				myProfileManager.currentProfile.inventory.drop(inventoryItem);

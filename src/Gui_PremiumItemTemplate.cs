@@ -57,6 +57,20 @@ public class Gui_PremiumItemTemplate : MonoBehaviour
 			nameLabel.text = Localization.Localize(PPTier.description);
 			quantityLabel.text = PPTier.quantity.ToString("#,##0");
 			
+			// A tier on sale names in saleItem the tier it is sold in place of: that tier's price is
+			// the cost, and this one's the sale cost. The price is the tier's credits in dollars.
+			Inventory.PremiumPurchase regularTier = string.IsNullOrEmpty(PPTier.saleItem) ? null : myProfileManager.currentProfile.inventory.getPremiumPurchaseByID(PPTier.saleItem);
+			NGUITools.SetActive(saleCostObject, regularTier != null);
+			if(regularTier != null)
+			{
+				costLabel.SetPrice(splitPriceString((regularTier.credits * regularTier.conversion).ToString("$0.00")));
+				saleCostLabel.SetPrice(splitPriceString((PPTier.credits * PPTier.conversion).ToString("$0.00")));
+			}
+			else
+			{
+				costLabel.SetPrice(splitPriceString((PPTier.credits * PPTier.conversion).ToString("$0.00")));
+			}
+			
 			// An empty sale or promo string hides its badge, so a reused row never keeps a stale
 			// badge.
 			if(!string.IsNullOrEmpty(PPTier.saleString))

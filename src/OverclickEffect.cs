@@ -28,6 +28,8 @@ public class OverclickEffect : MonoBehaviour {
         TweenAlpha.Begin(this.gameObject, 0.25f, 1);
 
 		CounterLabel.text = string.Empty;
+        // A countdown still running is dropped, with its pending Hide.
+        CancelInvoke();
         // The first tick comes one second after Show, so the label stays blank and then reads 3,
         // 2, 1, 0.
         InvokeRepeating("tickDown", 1, 1);

@@ -267,9 +267,12 @@ public class UIPageGrid : MonoBehaviour {
 		List<GameObject> tmp = new List<GameObject>();
 		foreach (UIGrid grid in Pages) {			
 			foreach (Transform child in grid.transform) {
-				child.parent = PageGrid.transform;
 				tmp.Add(child.gameObject);
 			}
+		}
+		// Moved out once all are listed: moving a child while its page is walked skips the next.
+		foreach (GameObject child in tmp) {
+			child.transform.parent = PageGrid.transform;
 		}
 
 		tmp.Sort(new AlphanumComparatorFast());

@@ -299,9 +299,27 @@ public static class Levels
 			GameObject container = Kit.Obj(t.gameObject, "container");
 			t.containerTween = container.AddComponent<TweenScale>();
 			t.containerTween.enabled = false;
-			t.RankStars = Enumerable.Range(0, 5).Select(i => Kit.Make<HOBRankStar>(container, "RankStar" + i)).ToArray();
-			foreach (string n in new[] { "scoreLabel", "timeLabel", "skillLabel" })
-				typeof(Gui_HOBTallyScreen).GetField(n).SetValue(t, Kit.Widget<UILabel>(container, n).gameObject.AddComponent<UIRollingCounter>());
+			// The score, time, skill and stars parts grow in in turn; each part's tween drives the tally on.
+			string[] parts = { "scoreObject", "timeObject", "skillObject", "starsObject" }, next = { "bringInTimeBonus", "countTimeBonus", "countSkillBonus", "fillRankStars" };
+			for (int i = 0; i < parts.Length; i++)
+			{
+				GameObject part = Kit.Obj(container, parts[i]);
+				typeof(Gui_HOBTallyScreen).GetField(parts[i]).SetValue(t, part);
+				TweenScale ts = part.AddComponent<TweenScale>();
+				ts.from = Vector3.zero; ts.duration = 0.5f; ts.enabled = false;
+				ts.eventReceiver = t.gameObject; ts.callWhenFinished = next[i];
+			}
+			foreach (string n in new[] { "score", "time", "skill" })
+				typeof(Gui_HOBTallyScreen).GetField(n + "Label").SetValue(t, Kit.Widget<UILabel>(container.transform.Find(n + "Object").gameObject, n + "Label").gameObject.AddComponent<UIRollingCounter>());
+			t.RankStars = Enumerable.Range(0, 5).Select(i => Kit.Make<HOBRankStar>(t.starsObject, "RankStar" + i)).ToArray();
+			// A filled star's full sprite grows in, then the star lets the tally go on; a flourish flies to the player's level.
+			foreach (HOBRankStar star in t.RankStars)
+			{
+				TweenScale grow = star.fullStar.AddComponent<TweenScale>();
+				grow.from = Vector3.zero; grow.duration = 0.3f; grow.enabled = false;
+				grow.eventReceiver = star.gameObject; grow.callWhenFinished = "flourishComplete";
+			}
+			t.rankUpFlourishParticle = Template<RankStarFlourishParticle>("rankUpFlourishParticle", f => f.gameObject.AddComponent<Animation>());
 			UISprite dark = FullScreen(t.gameObject, "darkenerObject", 2);
 			Kit.Fade(t.darkenerObject = dark.gameObject);
 			// The "scene complete" banner grows in, stays a second, shrinks away; its tweens drive the tally on.

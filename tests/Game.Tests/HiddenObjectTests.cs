@@ -9,7 +9,7 @@ public class HiddenObjectTests
 	const string FreeItems = "rh_cup rh_clock rh_feather rh_lamp rh_book rh_coin_1 rh_coin_2";
 	const string DemoItems = "rh_cup rh_clock rh_feather rh_lamp rh_book rh_candle rh_bottle rh_hat rh_mirror rh_ring rh_bell rh_globe rh_coin_1 rh_coin_2 rh_coin_3";
 	const string FreeRound = "click play_free\nwait 6\n";
-	static readonly string FreeWon = FreeRound + Clicks(FreeItems, "") + "wait 4\n";
+	static readonly string FreeWon = FreeRound + Clicks(FreeItems, "") + "wait 8\n";
 	static readonly string FreeDone = FreeWon + "click close\nwait 6\n";
 	// The first episode's rewards (ten diamonds among them) claimed, then the hub's round.
 	const string HubRound = MetaTests.Hub + "click search\nwait 6\n";
@@ -119,10 +119,12 @@ public class HiddenObjectTests
 		// The hub's target search plays its copy of the round for the quest The Search (the hub has paid 125 coins by then);
 		// the round's closing script goes back to the hub.
 		var play = new Play();
-		string output = Run(play, HubRound + Clicks(FreeItems, "") + "wait 4\ndump hob_unranked_complete\nclick close\nwait 6\n"
+		string output = Run(play, HubRound + Clicks(FreeItems, "") + "wait 8\ndump hob_tally\ndump hob_unranked_complete\nclick close\nwait 6\n"
 			+ "dump MainScene\ndump quest_complete_window");
 		string window = Dumps(output, "hob_unranked_complete")[0];
 		Assert.Contains("itemNameLabel label=\"Radar\"", window);
+		// The tally rolled its time and skill bonuses before the window came.
+		Assert.Matches("skillLabel label=\"\\+[1-9]", Dumps(output, "hob_tally")[0]);
 		Assert.Contains("hub/scene_hub", Dumps(output, "MainScene")[0]);
 		string done = Dumps(output, "quest_complete_window")[0];
 		Assert.Contains("nameLabel label=\"The Search\"", done);
@@ -142,7 +144,7 @@ public class HiddenObjectTests
 	{
 		var play = new Play();
 		string output = Run(play, FreeDone + "click play_hob\nwait 2\nclick PlayWithCoins\nwait 6\ndump rhog_bar\n" + Clicks(DemoItems, "wait 0.8\n")
-			+ "wait 3\ndump hob_ranked_complete\nclick replayButton\nwait 6\ndump rhog_bar");
+			+ "wait 10\ndump hob_ranked_complete\nclick replayButton\nwait 6\ndump rhog_bar");
 		string window = Dumps(output, "hob_ranked_complete")[0];
 		Assert.Contains("StarLabel label=\"+1\"", window);
 		Assert.Contains("nameLabel label=\"You\"", window);
@@ -153,6 +155,8 @@ public class HiddenObjectTests
 		Assert.Equal(0, profile.GetProperty("PCurrency").GetInt32());
 		Assert.True(profile.GetProperty("highScores").GetProperty("rhog_demo").GetInt32() > 0);
 		Assert.Equal(1, profile.GetProperty("vars").GetProperty("total_hob_stars").GetInt32());
+		// The tally's filled star flies to the player's level.
+		Assert.Equal(1, profile.GetProperty("stars").GetInt32());
 		Assert.DoesNotContain("Exception", output);
 	}
 }

@@ -27,13 +27,15 @@ public class ItemTests
 	public void ItemsAreUsedByDragAClickAndThePendulumSlot()
 	{
 		string output = Run(new Play(), UseKey + "dump thought\ndump inventoryGrid\ndump help_box\nclick A00003_obj_note\nframes 3\ndump thought\ndump help_box\n"
-			+ "drag 120 40 875 625\nwait 1\ndump thought\ndump pendulum");
+			+ "click A00004_obj_lens\nframes 3\ndump inventoryGrid\ndrag 120 40 875 625\nwait 1\ndump thought\ndump pendulum");
 		string[] thought = Dumps(output, "thought");
 		Assert.Contains("The door is open.", thought[0]);
 		string bar = Dumps(output, "inventoryGrid")[0];
 		Assert.Contains("_obj_note", bar);
 		Assert.DoesNotContain("_obj_key", bar);
 		Assert.Contains("The note says", thought[1]);
+		// The lens has unlimited uses: a use keeps it in the bar.
+		Assert.Contains("_obj_lens", Dumps(output, "inventoryGrid")[1]);
 		string[] box = Dumps(output, "help_box");
 		Assert.Single(box);
 		Assert.Contains("Click the note in the bar to read it.\" @240,40", box[0]);

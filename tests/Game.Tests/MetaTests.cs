@@ -113,6 +113,9 @@ public class MetaTests
 		foreach (string item in new[] { "obj_quest_hint", "obj_compass_hint", "obj_double_coins" }) Assert.Contains("\n    " + item + "\n", storage);
 		string[] store = Dumps(output, "currency_store_window");
 		Assert.Contains("nameLabel label=\"A pouch of diamonds\"", store[0]);
+		// Five credits at ten cents each.
+		Assert.Contains("symbolLabel label=\"$\"", store[0]);
+		Assert.Contains("amountLabel label=\"0.50\"", store[0]);
 		Assert.Contains("nameLabel label=\"A chest of coins\"", store[1]);
 		Assert.Empty(Dumps(output, "purchase_loader"));
 		Assert.Contains("coinsText label=\"45\"", output);
@@ -185,7 +188,8 @@ public class MetaTests
 	public void WithoutTheSocialNetworkTheFriendsBarAndInboxAskToConnect()
 	{
 		string output = Run(new Play(), Hub + "dump inventory\nclick addFriendsButton\nwait 1\ndump upsell_facebook\nclick connect\nwait 1\n"
-			+ "click inboxButton\nwait 1\nclick close\nwait 1\ndump inbox_window\nclick cancel\nwait 1\ndump inbox_window");
+			+ "click inboxButton\nwait 1\nclick close\nwait 1\ndump inbox_window\nclick cancel\nwait 1\ndump inbox_window\n"
+			+ "click inbox_window/closeButton\nwait 1\nclick inboxButton\nwait 1\nclick close\nwait 1\ndump inbox_window");
 		string bar = Dumps(output, "inventory")[0];
 		Assert.Contains("FriendsTab", bar);
 		Assert.DoesNotContain("InventoryTab", bar);
@@ -195,6 +199,8 @@ public class MetaTests
 		Assert.Contains("headerLabel label=\"No new messages.\"", inbox[0]);
 		Assert.Contains("description label=\"Invite your friends to play!\"", inbox[0]);
 		Assert.DoesNotContain("description", inbox[1]);
+		// Opened again, the inbox lists its invite row once.
+		Assert.Single(Regex.Matches(inbox[2], "Invite your friends to play!"));
 	}
 
 	[Fact]
