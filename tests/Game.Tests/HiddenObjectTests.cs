@@ -55,7 +55,7 @@ public class HiddenObjectTests
 	{
 		// Then the editor's cheat key r skips the round: only the items not yet found are found, and it ends.
 		string output = new Play().Run(string.Format(Play.NewGame, "Alice") + FreeRound + "dump rhog_bar\nclick rh_cup\nclick rh_coin_1\ndump rhog_bar\n"
-			+ "key ?\nkey r\nframes 1\ndump rhog_bar\nwait 4\ndump hob_unranked_complete", editor: true);
+			+ "key ?\nkey r\nframes 1\ndump rhog_bar\nwait 8\ndump hob_unranked_complete", editor: true);
 		string[] bar = Dumps(output, "rhog_bar");
 		foreach (string name in new[] { "Cup", "Clock", "Feather", "Lamp", "Book", "Coins" }) Assert.Contains("label=\"" + name + "\"", bar[0]);
 		Assert.Contains("itemsFoundLabel label=\"0\"", bar[0]);

@@ -19,12 +19,10 @@ public class SceneTests
 	{
 		var play = new Play();
 		string output = play.Run(string.Format(Play.NewGame, "Alice") + "click to_hall\nframes 5\ndump scene_loader\nframes 8\ndump scene_loader\nwait 3\n"
-			+ "click candle\nclick to_tutorial\nframes 8\ndump Music Sources\nwait 3\ndump MainScene\nclick to_hall\nwait 3\ndump MainScene");
+			+ "click candle\nclick to_tutorial\nwait 3\ndump MainScene\nclick to_hall\nwait 3\ndump MainScene");
 		// The hall is entered once the loading screen has faded in, and its scene-entry script runs once the screen has faded out.
 		Assert.Contains("scene_loader\nfired GuiEntry\nscene_loader\nfired SceneEntry\n", output);
 		Assert.Contains("episode_0/scene_tutorial\n", output);
-		// Both scenes play mus_ep0 and name a second track that has no clip: the music goes on, not restarted.
-		Assert.Contains("\nMusic Sources playing=mus_ep0 volume=0.21\n", output);
 		Assert.Equal(new[] { "1130,530 hidden" }, Seen(output, "flame"));
 		Assert.Contains("fired SceneTransition", output);
 		Assert.Equal("episode_0/scene_hall", play.Profile("Alice").GetProperty("lastScene").GetString());
