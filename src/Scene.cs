@@ -217,9 +217,6 @@ public class Scene : GhostGameWidget {
 			// The current scene pauses the ambient clips, its own or those kept from an earlier
 			// scene; OnDestroy takes the handlers off again.
 			Game.current.onGamePaused += current_onGamePaused;
-		}
-
-		if (Game.current != null) {
 			Game.current.onGameUnPaused += current_onGameUnPaused;
 		}
 

@@ -299,18 +299,18 @@ public static class Levels
 			GameObject container = Kit.Obj(t.gameObject, "container");
 			t.containerTween = container.AddComponent<TweenScale>();
 			t.containerTween.enabled = false;
-			// The score, time, skill and stars parts grow in in turn; each part's tween drives the tally on.
-			string[] parts = { "scoreObject", "timeObject", "skillObject", "starsObject" }, next = { "bringInTimeBonus", "countTimeBonus", "countSkillBonus", "fillRankStars" };
+			// The score, time, skill and stars parts grow in in turn; each part's tween drives the tally on, and the first three hold a rolling counter.
+			string[] parts = { "score", "time", "skill", "stars" }, next = { "bringInTimeBonus", "countTimeBonus", "countSkillBonus", "fillRankStars" };
 			for (int i = 0; i < parts.Length; i++)
 			{
-				GameObject part = Kit.Obj(container, parts[i]);
-				typeof(Gui_HOBTallyScreen).GetField(parts[i]).SetValue(t, part);
+				GameObject part = Kit.Obj(container, parts[i] + "Object");
+				typeof(Gui_HOBTallyScreen).GetField(parts[i] + "Object").SetValue(t, part);
 				TweenScale ts = part.AddComponent<TweenScale>();
 				ts.from = Vector3.zero; ts.duration = 0.5f; ts.enabled = false;
 				ts.eventReceiver = t.gameObject; ts.callWhenFinished = next[i];
+				if (i < 3)
+					typeof(Gui_HOBTallyScreen).GetField(parts[i] + "Label").SetValue(t, Kit.Widget<UILabel>(part, parts[i] + "Label").gameObject.AddComponent<UIRollingCounter>());
 			}
-			foreach (string n in new[] { "score", "time", "skill" })
-				typeof(Gui_HOBTallyScreen).GetField(n + "Label").SetValue(t, Kit.Widget<UILabel>(container.transform.Find(n + "Object").gameObject, n + "Label").gameObject.AddComponent<UIRollingCounter>());
 			t.RankStars = Enumerable.Range(0, 5).Select(i => Kit.Make<HOBRankStar>(t.starsObject, "RankStar" + i)).ToArray();
 			// A filled star's full sprite grows in, then the star lets the tally go on; a flourish flies to the player's level.
 			foreach (HOBRankStar star in t.RankStars)

@@ -96,7 +96,7 @@ public class PuzzleTests
 		Assert.Equal(1, Count(output, "lock opened"));
 		Assert.Equal(first, output.Split("\nlock_ws\n")[0].Contains("lock opened"));
 		const string skip = "sendmessage lock_ws skipPuzzle\nframes 2\n";
-		output = Solve("lock", skip + "click closeButton\nwait 1\nclick optionsToggle\nclick mainmenu\nwait 1\nclick NewGame\nwait 1\nclick inputLabel\ntype Bob\nclick OK\nwait 5\n"
+		output = Solve("lock", skip + "click closeButton\nwait 1\nclick optionsToggle\nclick mainmenu\n" + string.Format(Play.NewGame, "Bob")
 			+ "click to_puzzles\nwait 3\nclick open_lock\nframes 3\n" + skip);
 		Assert.Equal(2, Count(output, "lock opened"));
 	}
