@@ -76,9 +76,9 @@ public class Action_HelpBox : GCAction
 				
 				// This throws if there is no dot, the window is missing, or the window is not an
 				// ItemWindow.
-				ItemWindow g = GuiManager.current.getGui(itemPath.Substring(0, itemPath.IndexOf("."))) as ItemWindow;
+				ItemWindow itemWindow = GuiManager.current.getGui(itemPath.Substring(0, itemPath.IndexOf("."))) as ItemWindow;
 				
-				gui = g.GetItem(itemPath.Substring(itemPath.LastIndexOf(".")+1));
+				gui = itemWindow.GetItem(itemPath.Substring(itemPath.LastIndexOf(".")+1));
 			}
 			else if (this.targetGui.Contains("."))
 			{
@@ -86,16 +86,16 @@ public class Action_HelpBox : GCAction
 				
 				if(parent != null)
 				{
-					Transform gui2 = GCTools.FindTransform(parent.transform, this.targetGui.Substring(this.targetGui.LastIndexOf(".") + 1));
+					Transform child = GCTools.FindTransform(parent.transform, this.targetGui.Substring(this.targetGui.LastIndexOf(".") + 1));
 					
 					// A missing parent or child cancels the box and no help box is queued.
-					if (gui2 == null)
+					if (child == null)
 					{
                         Debug.LogWarning("Couldn't find '" + this.targetGui.Substring(this.targetGui.LastIndexOf(".") + 1) + "' as child of '" + this.targetGui.Substring(0, this.targetGui.IndexOf(".")) + "'.");
 						return;
 					}
 					
-					gui = gui2.gameObject;
+					gui = child.gameObject;
 				}
 				else
 				{
@@ -104,12 +104,12 @@ public class Action_HelpBox : GCAction
 			}
 			else
 			{
-				Gui tmp = GuiManager.current.getGui(this.targetGui);
+				Gui namedGui = GuiManager.current.getGui(this.targetGui);
 
                 // A plain gui name that is not found also cancels the box.
-                if (tmp != null)
+                if (namedGui != null)
                 {
-                    gui = tmp.gameObject;
+                    gui = namedGui.gameObject;
                 }
                 else
                 {
