@@ -123,12 +123,12 @@ public class Action_ChangeLayer : GCAction
 	public override void activate()
 	{
 		// GameObject.Find matches only active objects, by name or by hierarchy path.
-		GameObject o = GameObject.Find(target);
+		GameObject targetObject = GameObject.Find(target);
 		
-		if(o != null)
+		if(targetObject != null)
 		{
 			// NameToLayer gives -1 for an unknown layer name, and that value is passed on as is.
-			GCTools.MoveToLayer(o.transform, LayerMask.NameToLayer(this.newLayer));
+			GCTools.MoveToLayer(targetObject.transform, LayerMask.NameToLayer(this.newLayer));
 		}
 	}
 }
