@@ -16,10 +16,9 @@ public class Action_SetWidgetVisible : GCAction
 		// A comma-separated widget attribute applies the same visibility to each listed widget.
 		if (widgetID.Contains(","))
 		{
-			System.Collections.Generic.List<string> stringList = GCTools.csvToStringList(widgetID);
-			foreach (string s in stringList)
+			foreach (string id in GCTools.csvToStringList(widgetID))
 			{
-				attemptToSetVisible(s);
+				attemptToSetVisible(id);
 			}
 		}
 		else
