@@ -11,9 +11,7 @@ public class Activator_MouseApproachWhenToolActive : Activator_MouseApproach
     //------------------------------------------------------------------------------
 	{
 		base.initFromXmlNode(node);
-		string itemName = node.getAttribute("item");
-
-		item = myProfileManager.currentProfile.inventory.getItemByName(itemName);
+		item = myProfileManager.currentProfile.inventory.getItemByName(node.getAttribute("item"));
 	}
 
 	//------------------------------------------------------------------------------
