@@ -144,12 +144,12 @@ public class Main : MonoBehaviour
 	public static string Browser
 	{ get { return m_browser; } }
 
-	public static void SetMessageCountFromServer(int num) {
+	public static void SetMessageCountFromServer(int messageCount) {
 	
 		if(GuiManager.current != null) {
 			Gui_InboxBar inbox = GuiManager.current.getGui("inbox_panel") as Gui_InboxBar;
 			if(inbox != null) {
-				inbox.SetInboxBarLabel(num);
+				inbox.SetInboxBarLabel(messageCount);
 			}
 		}
 	}
@@ -487,30 +487,30 @@ public class Main : MonoBehaviour
 		}
 	}
 	
-	public static void SaveEpisodeBegin(string str, Service_Loot.LootResult cost)
+	public static void SaveEpisodeBegin(string episodeID, Service_Loot.LootResult cost)
 	{
-		if(!EpisodeManager.IsEpisode(str)) {
+		if(!EpisodeManager.IsEpisode(episodeID)) {
 			return;
 		}
 		
 		
-		if(myProfileManager.currentProfile.lastEpisode == str) {
+		if(myProfileManager.currentProfile.lastEpisode == episodeID) {
 			return;
 		}
 		
-		Analytics.EpisodeStartEvent(EpisodeManager.GetEpisodeData(str), cost);
+		Analytics.EpisodeStartEvent(EpisodeManager.GetEpisodeData(episodeID), cost);
 		
-		myProfileManager.currentProfile.lastEpisode = str;
+		myProfileManager.currentProfile.lastEpisode = episodeID;
 		Analytics.SetArea(EpisodeManager.GetLastStartedEpisodeID());
 		// Starting any episode except episode_0 sets promo2.
-		if(str != "episode_0") {
+		if(episodeID != "episode_0") {
 			myProfileManager.currentProfile.setVar("promo2",1);
 		}
 	}
 	
-	public static void SaveEpisodeFinish(string str)
+	public static void SaveEpisodeFinish(string episodeID)
 	{
-		List<QuestData> quests = QuestManager.GetEpisodeCompleteQuests(str);
+		List<QuestData> quests = QuestManager.GetEpisodeCompleteQuests(episodeID);
 		if(quests.Count > 0) {
 			foreach(QuestData q in quests) {
 				q.OfficiallyBeginQuest();
@@ -524,10 +524,10 @@ public class Main : MonoBehaviour
 		SetSaveData();
 	}
 
-	public static void SetItemForQuestClientSide(InventoryItem i)
+	public static void SetItemForQuestClientSide(InventoryItem item)
 	{
-		QuestManager.CollectedItem(i.name);
-		List<QuestData> quests = QuestManager.GetItemCollectionCompleteQuests(i.name);
+		QuestManager.CollectedItem(item.name);
+		List<QuestData> quests = QuestManager.GetItemCollectionCompleteQuests(item.name);
 		if(quests.Count > 0) {
 			foreach(QuestData q in quests) {
 				q.OfficiallyBeginQuest();
@@ -538,10 +538,10 @@ public class Main : MonoBehaviour
 		}
 	}
 	
-	public static void SetItem(InventoryItem i)
+	public static void SetItem(InventoryItem item)
 	{
-		QuestManager.CollectedItem(i.name);
-		List<QuestData> quests = QuestManager.GetItemCollectionCompleteQuests(i.name);
+		QuestManager.CollectedItem(item.name);
+		List<QuestData> quests = QuestManager.GetItemCollectionCompleteQuests(item.name);
 		if(quests.Count > 0) {
 			foreach(QuestData q in quests) {
 				q.OfficiallyBeginQuest();
@@ -552,9 +552,9 @@ public class Main : MonoBehaviour
 		}
 	}
 	
-	public static void SetVariable(string str)
+	public static void SetVariable(string varName)
 	{
-		foreach(QuestData q in QuestManager.GetSetVariableCompleteQuests(str)) {
+		foreach(QuestData q in QuestManager.GetSetVariableCompleteQuests(varName)) {
 			q.OfficiallyBeginQuest();
 			if(QuestManager.CanComplete(q.ID)) {
 				Service.get<Service_Quests>().AddCompletedQuest(q);
@@ -562,14 +562,14 @@ public class Main : MonoBehaviour
 		}
 	}
 	
-	public static void SetHOB(string str)
+	public static void SetHOB(string hobName)
 	{
 		// aPuzzle is used without a null check, so an unknown name throws after the quest updates
 		// have run.
-		Puzzle aPuzzle = myProfileManager.currentProfile.puzzles.getByName(str);
-		QuestManager.VisitedHob(str);
+		Puzzle aPuzzle = myProfileManager.currentProfile.puzzles.getByName(hobName);
+		QuestManager.VisitedHob(hobName);
 		
-		List<QuestData> quests = QuestManager.GetVisitHobCompleteQuests(str);
+		List<QuestData> quests = QuestManager.GetVisitHobCompleteQuests(hobName);
 		if(quests.Count > 0) {
 			foreach(QuestData q in quests) {
 				q.OfficiallyBeginQuest();
@@ -584,21 +584,21 @@ public class Main : MonoBehaviour
 		result.NCurrency = price;
 
 		Analytics.HobStartEvent(aPuzzle, result);
-		int rank = myProfileManager.currentProfile.getVar("hob_"+str+"_thisRank");
+		int rank = myProfileManager.currentProfile.getVar("hob_"+hobName+"_thisRank");
 		rank += 1;
-		myProfileManager.currentProfile.setVar("hob_"+str+"_thisRank", rank);
+		myProfileManager.currentProfile.setVar("hob_"+hobName+"_thisRank", rank);
 	}
 	
-	public static void FinishHOB(string str, long score, int numItems)
+	public static void FinishHOB(string hobName, long score, int numItems)
 	{
 		// set new high score in local profile
-		myProfileManager.currentProfile.SetNewHighScore(str, (int)score);
-		QuestManager.RankedUpInHob(str);
-		QuestManager.AddHobCollectionItems(str, numItems);
+		myProfileManager.currentProfile.SetNewHighScore(hobName, (int)score);
+		QuestManager.RankedUpInHob(hobName);
+		QuestManager.AddHobCollectionItems(hobName, numItems);
 
-		int rank = myProfileManager.currentProfile.getVar("hob_"+str+"_completed");
-		rank += 1;
-		myProfileManager.currentProfile.setVar("hob_"+str+"_completed", rank);
+		int timesCompleted = myProfileManager.currentProfile.getVar("hob_"+hobName+"_completed");
+		timesCompleted += 1;
+		myProfileManager.currentProfile.setVar("hob_"+hobName+"_completed", timesCompleted);
 
 		myProfileManager.currentProfile.incrementVar("total_hobs_completed",1);
 		myProfileManager.currentProfile.incrementVar("tab_hobs_played",1);
@@ -620,12 +620,12 @@ public class Main : MonoBehaviour
 		}
 
 		// total_hob_stars only ever rises, to the sum of rankings over ranked puzzles.
-		int num = myProfileManager.currentProfile.getVar("total_hob_stars");
-		if(num < totalScore) {
+		int hobStars = myProfileManager.currentProfile.getVar("total_hob_stars");
+		if(hobStars < totalScore) {
 			myProfileManager.currentProfile.setVar("total_hob_stars", totalScore);
 		}
 
-		List<QuestData> quests = QuestManager.GetHobCompleteQuests(str);
+		List<QuestData> quests = QuestManager.GetHobCompleteQuests(hobName);
 		if(quests.Count > 0) {
 			foreach(QuestData q in quests) {
 				q.OfficiallyBeginQuest();
@@ -665,8 +665,8 @@ public class Main : MonoBehaviour
 		if(myProfileManager.currentProfile.pendingOrders.Count > 0){
 			Debug.Log("*** Checking Orders");
 			List<string> orderData = new List<string>();
-			foreach(object o in myProfileManager.currentProfile.pendingOrders) {
-				orderData.Add(o.ToString());
+			foreach(object order in myProfileManager.currentProfile.pendingOrders) {
+				orderData.Add(order.ToString());
 			}
 		}
 	}
