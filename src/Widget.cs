@@ -418,19 +418,19 @@ public class Widget : MonoBehaviour
 
 		foreach (string property in saveDataProperties)
 		{
-			System.Reflection.PropertyInfo mi = thisType.GetProperty(property);
+			System.Reflection.PropertyInfo propInfo = thisType.GetProperty(property);
 
-			if (mi != null)
+			if (propInfo != null)
 			{
-				defaultProperties.Add(property, mi.GetValue(this, null));
+				defaultProperties.Add(property, propInfo.GetValue(this, null));
 			}
 			else
 			{
-				System.Reflection.FieldInfo fi = thisType.GetField(property);
+				System.Reflection.FieldInfo fieldInfo = thisType.GetField(property);
 
-				if (fi != null)
+				if (fieldInfo != null)
 				{
-					defaultProperties.Add(property, fi.GetValue(this));
+					defaultProperties.Add(property, fieldInfo.GetValue(this));
 				}
 				else
 				{
@@ -708,9 +708,9 @@ public class Widget : MonoBehaviour
 
 			try
 			{
-				GameObject test1 = new GameObject(child.getAttribute("id"));
+				GameObject activatorObject = new GameObject(child.getAttribute("id"));
 				
-				current = test1.AddComponent(Type.GetType("Activator_" + child.getAttribute("type"))) as Activator;
+				current = activatorObject.AddComponent(Type.GetType("Activator_" + child.getAttribute("type"))) as Activator;
 			}
 			catch (ArgumentNullException)
 			{
@@ -887,13 +887,13 @@ public class Widget : MonoBehaviour
 		if (!this.ActiveEnabled || Game.current.gameIsPaused)
 			return string.Empty;
 
-		string retCursor = string.Empty;
+		string retTooltip = string.Empty;
 
 		foreach (Widget child in children)
 		{
-			retCursor = child.getToolTip(this.getLocalMouseLocation(mouseLocation));
-			if (!string.IsNullOrEmpty(retCursor))
-				return retCursor;
+			retTooltip = child.getToolTip(this.getLocalMouseLocation(mouseLocation));
+			if (!string.IsNullOrEmpty(retTooltip))
+				return retTooltip;
 		}
 
 		if (!string.IsNullOrEmpty(this.tooltip) && this.isPointWithinBounds(mouseLocation))
@@ -1346,24 +1346,24 @@ public class Widget : MonoBehaviour
 		
 		foreach (string property in saveDataProperties)
 		{
-			System.Reflection.PropertyInfo mi = thisType.GetProperty(property);
+			System.Reflection.PropertyInfo propInfo = thisType.GetProperty(property);
 
-			if (mi != null)
+			if (propInfo != null)
 			{
 				if (!propertyValues.ContainsKey(property))
 				{
-					propertyValues.Add(property, mi.GetValue(this, null));
+					propertyValues.Add(property, propInfo.GetValue(this, null));
 				}
 			}
 			else
 			{
-				System.Reflection.FieldInfo fi = thisType.GetField(property);
+				System.Reflection.FieldInfo fieldInfo = thisType.GetField(property);
 
-				if (fi != null)
+				if (fieldInfo != null)
 				{
 					if(!propertyValues.ContainsKey(property))
 					{
-						propertyValues.Add(property, fi.GetValue(this));
+						propertyValues.Add(property, fieldInfo.GetValue(this));
 					}
 				}
 				else
@@ -1407,21 +1407,21 @@ public class Widget : MonoBehaviour
 			if (!defaultProperties.ContainsKey(property))
 				continue;
 
-			System.Reflection.PropertyInfo mi = thisType.GetProperty(property);
+			System.Reflection.PropertyInfo propInfo = thisType.GetProperty(property);
 
-			if (mi != null)
+			if (propInfo != null)
 			{
-				if (defaultProperties[property].ToString() != mi.GetValue(this, null).ToString())
+				if (defaultProperties[property].ToString() != propInfo.GetValue(this, null).ToString())
 				{
 					return true;
 				}
 			}
 			else
 			{
-				System.Reflection.FieldInfo fi = thisType.GetField(property);
-				if (fi != null)
+				System.Reflection.FieldInfo fieldInfo = thisType.GetField(property);
+				if (fieldInfo != null)
 				{
-					if (defaultProperties[property].ToString() != fi.GetValue(this).ToString())
+					if (defaultProperties[property].ToString() != fieldInfo.GetValue(this).ToString())
 					{
 						return true;
 					}
@@ -1472,28 +1472,28 @@ public class Widget : MonoBehaviour
 
 		foreach(var pair in widgetStateData.rawData.dataList)
         {
-			System.Reflection.PropertyInfo mi = thisType.GetProperty(pair.Key);
+			System.Reflection.PropertyInfo propInfo = thisType.GetProperty(pair.Key);
 
-			if (mi != null)
+			if (propInfo != null)
 			{
-				object var = pair.Value;
+				object value = pair.Value;
 				// Saved values may come back as a different runtime type, for example a double
 				// where the property is a float. Convert.ChangeType bridges that and throws if the
 				// value cannot convert. A null saved value throws here on GetType.
-				if (mi.PropertyType != var.GetType())
-					var = Convert.ChangeType(var, mi.PropertyType);
-				mi.SetValue(this, var, null);
+				if (propInfo.PropertyType != value.GetType())
+					value = Convert.ChangeType(value, propInfo.PropertyType);
+				propInfo.SetValue(this, value, null);
 			}
 			else
 			{
-				System.Reflection.FieldInfo fi = thisType.GetField(pair.Key);
+				System.Reflection.FieldInfo fieldInfo = thisType.GetField(pair.Key);
 
-				if (fi != null)
+				if (fieldInfo != null)
 				{
-					object var = pair.Value;
-					if (fi.FieldType != var.GetType())
-						var = Convert.ChangeType(var, fi.FieldType);
-					fi.SetValue(this, var);
+					object value = pair.Value;
+					if (fieldInfo.FieldType != value.GetType())
+						value = Convert.ChangeType(value, fieldInfo.FieldType);
+					fieldInfo.SetValue(this, value);
 				}
 				else
 				{
