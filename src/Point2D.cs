@@ -166,8 +166,7 @@ public class Point2D
 	/// </summary>
 	public Point2D getPointFromLine (Point2D other, float progress)
 	{
-		Point2D newPoint = new Point2D(((other.x - this.x) * progress) + this.x,((other.y - this.y) * progress) + this.y);
-		return newPoint;
+		return new Point2D(((other.x - this.x) * progress) + this.x,((other.y - this.y) * progress) + this.y);
 	}
 	
 	public float getDistanceTo(Point2D point2D)

@@ -378,7 +378,7 @@ public class myBundleManager
         }
         // A bundle hit must match the requested type exactly; a subclass of it gives null here.
         if (output != null && output.GetType() == type)
-            return (Object)output;
+            return output;
         return null;
     }
 
@@ -546,8 +546,7 @@ public class myLevelManager : MonoBehaviour
             }
             // A new profile is set even if the splash object is missing, which lets the next block
             // choose and load it.
-            myProfile p = new myProfile();
-            myProfileManager.currentProfile = p;
+            myProfileManager.currentProfile = new myProfile();
         }
         // Runs on every frame where the profile is neither loaded nor loading. If ChooseProfile
         // returns null, it tries again on the next frame.

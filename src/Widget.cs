@@ -305,7 +305,7 @@ public class Widget : MonoBehaviour
                 {
 					// try to load the atlas from the asset bundles
 					GameObject go = myBundleManager.loadPrefabFromAssetBundle(atlasID);
-					spriteAtlas = (UIAtlas)go.GetComponent<UIAtlas>();
+					spriteAtlas = go.GetComponent<UIAtlas>();
 
 					if (string.IsNullOrEmpty(clickmapName))
 					{
@@ -526,11 +526,7 @@ public class Widget : MonoBehaviour
 
 	public Point2D getAbsoluteLocation()
 	{
-		Point2D ret;
-
-		ret = new Point2D(location.x, location.y);
-
-		return ret;
+		return new Point2D(location.x, location.y);
 	}
 
 	public Point2D getAbsoluteScreenLocation()
