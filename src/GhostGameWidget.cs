@@ -18,9 +18,9 @@ public class GhostGameWidget : Widget
 	{
 		if(item is InventoryCache)
 		{
-			InventoryCache result = item as InventoryCache;
+			InventoryCache cache = item as InventoryCache;
 			// A cache item that is not yet full is refused and the drag is dropped.
-			if (result.count < result.max)
+			if (cache.count < cache.max)
 			{
 				GuiManager.current.Dragger.drop();
 				Service.get<Service_GlobalScripting>().runScript("cache_item_fail");
@@ -77,11 +77,11 @@ public class GhostGameWidget : Widget
 
 			// An unknown type name gives a null Type; AddComponent then throws and the general
 			// catch returns null.
-			GhostGameWidget component = (GhostGameWidget) go.AddComponent( Type.GetType( typeName ) );
-			if( component == null )
+			GhostGameWidget widget = (GhostGameWidget) go.AddComponent( Type.GetType( typeName ) );
+			if( widget == null )
 				Debug.Log( "Component type '" + Type.GetType( typeName ) +"' for GhostGameWidget failed to create!" );
 
-			return component;
+			return widget;
 		}
 		catch( System.InvalidCastException )
 		{

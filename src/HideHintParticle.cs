@@ -55,8 +55,8 @@ public class HideHintParticle : MonoBehaviour {
 				break;
 			case Mode.CIRCLING:
 				transform.position = finalLocation;
-				bool circling = GCTools.approachValue(ref tailTimer, 1, Time.deltaTime * (1 / timerLength));
-				if (circling)
+				bool circlingDone = GCTools.approachValue(ref tailTimer, 1, Time.deltaTime * (1 / timerLength));
+				if (circlingDone)
 					mode++;
 				break;
 			case Mode.TO_BE_DELETED:

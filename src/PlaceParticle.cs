@@ -26,11 +26,11 @@ using UnityEngine;
 		
 			if (!string.IsNullOrEmpty(node.getAttribute("prefab")) )
 			{
-				UnityEngine.Object o = myBundleManager.loadPrefabFromAssetBundle(node.getAttribute("prefab"));
-				if (o != null)
+				UnityEngine.Object prefab = myBundleManager.loadPrefabFromAssetBundle(node.getAttribute("prefab"));
+				if (prefab != null)
 				{
-					if (o is GameObject)
-						particleObject = GameObject.Instantiate(o) as GameObject;
+					if (prefab is GameObject)
+						particleObject = GameObject.Instantiate(prefab) as GameObject;
 					else
 						Debug.Log("The prefab you wish to instantiate '" + node.getAttribute("prefab") + "', is not a GameObject. Please check for duplicate names.");
 				}

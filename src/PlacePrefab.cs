@@ -20,14 +20,14 @@ public class PlacePrefab : GhostGameWidget
 	{
 		base.initFromXmlNode(node);
 
-		UnityEngine.Object o = myBundleManager.loadPrefabFromAssetBundle(node.getAttribute("prefab"));
+		UnityEngine.Object prefab = myBundleManager.loadPrefabFromAssetBundle(node.getAttribute("prefab"));
 		// An explicit layer overrides the automatic SubScene or Particles choice; setLayers false
 		// keeps the prefab's own layers.
 		this.prefabLayer = node.getAttribute("layer", string.Empty);
 		this.setLayers = GCTools.stringToBool(node.getAttribute("setLayers"), true);
-		if (o != null)
+		if (prefab != null)
 		{
-			this.prefabObject = GameObject.Instantiate(o) as GameObject;
+			this.prefabObject = GameObject.Instantiate(prefab) as GameObject;
 			this.prefabObject.name = this.id + "_prefab";
 			if (GCTools.stringToBool(node.getAttribute("override_transform","false")))
 				this.prefabObject.transform.position = base.gameObject.transform.position;

@@ -41,11 +41,11 @@ internal class PortalEffect : GhostGameWidget
 
 		// set up the extra animation
 		Material portalMaterial;
-		UnityEngine.Object o = myBundleManager.loadPrefabFromAssetBundle(this.prefabName);
+		UnityEngine.Object prefab = myBundleManager.loadPrefabFromAssetBundle(this.prefabName);
 		Texture2D eyeTexture = TextureManager.loadTexture("data/images/" + overrideTexName);
-		if (o != null)
+		if (prefab != null)
 		{
-			this.portalInstance = GameObject.Instantiate(o) as GameObject;
+			this.portalInstance = GameObject.Instantiate(prefab) as GameObject;
 			this.portalInstance.name = this.id + "_prefab";
 			this.portalInstance.transform.position = base.gameObject.transform.position;
 

@@ -9,8 +9,8 @@ public class RadarSweep : MonoBehaviour
     {
         if (other.gameObject.GetComponent<RHItem>() != null)
         {
-            RHItem hitCollider = other.gameObject.GetComponent<RHItem>();
-            hitCollider.DoHighlightEffect();
+            RHItem item = other.gameObject.GetComponent<RHItem>();
+            item.DoHighlightEffect();
         }
     }
 }

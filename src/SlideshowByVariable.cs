@@ -55,9 +55,9 @@ public class SlideshowByVariable : GhostGameWidget
             {
                 // Scaling applies only when the graphic is a UISprite; other graphic types keep
                 // their size.
-                UISprite hoverSprite = graphic as UISprite;
-                if (hoverSprite != null)
-                    GCTools.ScaleSprite(hoverSprite, new Vector3(size.x, size.y, 1), true);
+                UISprite sprite = graphic as UISprite;
+                if (sprite != null)
+                    GCTools.ScaleSprite(sprite, new Vector3(size.x, size.y, 1), true);
             }
         }
     }

@@ -85,8 +85,8 @@ public class SubScene : SubSceneBase
 
 	public override bool show (bool locked)
 	{
-		bool val = base.show (locked);
-		if(val)
+		bool shown = base.show (locked);
+		if(shown)
 		{
 			if(inventory != null)
 			{
@@ -97,7 +97,7 @@ public class SubScene : SubSceneBase
 			subsceneGui.showSubscenePanel(!isLocked);
 			m_panel.alpha = 1;
 		}
-		return val;
+		return shown;
 	}
 
 	public override void setLocked (bool locked)
@@ -108,8 +108,8 @@ public class SubScene : SubSceneBase
 
 	public override bool hide ()
 	{
-		bool val = base.hide();
-		if(val)
+		bool hidden = base.hide();
+		if(hidden)
 		{
 			if(inventory != null)
 			{
@@ -119,7 +119,7 @@ public class SubScene : SubSceneBase
 			subsceneGui.hideSubscenePanel();
 			m_panel.alpha = 0;
 		}
-		return val;
+		return hidden;
 	}
 
 	public override string getMouseCursor(Point2D mouseLoc)

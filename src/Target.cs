@@ -104,10 +104,10 @@ public class Target : Activator
     {
         if ( valid && !string.IsNullOrEmpty(tooltip) && isPointWithinBounds(mouseLocation) )
         {
-            string testTooltip = string.Empty;
-            if ( tooltipPrefix == "none" ) testTooltip = Localization.Localize(tooltip);
-            else testTooltip = Localization.Localize(tooltipPrefix) + " " + Localization.Localize(tooltip);
-            return testTooltip;
+            string localizedTooltip = string.Empty;
+            if ( tooltipPrefix == "none" ) localizedTooltip = Localization.Localize(tooltip);
+            else localizedTooltip = Localization.Localize(tooltipPrefix) + " " + Localization.Localize(tooltip);
+            return localizedTooltip;
         }
         return string.Empty;
     }
