@@ -52,9 +52,9 @@ public class AmbientSound : UnityEngine.Object
 
             if (ambientSources != null)
             {
-                foreach (AudioSource sources in ambientSources)
+                foreach (AudioSource source in ambientSources)
                 {
-                    if (sources != null && sources.clip != null && trackName == sources.clip.name)
+                    if (source != null && source.clip != null && trackName == source.clip.name)
                     {
                         found = true;
                         break;

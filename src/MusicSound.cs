@@ -19,7 +19,7 @@ public class MusicSound : Object {
 	/// <summary>
 	/// Fade state per channel, read each frame by update.
 	/// </summary>
-	public static FadingState[] bindingFadeSources = new FadingState[] {FadingState.NOTHING, FadingState.NOTHING, FadingState.NOTHING, FadingState.NOTHING};
+	public static FadingState[] channelFadeStates = new FadingState[] {FadingState.NOTHING, FadingState.NOTHING, FadingState.NOTHING, FadingState.NOTHING};
 
 
 	public static List<AudioClip> trackList = null;
@@ -41,7 +41,7 @@ public class MusicSound : Object {
 	public static void fadeOut(int channel) 
 	{
 		if(musicSources[channel] != null) {
-			bindingFadeSources[channel] = FadingState.FADING_OUT;
+			channelFadeStates[channel] = FadingState.FADING_OUT;
 		}
 	}
 	/// <summary>
@@ -56,13 +56,13 @@ public class MusicSound : Object {
 			}
 			fadingSources[channel] = musicSources[channel];
 			musicSources[channel] = null;
-			bindingFadeSources[channel] = FadingState.NOTHING;
+			channelFadeStates[channel] = FadingState.NOTHING;
 		}
 	}
 	public static void fadeIn(int channel) 
 	{
 		if(musicSources[channel] != null) {
-			bindingFadeSources[channel] = FadingState.FADING_IN_TO_MAX;
+			channelFadeStates[channel] = FadingState.FADING_IN_TO_MAX;
 		}
 	}
 	public static void crossFade(int channel) 
@@ -109,7 +109,7 @@ public class MusicSound : Object {
 				musicSources[channel] = (AudioSource)main.AddComponent(typeof(AudioSource));
 				musicSources[channel].volume = maxVol;
 			}
-			bindingFadeSources[channel] = FadingState.FADING_IN_TO_MAX;
+			channelFadeStates[channel] = FadingState.FADING_IN_TO_MAX;
 			musicSources[channel].clip = clip;
 			musicSources[channel].loop = true;
 			musicSources[channel].Play();
@@ -124,11 +124,11 @@ public class MusicSound : Object {
 			return;
 		}
 		if(trackList != null && trackList.Count == allTracks.Count) {
-			int i = 0;
+			int matchingTracks = 0;
 			for(int j = 0; j < trackList.Count; j++) {
 				if(allTracks[j] == null) {
 					if(trackList[j] == null) {
-						i++;
+						matchingTracks++;
 					}
 					continue;
 				}
@@ -136,11 +136,11 @@ public class MusicSound : Object {
 					continue;
 				}
 				if(trackList[j].name == allTracks[j].name) {
-					i++;
+					matchingTracks++;
 				}
 			}
 			// don't print these messages over and over again
-			if(trackList.Count == i) {
+			if(trackList.Count == matchingTracks) {
 				return;
 			}
 		}
@@ -206,10 +206,10 @@ public class MusicSound : Object {
 		{
 			
 			if(musicSources[i] != null) {
-				if(bindingFadeSources[i] == FadingState.FADING_IN_TO_MAX) { // fading to max
+				if(channelFadeStates[i] == FadingState.FADING_IN_TO_MAX) { // fading to max
 					// Volume moves 0.5 per second, so a full fade at maxVol 1 takes two seconds.
 					musicSources[i].volume = GCTools.approachValue(musicSources[i].volume, 1.0f * maxVol, deltaTime * 0.5f); //fade speed is volume change per second
-				} else if(bindingFadeSources[i] == FadingState.FADING_OUT) { // fading out
+				} else if(channelFadeStates[i] == FadingState.FADING_OUT) { // fading out
 					musicSources[i].volume = GCTools.approachValue(musicSources[i].volume, 0.0f, deltaTime * 0.5f); //fade speed is volume change per second
 				}
 				
@@ -270,7 +270,7 @@ public class MusicSound : Object {
 		for (int i = 0; i < 4; i++)
 		{
 			if(musicSources[i] != null) {
-				if(bindingFadeSources[i] != FadingState.FADING_OUT) {
+				if(channelFadeStates[i] != FadingState.FADING_OUT) {
 					if(musicSources[i].volume > 0.0f) {
 						return true;
 					}
