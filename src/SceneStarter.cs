@@ -539,9 +539,9 @@ public class myLevelManager : MonoBehaviour
             myProfileManager pMgr = new myProfileManager();
             if (splashScriptObj != null)
             {
-                SplashScreenScript tempScript = splashScriptObj.GetComponent<SplashScreenScript>();
-                if (tempScript != null)
-                    tempScript.enabled = true;
+                SplashScreenScript splashScript = splashScriptObj.GetComponent<SplashScreenScript>();
+                if (splashScript != null)
+                    splashScript.enabled = true;
                 splashScriptObj = null;
             }
             // A new profile is set even if the splash object is missing, which lets the next block

@@ -43,8 +43,8 @@ public class SoundsManager : MonoBehaviour {
 		gameObjectRef = this;
 		instance = this;
 			
-		XmlFile xmlf = new XmlFile("data/xml/audio");
-		rootNode = xmlf.root;
+		XmlFile audioXml = new XmlFile("data/xml/audio");
+		rootNode = audioXml.root;
 		
 	}
 	
@@ -129,12 +129,12 @@ public class SoundsManager : MonoBehaviour {
 	
 	private void loadAudio(string file, string id) {
 		
-		AudioClip ac = myBundleManager.loadAudioFromAssetBundle(file);	
+		AudioClip clip = myBundleManager.loadAudioFromAssetBundle(file);	
 		
-		if (ac != null) {
-			ac.name = id;
+		if (clip != null) {
+			clip.name = id;
 			// A duplicate id throws, since Add does not overwrite an existing entry.
-			storedAudio.Add(id, ac);
+			storedAudio.Add(id, clip);
 		}
 	}
 	

@@ -258,17 +258,17 @@ public class XmlFile {
 	
 	static bool source_getTextAsset(string filename, ref string buffer)
 	{
-		TextAsset cookieText = null;
+		TextAsset textAsset = null;
 		// The cast throws if the loaded asset is not a TextAsset; a missing asset gives null.
-		cookieText = (TextAsset) Resources.Load(filename);
+		textAsset = (TextAsset) Resources.Load(filename);
 		
-		if (cookieText == null) 
+		if (textAsset == null) 
 		{
 			return false;
 		}
 		else
 		{
-			buffer = cookieText.text;
+			buffer = textAsset.text;
 			return true;
 		}
 	}
