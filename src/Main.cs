@@ -52,7 +52,7 @@ public class Main : MonoBehaviour
 	private static string m_appID = string.Empty;
 	private static int m_version;
 
-	public static float desiredLightVal = 0.35f;
+	public static float desiredLightVal = Constants.LIGHT_LEVEL_BASE;
 
 	public static string UserID
 	{ get { return m_userID; } }
