@@ -378,7 +378,7 @@ public class myBundleManager
         }
         // A bundle hit must match the requested type exactly; a subclass of it gives null here.
         if (output != null && output.GetType() == type)
-            return (Object)output;
+            return output;
         return null;
     }
 
@@ -539,15 +539,14 @@ public class myLevelManager : MonoBehaviour
             myProfileManager pMgr = new myProfileManager();
             if (splashScriptObj != null)
             {
-                SplashScreenScript tempScript = splashScriptObj.GetComponent<SplashScreenScript>();
-                if (tempScript != null)
-                    tempScript.enabled = true;
+                SplashScreenScript splashScript = splashScriptObj.GetComponent<SplashScreenScript>();
+                if (splashScript != null)
+                    splashScript.enabled = true;
                 splashScriptObj = null;
             }
             // A new profile is set even if the splash object is missing, which lets the next block
             // choose and load it.
-            myProfile p = new myProfile();
-            myProfileManager.currentProfile = p;
+            myProfileManager.currentProfile = new myProfile();
         }
         // Runs on every frame where the profile is neither loaded nor loading. If ChooseProfile
         // returns null, it tries again on the next frame.
