@@ -30,7 +30,7 @@ class ExactGauge : GhostGameWidget
         if (!string.IsNullOrEmpty(theWorkspace.winningValue) && theWorkspace.highestValue != 0)
         {
             calculatedAngle = GCTools.stringToFloat(theWorkspace.winningValue) / theWorkspace.highestValue;
-            float rotation = (260f * (float)calculatedAngle);
+            float rotation = (260f * calculatedAngle);
             // Ratio 0..1 becomes -130..130 degrees, e.g. 0.25 gives -65; with no winning value it
             // keeps the last angle.
             calculatedAngle = rotation - 130f;

@@ -74,7 +74,7 @@ public class Gauge : GhostGameWidget
                     newAngle = (float)theWorkspace.calculatedNumber / theWorkspace.highestValue;
                     // Maps the ratio 0..1 to +130..-130 degrees, e.g. 0.5 gives 0 and 1 gives
                     // -130.
-                    newAngle = (260f * (float)newAngle - 130f) * -1f;
+                    newAngle = (260f * newAngle - 130f) * -1f;
                     TweenRotationZ.Begin(gameObject, .6f, newAngle, currentRotation);
                     currentRotation = newAngle;
                     currentValue = theWorkspace.calculatedNumber;

@@ -153,7 +153,7 @@ public class PieceableItem : DraggableItem
 			effectPosition.z = 0;
 			effectPosition.x += effectOffset.x;
 			effectPosition.y += effectOffset.y;
-			GameObject effectInst = (GameObject)Object.Instantiate(myBundleManager.loadPrefabFromAssetBundle(this.placeEffect), effectPosition, new Quaternion());
+			GameObject effectInst = Object.Instantiate(myBundleManager.loadPrefabFromAssetBundle(this.placeEffect), effectPosition, new Quaternion());
 			if (effectInst != null)
 				effectInst.GetComponent<ParticleAnimator>().autodestruct = true;
 		}

@@ -56,7 +56,7 @@ public class Puzzle
     public Status status = Status.UNSTARTED;
 
     public string globalScriptID = string.Empty;
-    public Service_GlobalScripting globalScripting = Service.get<Service_GlobalScripting>() as Service_GlobalScripting;
+    public Service_GlobalScripting globalScripting = Service.get<Service_GlobalScripting>();
     public int DiamondCost = 5;
     
     private bool m_rankedPuzzle = false;

@@ -23,7 +23,7 @@ public class RotateButton : MonoBehaviour
             }
             // The rotation is applied to a throwaway clone to work out the end rotation, so the
             // target itself is left untouched until the tween moves it.
-            var tmpTransform = Instantiate(target.transform) as Transform;
+            var tmpTransform = Instantiate(target.transform);
             tmpTransform.Rotate(rotationAmount.normalized, rotationAmount.magnitude, Space.World);
 			twee = TweenRotation.Begin(target, duration, tmpTransform.localRotation);
             twee.method = UITweener.Method.EaseInOut;
