@@ -106,11 +106,9 @@ public class FuseWorkspace : GhostGameWidget
 	public void CheckSolution()
 	{
 		int pegCount = 0;
-		FusePeg peg;
 		// Expects every cell to hold a peg; an empty cell would be null here.
-		foreach (FusePeg t in this.PegGrid)
+		foreach (FusePeg peg in this.PegGrid)
 		{
-			peg = t;
 			if (peg.occupant != null)
 			{
 				pegCount++;
@@ -125,13 +123,11 @@ public class FuseWorkspace : GhostGameWidget
 				Service.get<Service_Scripting>().runScript(this.victoryScript);
 			}
 			this.bWon = true;
-			FusePeg peg2;
-			foreach (FusePeg t2 in this.PegGrid)
+			foreach (FusePeg peg in this.PegGrid)
 			{
-				peg2 = t2;
-				if (peg2.occupant != null)
+				if (peg.occupant != null)
 				{
-					peg2.occupant.bTexChanged = true;
+					peg.occupant.bTexChanged = true;
 				}
 			}
 		}

@@ -90,8 +90,7 @@ public class PieceableItem : DraggableItem
 				{
 					// Offset is the difference of the two solved positions, e.g. targets (100,0)
 					// and (40,0) give (60,0).
-					Link link = new Link(this, widget as PieceableItem, (widget as PieceableItem).target - target);
-					links.Add(link);
+					links.Add(new Link(this, widget as PieceableItem, (widget as PieceableItem).target - target));
 				}
 			}
 		}
@@ -190,8 +189,7 @@ public class PieceableItem : DraggableItem
 		if (!selfToTop)
 			reorder.Add(this);
 
-		PieceableItemComparer comparer = new PieceableItemComparer();
-		reorder.Sort(comparer);
+		reorder.Sort(new PieceableItemComparer());
 
 		foreach (PieceableItem item in reorder)
 		{

@@ -407,9 +407,7 @@ public class PuzzleSet
         {
             foreach (GCXmlNode child in pushshippy.root.getChildren("puzzle"))
             {
-                Puzzle p = Puzzle.instantiatePuzzle(child);
-
-                puzzles.Add(p);
+                puzzles.Add(Puzzle.instantiatePuzzle(child));
             }
         }
         else

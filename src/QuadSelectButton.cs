@@ -58,9 +58,7 @@ public class QuadSelectResetButton : GhostGameWidget
 		{
 			if (widget is QuadSelectButton)
 			{
-				QuadSelectButton current = widget as QuadSelectButton;
-
-				this.buddyList.Add(current);
+				this.buddyList.Add(widget as QuadSelectButton);
 
 			}
 		}

@@ -210,8 +210,7 @@ public class SlidableItem : GhostGameWidget
 		if (t < 0.0f) t = 0.0f;
 		else if (t > 1.0f) t = 1.0f;
 
-		Point2D Closest = lineA + AB * t;
-		return Closest;
+		return lineA + AB * t;
 	}
 
 	//  We need this to prevent the visible sliders from receding
