@@ -188,20 +188,20 @@ public class Dial : GhostGameWidget
 		{
 			Point2D local = mouseLocation - this.location;
 			// Both angles use Atan2(x, y) in degrees, which ranges from -180 to 180.
-			float a = Mathf.Atan2(this.clickAngle.x, this.clickAngle.y) * 57.29578f;
-			float a2 = Mathf.Atan2(local.x, local.y) * 57.29578f;
+			float grabAngle = Mathf.Atan2(this.clickAngle.x, this.clickAngle.y) * 57.29578f;
+			float pointerAngle = Mathf.Atan2(local.x, local.y) * 57.29578f;
 			// Tracks whole turns. A jump from above 90 to below -90 means the pointer crossed the
 			// ±180 seam in one direction; the reverse jump means the other direction.
-			if (this.oldRot > 90f && a2 < -90f)
+			if (this.oldRot > 90f && pointerAngle < -90f)
 			{
 				this.rotCount--;
 			}
-			if (this.oldRot < -90f && a2 > 90f)
+			if (this.oldRot < -90f && pointerAngle > 90f)
 			{
 				this.rotCount++;
 			}
-			this.oldRot = a2;
-			float deltaAngle = a - a2;
+			this.oldRot = pointerAngle;
+			float deltaAngle = grabAngle - pointerAngle;
 			// The dial turns opposite to the change in pointer angle, relative to its rotation
 			// when grabbed.
 			float angle = this.oldRotation + deltaAngle;
