@@ -44,9 +44,9 @@ public class Turntable : Dial
 	
 		this.setRotation(-sectorCount * this.snapAngle);
 		
-		foreach (Turntable.LinkPoint current in this.Linkpoints)
+		foreach (Turntable.LinkPoint linkPoint in this.Linkpoints)
 		{
-			current.incrementSlot(sectorCount);
+			linkPoint.incrementSlot(sectorCount);
 		}
 		if (this.parent is TurntableWorkspace && checkWin)
 		{

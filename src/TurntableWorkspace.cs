@@ -26,13 +26,13 @@ public class TurntableWorkspace : GhostGameWidget
 			if (element.name == "Slot")
 			{
 				int slot_num = GCTools.stringToInt(element.getAttribute("slot_num"));
-				Turntable.Slot t = new Turntable.Slot(element.getAttribute("id"), slot_num, element.getAttribute("other_slotid"), this);
-				t.connectedScript = element.getAttribute("connected_script", string.Empty);
-				t.disconnectedScript = element.getAttribute("disconnected_script", string.Empty);
-				t.finish = GCTools.stringToBool(element.getAttribute("finish","false"));
-				t.start = GCTools.stringToBool(element.getAttribute("start", "false"));
-				t.finalSlotid = element.getAttribute("final_slotid",string.Empty);
-				this.Slots.Add(t);
+				Turntable.Slot slot = new Turntable.Slot(element.getAttribute("id"), slot_num, element.getAttribute("other_slotid"), this);
+				slot.connectedScript = element.getAttribute("connected_script", string.Empty);
+				slot.disconnectedScript = element.getAttribute("disconnected_script", string.Empty);
+				slot.finish = GCTools.stringToBool(element.getAttribute("finish","false"));
+				slot.start = GCTools.stringToBool(element.getAttribute("start", "false"));
+				slot.finalSlotid = element.getAttribute("final_slotid",string.Empty);
+				this.Slots.Add(slot);
 			}
 		}
 		this.winScript = node.getAttribute("win_script",string.Empty);
