@@ -245,19 +245,19 @@ public class BoxSlide : MonoBehaviour
         {
             // These are the crate's left, right, top and bottom edge centres at the target
             // position, compared against the walls on screen.
-            Vector3 off = newPos - new Vector3(transform.localScale.x / 2f, 0f);
-            Vector3 off2 = newPos + new Vector3(transform.localScale.x / 2f, 0f);
-            Vector3 off3 = newPos + new Vector3(0f, transform.localScale.y / 2f);
-            Vector3 off4 = newPos - new Vector3(0f, transform.localScale.y / 2f);
+            Vector3 leftEdge = newPos - new Vector3(transform.localScale.x / 2f, 0f);
+            Vector3 rightEdge = newPos + new Vector3(transform.localScale.x / 2f, 0f);
+            Vector3 topEdge = newPos + new Vector3(0f, transform.localScale.y / 2f);
+            Vector3 bottomEdge = newPos - new Vector3(0f, transform.localScale.y / 2f);
 
             // BOTH takes both clamps.
             if (mySlidingDirection != SlideDir.VERT)
             {
                 // The clamp is done in screen x because the crate camera is tilted. When the
                 // left edge passes the wall, the centre is placed half a width from the wall.
-                if (angledCamera.WorldToScreenPoint(off).x <= angledCamera.WorldToScreenPoint(new Vector3(leftWallLoc, 0, 0)).x)
+                if (angledCamera.WorldToScreenPoint(leftEdge).x <= angledCamera.WorldToScreenPoint(new Vector3(leftWallLoc, 0, 0)).x)
                     newPos.x = leftWallLoc + transform.localScale.x / 2;
-                else if (angledCamera.WorldToScreenPoint(off2).x >= angledCamera.WorldToScreenPoint(new Vector3(rightWallLoc, 0, 0)).x)
+                else if (angledCamera.WorldToScreenPoint(rightEdge).x >= angledCamera.WorldToScreenPoint(new Vector3(rightWallLoc, 0, 0)).x)
                     newPos.x = rightWallLoc - transform.localScale.x / 2;
             }
 
@@ -266,9 +266,9 @@ public class BoxSlide : MonoBehaviour
                 // The 15° tilt shifts projected y, so angleOffset (18) pads the edge before
                 // comparing. Both sides are flipped to top-down screen y, which inverts the
                 // comparison.
-                if ((Screen.height - (angledCamera.WorldToScreenPoint(off3).y + angleOffset)) <= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, topWallLoc, 0)).y)
+                if ((Screen.height - (angledCamera.WorldToScreenPoint(topEdge).y + angleOffset)) <= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, topWallLoc, 0)).y)
                     newPos.y = topWallLoc - transform.localScale.y / 2;
-                else if ((Screen.height - (angledCamera.WorldToScreenPoint(off4).y + angleOffset)) >= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, bottomWallLoc, 0)).y)
+                else if ((Screen.height - (angledCamera.WorldToScreenPoint(bottomEdge).y + angleOffset)) >= Screen.height - angledCamera.WorldToScreenPoint(new Vector3(0, bottomWallLoc, 0)).y)
                     newPos.y = bottomWallLoc + transform.localScale.y / 2;
             }
 

@@ -237,21 +237,21 @@ public class SlidingCollisionItems : MonoBehaviour
     /// </summary>
     float getTopWall()
     {
-        Vector3 upperPixel = transform.localPosition + new Vector3(-(transform.localScale.x / 2 - pixelRayOffset), transform.localScale.y / 2 - pixelRayOffset);
+        Vector3 leftPixel = transform.localPosition + new Vector3(-(transform.localScale.x / 2 - pixelRayOffset), transform.localScale.y / 2 - pixelRayOffset);
         RaycastHit hit;
         hit = new RaycastHit();
         float topWallLoc1 = 10000f;
         float topWallLoc2 = 10000f;
         float topWallDist1 = float.MaxValue;
         float topWallDist2 = float.MaxValue;
-        if (Physics.Raycast(upperPixel, Vector3.up, out hit))
+        if (Physics.Raycast(leftPixel, Vector3.up, out hit))
         {
             topWallLoc1 = hit.point.y;
             topWallDist1 = hit.distance;
         }
-        Vector3 lowerPixel = transform.localPosition + new Vector3(transform.localScale.x / 2 - pixelRayOffset, transform.localScale.y / 2 - pixelRayOffset);
+        Vector3 rightPixel = transform.localPosition + new Vector3(transform.localScale.x / 2 - pixelRayOffset, transform.localScale.y / 2 - pixelRayOffset);
         hit = new RaycastHit();
-        if (Physics.Raycast(lowerPixel, Vector3.up, out hit))
+        if (Physics.Raycast(rightPixel, Vector3.up, out hit))
         {
             topWallLoc2 = hit.point.y;
             topWallDist2 = hit.distance;
@@ -273,21 +273,21 @@ public class SlidingCollisionItems : MonoBehaviour
     /// </summary>
     float getBottomWall()
     {
-        Vector3 upperPixel = transform.localPosition + new Vector3(-(transform.localScale.x / 2 - pixelRayOffset), -(transform.localScale.y / 2 - pixelRayOffset));
+        Vector3 leftPixel = transform.localPosition + new Vector3(-(transform.localScale.x / 2 - pixelRayOffset), -(transform.localScale.y / 2 - pixelRayOffset));
         RaycastHit hit;
         hit = new RaycastHit();
         float bottomWallLoc1 = -10000f;
         float bottomWallLoc2 = -10000f;
         float bottomWallDist1 = float.MaxValue;
         float bottomWallDist2 = float.MaxValue;
-        if (Physics.Raycast(upperPixel, Vector3.down, out hit))
+        if (Physics.Raycast(leftPixel, Vector3.down, out hit))
         {
             bottomWallLoc1 = hit.point.y;
             bottomWallDist1 = hit.distance;
         }
-        Vector3 lowerPixel = transform.localPosition + new Vector3(transform.localScale.x / 2 - pixelRayOffset, -(transform.localScale.y / 2 - pixelRayOffset));
+        Vector3 rightPixel = transform.localPosition + new Vector3(transform.localScale.x / 2 - pixelRayOffset, -(transform.localScale.y / 2 - pixelRayOffset));
         hit = new RaycastHit();
-        if (Physics.Raycast(lowerPixel, Vector3.down, out hit))
+        if (Physics.Raycast(rightPixel, Vector3.down, out hit))
         {
             bottomWallLoc2 = hit.point.y;
             bottomWallDist2 = hit.distance;
