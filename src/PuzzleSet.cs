@@ -56,7 +56,7 @@ public class Puzzle
     public Status status = Status.UNSTARTED;
 
     public string globalScriptID = string.Empty;
-    public Service_GlobalScripting globalScripting = Service.get<Service_GlobalScripting>() as Service_GlobalScripting;
+    public Service_GlobalScripting globalScripting = Service.get<Service_GlobalScripting>();
     public int DiamondCost = 5;
     
     private bool m_rankedPuzzle = false;
@@ -407,9 +407,7 @@ public class PuzzleSet
         {
             foreach (GCXmlNode child in pushshippy.root.getChildren("puzzle"))
             {
-                Puzzle p = Puzzle.instantiatePuzzle(child);
-
-                puzzles.Add(p);
+                puzzles.Add(Puzzle.instantiatePuzzle(child));
             }
         }
         else
