@@ -95,7 +95,7 @@ public class InventoryItem
             this.publishID = string.Empty;
         }
 
-        string itemClassName = (string)node.getAttribute("class");
+        string itemClassName = node.getAttribute("class");
         if (!string.IsNullOrEmpty(itemClassName))
         {
             // A class name without the "Powerup_" prefix gets it added. Example: "Speed" becomes
@@ -112,12 +112,12 @@ public class InventoryItem
         {
             if (listNode.getAttribute("type") == "gift_level")
             {
-                List<GCXmlNode> veryNodes = listNode.getChildren("gift_level");
+                List<GCXmlNode> giftLevelNodes = listNode.getChildren("gift_level");
 
-                foreach (GCXmlNode veryNode in veryNodes)
+                foreach (GCXmlNode giftLevelNode in giftLevelNodes)
                 {
-                    int level = veryNode.getAttribute("value").stringToInt();
-                    int quantity = veryNode.getAttribute("quantity").stringToInt();
+                    int level = giftLevelNode.getAttribute("value").stringToInt();
+                    int quantity = giftLevelNode.getAttribute("quantity").stringToInt();
                     // A repeated level throws, because Dictionary.Add does not overwrite.
                     this.giftlevels.Add(level, quantity);
                 }
@@ -131,7 +131,6 @@ public class InventoryItem
         // No event fires here; callers must save the item and raise events themselves.
         set 
         { 
-            ItemStatus oldStatus = this.m_status;
             if (this.m_status != value)
             { 
                 this.m_status = value; 
@@ -142,9 +141,9 @@ public class InventoryItem
     /// <summary>
     /// Sets the status directly for data loaded from the server.
     /// </summary>
-    public void InitializeStatus(ItemStatus i)
+    public void InitializeStatus(ItemStatus status)
     {
-        m_status = i;
+        m_status = status;
     }
 
     //gift helper methods
@@ -421,9 +420,8 @@ public class InventoryItem
 
     public bool shouldBeInScene()
     {
-        // The cast to 0 is NOT_YET_FOUND. Items not yet found or still requested appear in the
-        // scene.
-        return ((int)Status == 0 || Status == ItemStatus.TO_BE_FOUND);
+        // Items not yet found or still requested appear in the scene.
+        return (Status == ItemStatus.NOT_YET_FOUND || Status == ItemStatus.TO_BE_FOUND);
     }
 
     //only adds itself to the list now,  ItemCaches will alter the returned list in the future
