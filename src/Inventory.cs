@@ -190,28 +190,28 @@ public class Inventory
 	}
 
     //receives the item for the first time from the server format
-    public void SortItemFromServer(InventoryItem item, ItemStatus iS)
+    public void SortItemFromServer(InventoryItem item, ItemStatus status)
     {
         // Sets the loaded status without going through Status, then raises the same events a live
         // change would, so listeners rebuild their view.
-        switch (iS)
+        switch (status)
         {
 
             // An item loaded in hand counts as both found and in hand, so both events fire, found
             // first.
             case ItemStatus.IN_HAND:
                 item.InitializeStatus(ItemStatus.IN_HAND);
-                List<InventoryItem> otherItems = new List<InventoryItem>();
-                otherItems.Add(item);
+                List<InventoryItem> inHandItems = new List<InventoryItem>();
+                inHandItems.Add(item);
                 
                 if (onNewItemsFound != null) 
 				{
-					onNewItemsFound(otherItems);
+					onNewItemsFound(inHandItems);
 				}
 				
 				if (onNewItemsInHand != null) 
 				{
-					onNewItemsInHand(otherItems);
+					onNewItemsInHand(inHandItems);
 				}
 				
                 break;
@@ -220,11 +220,11 @@ public class Inventory
                 // An item not yet found must not keep its objective active.
                 if (item.objectiveName != string.Empty) myProfileManager.currentProfile.objectives.disable(item.objectiveName);
                 
-                List<InventoryItem> otherItems2 = new List<InventoryItem>();
-                otherItems2.Add(item);
+                List<InventoryItem> notFoundItems = new List<InventoryItem>();
+                notFoundItems.Add(item);
 				if (onNewItemsFound != null) 
 				{
-					onNewItemsFound(otherItems2);
+					onNewItemsFound(notFoundItems);
 				}
                 break;
             // Only onItemLost is raised here; no list event fires for this status.
@@ -242,11 +242,11 @@ public class Inventory
                 // A requested item's objective is switched on before listeners hear of it.
                 if (item.objectiveName != string.Empty) myProfileManager.currentProfile.objectives.activate(item.objectiveName);
 
-                List<InventoryItem> otherItems3 = new List<InventoryItem>();
-                otherItems3.Add(item);
+                List<InventoryItem> toFindItems = new List<InventoryItem>();
+                toFindItems.Add(item);
 				if (onNewItemsToFind != null)
 				{
-					onNewItemsToFind(otherItems3);
+					onNewItemsToFind(toFindItems);
 				}
                 break;
         }
@@ -452,16 +452,16 @@ public class Inventory
 		// new piece is sent to onNewItemsInHand.
 		if (cache.count == 1) {
 			cache.Status = ItemStatus.IN_HAND;
-			List<InventoryItem> tempList2 = new List<InventoryItem>();
-			tempList2.Add(cache);
+			List<InventoryItem> cacheInHand = new List<InventoryItem>();
+			cacheInHand.Add(cache);
             //item pickup event 
-			if (onNewItemsInHand != null) onNewItemsInHand(tempList2);
+			if (onNewItemsInHand != null) onNewItemsInHand(cacheInHand);
             
         } else {
-			List<InventoryItem> tempList2 = new List<InventoryItem>();
-			tempList2.Add(item);
+			List<InventoryItem> pieceInHand = new List<InventoryItem>();
+			pieceInHand.Add(item);
             //item pickup event 
-			if (onNewItemsInHand != null) onNewItemsInHand(tempList2);
+			if (onNewItemsInHand != null) onNewItemsInHand(pieceInHand);
         }
 		// The cache is saved after each pickup, so its count is stored through
 		// InventoryCache.getRawData.
@@ -569,7 +569,7 @@ public class Inventory
 	internal InventoryCache getCacheItem(string id)
 	{
 		foreach (InventoryItem item in items) {
-			if (item is InventoryCache && ((InventoryCache)item).name == id) {
+			if (item is InventoryCache && item.name == id) {
 				return (InventoryCache)item;
 			}
 		}
