@@ -131,13 +131,13 @@ public class HighScoreSlot : MonoBehaviour
 
 	private void publishHobComplete()
 	{
-		bool shareButtonDisabled = false;
-		Puzzle pz = myProfileManager.currentProfile.puzzles.getByName(Service_RHog.lastPuzzleInstance);
-		if(pz != null)
+		bool shareButtonEnabled = false;
+		Puzzle puzzle = myProfileManager.currentProfile.puzzles.getByName(Service_RHog.lastPuzzleInstance);
+		if(puzzle != null)
 		{
-			shareButtonDisabled = !FaceBookWrapper.PostHobComplete(pz.PublishID);
+			shareButtonEnabled = !FaceBookWrapper.PostHobComplete(puzzle.PublishID);
 		}
 
-		shareButton.isEnabled = shareButtonDisabled;
+		shareButton.isEnabled = shareButtonEnabled;
 	}
 }
