@@ -30,8 +30,7 @@ public class EpisodeManager
 			GCXmlNode container = doc.root;
 			foreach (GCXmlNode episode in container.children)
 			{
-				EpisodeData tempEpisode = new EpisodeData(episode);
-				episodes.Add(tempEpisode);
+				episodes.Add(new EpisodeData(episode));
 			}
 		}
 		else
@@ -191,10 +190,10 @@ public class EpisodeManager
 	/// </summary>
 	public static bool PrereqsMet(string name)
 	{
-		EpisodeData tempEpisode = GetEpisodeData(name);
-		if (tempEpisode != null)
+		EpisodeData episode = GetEpisodeData(name);
+		if (episode != null)
 		{
-			foreach (string prereq in tempEpisode.prereqs)
+			foreach (string prereq in episode.prereqs)
 			{
 				if (!IsComplete(prereq))
 					return false;
@@ -249,15 +248,15 @@ public class EpisodeManager
 	
 	public static List<EpisodeData> GetCompletedEpisodes()
 	{
-		List<EpisodeData> temp = new List<EpisodeData>();
+		List<EpisodeData> completed = new List<EpisodeData>();
 		foreach(EpisodeData item in episodes)
 		{			
 			if (item.Completed)
 			{
-				temp.Add(item);
+				completed.Add(item);
 			}
 		}
-		return temp;
+		return completed;
 	}
 	
 	public static string GetNextEpisodeID() // we just lost the game, get our working episode back
@@ -290,16 +289,16 @@ public class EpisodeManager
 	/// </summary>
 	public static string GetLastStartedEpisodeID()
 	{
-		string temp = "episode_0";
+		string lastStarted = "episode_0";
 		foreach (EpisodeData item in episodes)
 		{
 			if (HasBeenStarted(item.ID))
 			{
-				temp = item.ID;
+				lastStarted = item.ID;
 			}
 			else
 				break;
 		}		
-		return temp;
+		return lastStarted;
 	}
 }
