@@ -12,7 +12,7 @@ public class QuestData
         OTHER
     }
 
-    private QuestType m_state = QuestType.OTHER;
+    private QuestType m_type = QuestType.OTHER;
     private string m_id;
     private string m_name;
     private string m_hintid;
@@ -36,7 +36,7 @@ public class QuestData
     /// </summary>
     public QuestData()
     {
-        m_state = QuestType.PRIMARY;
+        m_type = QuestType.PRIMARY;
         m_id = "quest_default";
         m_name = "quest_default";
         m_hintid = "quest_default_hint";
@@ -59,19 +59,19 @@ public class QuestData
                 switch(type)
                 {
                     case "PRIMARY":
-                        m_state = QuestType.PRIMARY;
+                        m_type = QuestType.PRIMARY;
                         break;
                     case "SECONDARY":
-                        m_state = QuestType.SECONDARY;
+                        m_type = QuestType.SECONDARY;
                         break;
                     case "PREMIUM":
-                        m_state = QuestType.PREMIUM;
+                        m_type = QuestType.PREMIUM;
                         break;
                     case "EVENT":
-                        m_state = QuestType.EVENT;
+                        m_type = QuestType.EVENT;
                         break;
                     default:
-                        m_state = QuestType.OTHER;
+                        m_type = QuestType.OTHER;
                         break;
                 }
             }
@@ -1363,15 +1363,15 @@ public class QuestData
         }
 
         // Unlike OfficiallyBeginQuest, GuiManager.current is not checked for null here.
-        Gui_QuestIconBar tempgui = GuiManager.current.getGui("quest_icons") as Gui_QuestIconBar;
-        tempgui.updateQuestIcons();
+        Gui_QuestIconBar iconbar = GuiManager.current.getGui("quest_icons") as Gui_QuestIconBar;
+        iconbar.updateQuestIcons();
 
         // profile update, server scribble
-        if (m_state == QuestType.PRIMARY)
+        if (m_type == QuestType.PRIMARY)
         {
             myProfileManager.currentProfile.incrementVar("total_primary_quests_completed", 1);
         }
-        else if (m_state == QuestType.SECONDARY)
+        else if (m_type == QuestType.SECONDARY)
         {
             myProfileManager.currentProfile.incrementVar("total_secondary_quests_completed", 1);
             myProfileManager.currentProfile.incrementVar("tab_2ndquests_completed", 1);
@@ -1408,11 +1408,11 @@ public class QuestData
         wind.openWindow(this);
     }
 
-    public QuestType State
+    public QuestType Type
     {
         get
         {
-            return m_state;
+            return m_type;
         }
     }
 

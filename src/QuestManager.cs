@@ -49,8 +49,7 @@ public class QuestManager {
 			
 			if (listNode != null)  {
 				foreach (GCXmlNode questNode in listNode.getChildren("quest")) {
-					QuestData qd = new QuestData(questNode);
-					quests.Add(qd);
+					quests.Add(new QuestData(questNode));
 				}
 			}
 			else {
