@@ -71,10 +71,10 @@ public class RHItem : FlourishableItem
 		if ( rhog.currentItems.Contains(this) )
 		{
             Service_Sound.play( SoundsManager.requestAudioClip( "ui_sonar_ping" ), SoundType.EFFECT );
-			GameObject obj = myBundleManager.loadPrefabFromAssetBundle("particles/Radar/RadarPing_Small_Prefab");
-			if ( obj != null )
+			GameObject pingPrefab = myBundleManager.loadPrefabFromAssetBundle("particles/Radar/RadarPing_Small_Prefab");
+			if ( pingPrefab != null )
 			{
-				Instantiate( obj, this.gameObject.transform.position, this.gameObject.transform.rotation );
+				Instantiate( pingPrefab, this.gameObject.transform.position, this.gameObject.transform.rotation );
 			}
 			showWhereIAm();
 		}	
@@ -89,11 +89,11 @@ public class RHItem : FlourishableItem
 		if( rhog.validate( this ) && flourishSwitch.trigger () )
 		{
 			GameObject particle = null;
-			GameObject bomb_pFab = myBundleManager.loadPrefabFromAssetBundle(bombParticleID);
+			GameObject bombPrefab = myBundleManager.loadPrefabFromAssetBundle(bombParticleID);
 			
-			if (bomb_pFab != null)
+			if (bombPrefab != null)
 			{
-				particle = (GameObject)Instantiate(bomb_pFab, transform.position, transform.rotation);
+				particle = Instantiate(bombPrefab, transform.position, transform.rotation);
 				particle.name = "RHOG Collect Particle " + this.name;
 				particle.layer = LayerMask.NameToLayer("Particles");
 			}
@@ -117,17 +117,17 @@ public class RHItem : FlourishableItem
 		
 		GameObject particle = null;
 		
-		GameObject itemHolder;
+		GameObject particlePrefab;
 		if(Service.get<Service_RHog>().ComboBoostActive)
 		{
-			itemHolder = myBundleManager.loadPrefabFromAssetBundle("particles/ComboCollectionEffect");
+			particlePrefab = myBundleManager.loadPrefabFromAssetBundle("particles/ComboCollectionEffect");
 		}
 		else
-			itemHolder = myBundleManager.loadPrefabFromAssetBundle("PreFabs/CollectionParticle/CollectionParticle_Prefab");
+			particlePrefab = myBundleManager.loadPrefabFromAssetBundle("PreFabs/CollectionParticle/CollectionParticle_Prefab");
 		
-		if (itemHolder != null)
+		if (particlePrefab != null)
 		{
-			particle = (GameObject)Instantiate(itemHolder);
+			particle = Instantiate(particlePrefab);
 			particle.name = "RHOG Collect Particle " + this.name;
 			particle.layer = LayerMask.NameToLayer("Particles");
 		}
@@ -310,7 +310,7 @@ public class RHPuzzleInstance
 			Service_RHog rhog = Service.get<Service_RHog>();
 			Main.FinishHOB( id, puzzle.InstanceScore, rhog.NumFoundItems );
 			myProfileManager.currentProfile.SaveProfile();
-			Service_Loot ls = Service.get<Service_Loot>();
+			Service_Loot lootService = Service.get<Service_Loot>();
 			// The loot table comes from the rank the puzzle was started at, not the rank reached
 			// after this win.
 			string dropTableId = puzzle.RankLevels[puzzle.StartRanking].Drop;
@@ -319,18 +319,18 @@ public class RHPuzzleInstance
 				dropTableId = "rhog_crate_2_0" ;
 				myProfileManager.currentProfile.setVar( "_first_crate_play", 1 );
 			}
-			Service_Loot.LootResult lootResult = ls.Loot( dropTableId );
+			Service_Loot.LootResult lootResult = lootService.Loot( dropTableId );
 			if (!string.IsNullOrEmpty(preScriptID))
 			{
 				Service.get< Service_Scripting >().runScript(preScriptID);
 			}
 			Analytics.HobCompleteEvent(puzzle, lootResult, dropTableId);
-			Service_CongratsBox csbx = Service.get<Service_CongratsBox>();
-			csbx.scriptID = scriptID;
-			csbx.FoundItems = lootResult.Items;
-            csbx.NCurrency = lootResult.NCurrency;
-            csbx.PCurrency = lootResult.PCurrency;
-			csbx.activate();
+			Service_CongratsBox congratsBox = Service.get<Service_CongratsBox>();
+			congratsBox.scriptID = scriptID;
+			congratsBox.FoundItems = lootResult.Items;
+            congratsBox.NCurrency = lootResult.NCurrency;
+            congratsBox.PCurrency = lootResult.PCurrency;
+			congratsBox.activate();
 		}
 	}
 }
@@ -520,7 +520,7 @@ public class RHogBase : GhostGameWidget
 			{
 				// Every child item starts in the pool; items belonging to a stack are moved out
 				// right after.
-				randomItemPool.Add( (RHItem)child );
+				randomItemPool.Add( child );
 				allItems.Add(child);
 			}
 		}
@@ -534,8 +534,7 @@ public class RHogBase : GhostGameWidget
 		{
 			foreach( GCXmlNode node in tmpNode.getChildren( "puzzle" ) )
 			{
-				RHPuzzleInstance newInstance = new RHPuzzleInstance( node );
-				instances.Add( newInstance );
+				instances.Add( new RHPuzzleInstance( node ) );
 			}
 		}
 		else
@@ -691,11 +690,11 @@ public class RHogBase : GhostGameWidget
 	{
 		// Iterates over a copy because matching items are removed from randomItemPool during the
 		// loop.
-		foreach( object foo in new List< object >(randomItemPool) )
+		foreach( object pooled in new List< object >(randomItemPool) )
 		{
-			if( foo is RHItem )
+			if( pooled is RHItem )
 			{
-				RHItem item = (RHItem)foo;
+				RHItem item = (RHItem)pooled;
 				if( item.stackID == stack.id )
 				{
 					randomItemPool.Remove( item );
