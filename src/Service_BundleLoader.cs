@@ -40,18 +40,18 @@ public class Service_BundleLoader : Service
 		protected float m_loadStartTime = -1;		// In seconds since startup
 		protected float m_loadEndTime = -1;		// In seconds since startup
 
-		public Bundle (string p, string id, int v)
+		public Bundle (string path, string id, int version)
 		{
-			m_path = p;
-			m_bundleversion = v;
+			m_path = path;
+			m_bundleversion = version;
 			m_id = id;
 		}
 
-        public Bundle(string pt, string id, string p, int v)
+        public Bundle(string parent, string id, string path, int version)
         {
-            m_parent = pt;
-            m_path = p;
-            m_bundleversion = v;
+            m_parent = parent;
+            m_path = path;
+            m_bundleversion = version;
             m_id = id;
         }
 
@@ -152,8 +152,6 @@ public class Service_BundleLoader : Service
 			}
 
 			try {
-				string StreamingAssetsPath = Path;
-
 				Debug.Log ("loading bundle from: " + Path);
 
 				m_www = WWW.LoadFromCacheOrDownload(Path, Version);
@@ -373,29 +371,29 @@ public class Service_BundleLoader : Service
 			}
 		}
 
-		public UnityEngine.Object LoadResource(string str, Type type)
+		public UnityEngine.Object LoadResource(string name, Type type)
 		{
 			// Search through patch bundles first
 			foreach ( Bundle b in m_patchBundles )
 			{
-				UnityEngine.Object obj = b.LoadResource (str, type);
+				UnityEngine.Object obj = b.LoadResource (name, type);
 				if (obj != null)
 					return obj;
 			}
 
 			if ( Assets != null )
 			{
-				if ( Assets.Contains(m_id + str) )
+				if ( Assets.Contains(m_id + name) )
 				{
-					return Assets.LoadAsset(m_id + str, type);
+					return Assets.LoadAsset(m_id + name, type);
 				}
-				else if ( Assets.Contains( str ) )
+				else if ( Assets.Contains( name ) )
 				{
-					return Assets.LoadAsset(str, type);
+					return Assets.LoadAsset(name, type);
 				}
-				else if ( Assets.Contains( "resources/" + str ) )
+				else if ( Assets.Contains( "resources/" + name ) )
 				{
-					return Assets.LoadAsset( "resources/" + str, type );
+					return Assets.LoadAsset( "resources/" + name, type );
 				}
 			}
 
@@ -693,13 +691,13 @@ public class Service_BundleLoader : Service
     /// The search order is instance, episode, scene, additional scene bundles, then startup
     /// bundles. The first bundle that holds the asset wins.
     /// </summary>
-    public UnityEngine.Object LoadSharedResource( string str, Type type )
+    public UnityEngine.Object LoadSharedResource( string name, Type type )
     {
         UnityEngine.Object result = null;
 
         if (m_instanceBundle != null)
         {
-            result = m_instanceBundle.LoadResource(str, type);
+            result = m_instanceBundle.LoadResource(name, type);
             if (result != null)
                 return result;
         }
@@ -707,14 +705,14 @@ public class Service_BundleLoader : Service
 
         if (m_episodeBundle != null)
         {
-            result = m_episodeBundle.LoadResource(str, type);
+            result = m_episodeBundle.LoadResource(name, type);
             if (result != null)
                 return result;
         }
 
 		if ( m_sceneBundle != null )
 		{
-			result = m_sceneBundle.LoadResource( str, type );
+			result = m_sceneBundle.LoadResource( name, type );
 			if ( result != null )
 				return result;
 		}
@@ -723,7 +721,7 @@ public class Service_BundleLoader : Service
 		{
 			foreach (Bundle b in m_additionalRequiredBundles )
 			{
-				result = b.LoadResource(str, type);
+				result = b.LoadResource(name, type);
 				if (result != null)
 					return result;
 			}
@@ -733,7 +731,7 @@ public class Service_BundleLoader : Service
         {
             foreach (Bundle b in m_startupBundles)
             {
-                result = b.LoadResource(str, type);
+                result = b.LoadResource(name, type);
                 if (result != null)
                     return result;
             }
@@ -749,19 +747,19 @@ public class Service_BundleLoader : Service
     public float Progress
     {
         get{ 
-			float x = 0 ;
-			float num = 0;
+			float count = 0 ;
+			float total = 0;
 			foreach ( string key in m_bundleObjects.Keys )
 			{
 				if ( m_bundleObjects[key].IsLoading || m_bundleObjects[key].IsLoaded )
 				{
-					num += m_bundleObjects[key].Progress;
-					x++;
+					total += m_bundleObjects[key].Progress;
+					count++;
 				}
 			}
-			if ( x > 0 )
+			if ( count > 0 )
 			{
-				return num / x;
+				return total / count;
 			}
 			return 0; 
 		}
@@ -775,21 +773,21 @@ public class Service_BundleLoader : Service
     {
         get
         {
-            float x = 0;
-            float num = 0;
+            float count = 0;
+            float total = 0;
             if (m_startupBundles != null)
             {
                 foreach (Bundle b in m_startupBundles)
                 {
                     if (b.IsLoading || b.IsLoaded)
                     {
-                        num += b.Progress;
-                        x++;
+                        total += b.Progress;
+                        count++;
                     }
                 }
-                if (x > 0)
+                if (count > 0)
                 {
-                    return num / x;
+                    return total / count;
                 }
                 return 0;
             }
@@ -808,21 +806,21 @@ public class Service_BundleLoader : Service
     {
         get
         {
-            float x = 0;
-            float num = 0;
+            float count = 0;
+            float total = 0;
             if (m_inProgressBundles != null)
             {
                 foreach (string s in m_inProgressBundles)
                 {
                     if (m_bundleObjects.ContainsKey(s))
                     {
-                        num += m_bundleObjects[s].Progress;
-                        x++;
+                        total += m_bundleObjects[s].Progress;
+                        count++;
                     }
                 }
-                if (x > 0)
+                if (count > 0)
                 {
-                    return num / x;
+                    return total / count;
                 }
                 return 0;
             }
@@ -892,9 +890,9 @@ public class Service_BundleLoader : Service
                 // Example: for "patches/scenes/a.unity3d", the last '/' in the path is at index
                 // 14, so this takes 7 characters from index 8, giving the parent "scenes/". The
                 // parent must match an existing bundle id for the patch to be applied.
-                string id2 = id.Substring(8, path.LastIndexOf("/") - 7);
-                Debug.Log("Found a patch! " + id + ", belonging to " + id2);
-                patches.Add(new Bundle(id2, id, fullpath, version));
+                string parentID = id.Substring(8, path.LastIndexOf("/") - 7);
+                Debug.Log("Found a patch! " + id + ", belonging to " + parentID);
+                patches.Add(new Bundle(parentID, id, fullpath, version));
 
             }
             else if ( m_bundleObjects.ContainsKey( id ) == false )
