@@ -76,11 +76,11 @@ public class Service_RHog : Service
 		public Int32 counter;
 		public bool hit = true;
 			
-		public ClickRecord(Int32 c, Int64 t,bool h)
+		public ClickRecord(Int32 counter, Int64 ticks,bool hit)
 		{ 
-			counter = c;
-			ticks = t;
-			hit = h;
+			this.counter = counter;
+			this.ticks = ticks;
+			this.hit = hit;
 		}
 	}
 	
@@ -440,8 +440,7 @@ public class Service_RHog : Service
 	
 	public Int64 getRHogScore()
 	{
-		Int64 total = myProfileManager.currentProfile.puzzles.getInstanceScore (currentPuzzleInstance);
-		return total;
+		return myProfileManager.currentProfile.puzzles.getInstanceScore (currentPuzzleInstance);
 	}
 
 	
@@ -501,7 +500,7 @@ public class Service_RHog : Service
 
 			bonus = bonus + (int)Mathf.Ceil((percent * 1000));
 			
-			percentage = percent / (float)timer;
+			percentage = percent / timer;
 		}
 		else
 		{

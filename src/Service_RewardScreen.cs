@@ -23,8 +23,7 @@ public class Service_RewardScreen : Service
 	{
 		base.activate ();
 		
-        AudioClip puzzle_complete = SoundsManager.requestAudioClip("ui_puzzle_complete_stinger");
-        Service_Sound.play(puzzle_complete, SoundType.EFFECT);
+        Service_Sound.play(SoundsManager.requestAudioClip("ui_puzzle_complete_stinger"), SoundType.EFFECT);
 		
 		// fire off our event
 		if ( rewardScreenActivated != null )
