@@ -35,12 +35,12 @@ public class Objective {
         hintText = initNode.getAttribute("hint_text");
         speaker = initNode.getAttribute("speaker",string.Empty);
 
-        string pt = initNode.getAttribute("portrait_image");
-        if (!string.IsNullOrEmpty(pt))
+        string portraitImage = initNode.getAttribute("portrait_image");
+        if (!string.IsNullOrEmpty(portraitImage))
         {
             // Keeps only the part after the last slash. For example, "chars/anna_happy" becomes
             // "anna_happy".
-            portrait = pt.Substring(pt.LastIndexOf("/") + 1);
+            portrait = portraitImage.Substring(portraitImage.LastIndexOf("/") + 1);
             // if speaker is undefined set it to the image
             if (string.IsNullOrEmpty(speaker))
             {

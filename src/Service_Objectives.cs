@@ -52,17 +52,17 @@ public class Service_Objectives {
 			GCXmlNode rootNode = xmlFile.root;	
 			foreach(GCXmlNode node in rootNode.children) 
 			{
-				Objective on = new Objective(node, objs.Count + 1);
+				Objective objective = new Objective(node, objs.Count + 1);
 
                 // When priorities repeat, the first objective in the file wins and later ones are
                 // dropped with a warning. This keeps priority working as a unique key.
-                if (GetObjectiveByPriority(on.getPriority()) == null)
+                if (GetObjectiveByPriority(objective.getPriority()) == null)
                 {
-                    objs.Add(on);
+                    objs.Add(objective);
                 }
                 else
                 {
-                    UnityEngine.Debug.LogWarning("Objectives> WARNING: The Objective " + on.getId() + " cannot be added, as its priority already exists in the list!!");
+                    UnityEngine.Debug.LogWarning("Objectives> WARNING: The Objective " + objective.getId() + " cannot be added, as its priority already exists in the list!!");
                 }
 			} 		
 
@@ -201,11 +201,11 @@ public class Service_Objectives {
             }
 
             // hintLocation is expected to be "sceneNumber,widgetPath". If the comma is missing,
-            // tempstr[1] throws, and if hintLocation is null, Split throws.
-            List<string> tempstr = new List<string>(o.hintLocation.Split(new char[] { ',' }));
-            if (Game.current.currentScene.id == Game.current.CurrentInstance + "/scene_" + tempstr[0])  		
+            // locationParts[1] throws, and if hintLocation is null, Split throws.
+            List<string> locationParts = new List<string>(o.hintLocation.Split(new char[] { ',' }));
+            if (Game.current.currentScene.id == Game.current.CurrentInstance + "/scene_" + locationParts[0])  		
 			{
-				Widget wd = Game.current.currentScene.getWidgetByPathSafe(tempstr[1]);
+				Widget wd = Game.current.currentScene.getWidgetByPathSafe(locationParts[1]);
 				
 				if  (wd != null) 
 				{
@@ -275,11 +275,11 @@ public class Service_Objectives {
             // ASSUMPTION: theres nothing preventing multiple objectives from being active, therefore, pick the first one.  this might be a
             //             bad assumption in the future...
             
-            List<string> tempstr = new List<string>(active[0].hintLocation.Split(new char[] { ',' })); 
+            List<string> locationParts = new List<string>(active[0].hintLocation.Split(new char[] { ',' })); 
                                
            	// This is the same "sceneNumber,widgetPath" format. Outside the target scene, the
            	// objective's text is shown as a thought.
-           	if (Game.current.currentScene.id != Game.current.CurrentInstance + "/scene_" + tempstr[0])  		{                
+           	if (Game.current.currentScene.id != Game.current.CurrentInstance + "/scene_" + locationParts[0])  		{                
                 Game.current.thought(active[0].hintText, active[0].portrait, active[0].portraitSide, string.Empty, new Point2D(), active[0].speaker);
                 Service_Sound.play(SoundsManager.requestAudioClip("ui_hint"), SoundType.EFFECT);
 
@@ -294,7 +294,7 @@ public class Service_Objectives {
 			}
 			else
 			{
-				Widget wd = Game.current.currentScene.getWidgetByPathSafe(tempstr[1]);
+				Widget wd = Game.current.currentScene.getWidgetByPathSafe(locationParts[1]);
 				
 				if  (wd != null) 
 				{				    
@@ -392,17 +392,17 @@ public class Service_Objectives {
 
     private bool doRhogHint()
     {
-        RHItem _item = Service.get<Service_RHog>().getHintableItem();
+        RHItem item = Service.get<Service_RHog>().getHintableItem();
         // The current hint is reset after the item has been taken, so the item that was just found
         // still gets the particle.
         Service.get<Service_RHog>().ResetCurrentHint();
-        return doRhogHint(_item);
+        return doRhogHint(item);
     }
 
     public bool doRhogBombHint()
     {
-        RHItem _item = Service.get<Service_RHog>().getHintableItem();
-        return doRhogBombHint(_item);
+        RHItem item = Service.get<Service_RHog>().getHintableItem();
+        return doRhogBombHint(item);
     }
     
     public bool doRhogBombHint(RHItem item)
