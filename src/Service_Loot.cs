@@ -351,8 +351,8 @@ public class LootDrop
     /// drop_item rows and a drop table id for drop_droptable rows.
     /// </summary>
     public LootDrop(GCXmlNode dropList) {
-        GCXmlNodeList droptables = dropList.getChildren("drop_item");
-        foreach (GCXmlNode dt in droptables)
+        GCXmlNodeList itemRows = dropList.getChildren("drop_item");
+        foreach (GCXmlNode dt in itemRows)
         {
             int StartRange = GCTools.stringToInt(dt.getChild("start").getAttribute("value"));
             int EndRange = GCTools.stringToInt(dt.getChild("end").getAttribute("value"));
