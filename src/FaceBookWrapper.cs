@@ -236,7 +236,7 @@ internal class FaceBookWrapper
         // Grant diamonds upon first login.
         if ( myProfileManager.currentProfile != null && myProfileManager.currentProfile.getVar ("facebook_login_diamonds_granted") == 0 )
         {
-            myProfileManager.currentProfile.GrantPCurrency(5, false);
+            myProfileManager.currentProfile.GrantPCurrency((ulong)Constants.DIAMONDS_UPON_INITIAL_FACEBOOK_LOGIN, false);
             myProfileManager.currentProfile.setVar("facebook_login_diamonds_granted", 1);
         }
         
