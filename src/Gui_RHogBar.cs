@@ -42,9 +42,9 @@ public class Gui_RHogBar : Gui
 	/// <summary>
 	/// Passing true activates the bar and false hides it.
 	/// </summary>
-	public void ShowBarForRHob(bool hide)
+	public void ShowBarForRHob(bool show)
 	{
-		NGUITools.SetActive(gameObject, hide);
+		NGUITools.SetActive(gameObject, show);
 	}
 	#region update
 	
