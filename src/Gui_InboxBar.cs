@@ -28,10 +28,10 @@ public class Gui_InboxBar : Gui {
             m_Inbox.Open();
     }
 
-    public void SetInboxBarLabel(int i)
+    public void SetInboxBarLabel(int count)
     {
         // Zero hides the label only if it is showing. Negative counts change nothing.
-        if (i == 0 && NGUITools.GetActive(buttonlabel.gameObject))
+        if (count == 0 && NGUITools.GetActive(buttonlabel.gameObject))
         {
             NGUITools.SetActive(buttonlabel.gameObject, false);
             if (buttonSprite.spriteName != "inbox_empty")
@@ -43,7 +43,7 @@ public class Gui_InboxBar : Gui {
                 GCTools.ScaleSprite(buttonSprite, tempScale, true);
             }
         }
-        else if (i > 0)
+        else if (count > 0)
         {
             if (!NGUITools.GetActive(buttonlabel.gameObject))
             {
@@ -55,7 +55,7 @@ public class Gui_InboxBar : Gui {
                 buttonSprite.spriteName = "inbox_full";
                 GCTools.ScaleSprite(buttonSprite, tempScale, true);
             }
-            buttonlabel.text = i.ToString();
+            buttonlabel.text = count.ToString();
         }
     }
 }

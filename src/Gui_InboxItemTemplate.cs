@@ -135,9 +135,9 @@ public class Gui_InboxItemTemplate : MonoBehaviour
 	{
 		if (MyAppRequest != null)
 		{
-			NeighbourItem n = myProfileManager.currentProfile.GetNeighbour(MyAppRequest.senderID);
+			NeighbourItem sender = myProfileManager.currentProfile.GetNeighbour(MyAppRequest.senderID);
 
-			if (n != null && n.CanGiftToFriend)
+			if (sender != null && sender.CanGiftToFriend)
 			{
 				IsReturn = true;
 				
@@ -176,9 +176,9 @@ public class Gui_InboxItemTemplate : MonoBehaviour
 				{
 					if (IsReturn)
 					{
-						NeighbourItem n = myProfileManager.currentProfile.GetNeighbour(MyAppRequest.senderID);
+						NeighbourItem sender = myProfileManager.currentProfile.GetNeighbour(MyAppRequest.senderID);
 						
-						if (n != null && n.CanGiftToFriend)
+						if (sender != null && sender.CanGiftToFriend)
 						{
 							FaceBookWrapper.SendGift(MyAppRequest.itemId, new string[] {MyAppRequest.senderID}, null);
 						}
