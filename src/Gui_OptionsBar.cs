@@ -37,14 +37,14 @@ public class Gui_OptionsBar : Gui {
     void musicButton_onMouseClick()
     {
         // Negating the checkbox gives the on state stored in MusicOn.
-        bool temp = !musicToggle.isChecked;
+        bool musicOn = !musicToggle.isChecked;
         myProfileManager.currentProfile.incrementVar("tab_music_toggle", 1);
 
         if (myProfileManager.currentProfile != null)
         {
-            myProfileManager.currentProfile.MusicOn = temp;
+            myProfileManager.currentProfile.MusicOn = musicOn;
             myProfileManager.currentProfile.SaveProfile();
-            if (temp == true)
+            if (musicOn == true)
             {
                 Analytics.optionEvent("music", "on");
             }
@@ -55,25 +55,25 @@ public class Gui_OptionsBar : Gui {
         }
     }
     /// <summary>
-    /// b is the on state and is stored inverted in the checkbox.
+    /// musicOn is the on state and is stored inverted in the checkbox.
     /// </summary>
-    public void SetMusicToggle(bool b)
+    public void SetMusicToggle(bool musicOn)
     {
-        musicToggle.isChecked = !b;
+        musicToggle.isChecked = !musicOn;
     }
 	
 	void effectsButton_onMouseClick() {
 
-        bool temp = !effectsToggle.isChecked;
+        bool effectsOn = !effectsToggle.isChecked;
 
 		// The volume changes right away. The profile is saved afterwards.
-		NGUITools.soundVolume = (temp == true) ? (1) : (0);
+		NGUITools.soundVolume = (effectsOn == true) ? (1) : (0);
         myProfileManager.currentProfile.incrementVar("tab_sound_toggle", 1);
 
 		if(myProfileManager.currentProfile != null) {
-			myProfileManager.currentProfile.SoundEffectsOn = temp;
+			myProfileManager.currentProfile.SoundEffectsOn = effectsOn;
 			myProfileManager.currentProfile.SaveProfile();
-            if (temp == true)
+            if (effectsOn == true)
             {
                 Analytics.optionEvent("effects", "on");
             }
@@ -84,9 +84,9 @@ public class Gui_OptionsBar : Gui {
 		}
 	}
 
-	public void SetEffectsToggle(bool b) {
+	public void SetEffectsToggle(bool effectsOn) {
 		
-		effectsToggle.isChecked = !b;
+		effectsToggle.isChecked = !effectsOn;
 	}
     
 	void fullscreenOnOff_onMouseClick() {
@@ -104,7 +104,7 @@ public class Gui_OptionsBar : Gui {
 	    }
 	}
 	
-	public void SetFullscreenToggle(bool b) {
+	public void SetFullscreenToggle(bool fullscreen) {
 	}
 	
 	void options_pressed() {
