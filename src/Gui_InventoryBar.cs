@@ -429,9 +429,9 @@ public class Gui_InventoryBar : Gui
 	{
 	}
 
-	public void SetItemText(string str)
+	public void SetItemText(string text)
 	{
-		ItemLabel.text = str;
+		ItemLabel.text = text;
 	}
 
 	public void BlankItemText()
@@ -540,23 +540,23 @@ public class Gui_InventoryBar : Gui
 
 	public GameObject GetItem(string itemId)
 	{
-		foreach (GameObject obj in this.inventoryItems)
+		foreach (GameObject widget in this.inventoryItems)
 		{
-			Gui_InventoryBarItemTemplate item = obj.GetComponent<Gui_InventoryBarItemTemplate>();
+			Gui_InventoryBarItemTemplate item = widget.GetComponent<Gui_InventoryBarItemTemplate>();
 			if (item != null)
 			{
 				if (item.InventoryItem.name == itemId)
 				{
-					return obj;
+					return widget;
 				}
 			}
 
-			Gui_InventoryBarBlueprintTemplate blueprint = obj.GetComponent<Gui_InventoryBarBlueprintTemplate>();
+			Gui_InventoryBarBlueprintTemplate blueprint = widget.GetComponent<Gui_InventoryBarBlueprintTemplate>();
 			if (blueprint != null)
 			{
 				if (blueprint.InventoryItem.name == itemId)
 				{
-					return obj;
+					return widget;
 				}
 			}
 		}
@@ -669,8 +669,7 @@ public class Gui_InventoryBar : Gui
 		
 		// The +10 in the divisor keeps the fill below 1 at fillDuration, e.g. fill 50 of duration
 		// 50 gives 50/60 ≈ 0.83.
-		float fill = m_hintService.fill / (m_hintService.fillDuration + 10.0f);
-		hintFill.fillAmount = fill;
+		hintFill.fillAmount = m_hintService.fill / (m_hintService.fillDuration + 10.0f);
 		
 		// The glow, sound and button enable change only on transitions, so the ready sound plays
 		// once per fill rather than every frame.
