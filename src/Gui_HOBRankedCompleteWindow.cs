@@ -282,9 +282,9 @@ public class Gui_HOBRankedCompleteWindow : GuiWindow
 				break;
 			}
 			neighborRank++;
-			HighScoreSlot l;
+			HighScoreSlot slot;
 
-			l = scoreSlots[i];
+			slot = scoreSlots[i];
 			if(ni.NeighbourType == NeighbourItem.ENeighbourType.SELF)
 			{
 				foundSelf = true;
@@ -295,7 +295,7 @@ public class Gui_HOBRankedCompleteWindow : GuiWindow
 			{
 				continue;
 			}
-			l.Initialize(ni, neighborRank);
+			slot.Initialize(ni, neighborRank);
 			i++;
 		}
 		//turn off the ones not being used
