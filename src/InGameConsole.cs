@@ -195,9 +195,9 @@ public class InGameConsole : Gui
             if(command.Contains("setobj "))
             {
                 command = command.Replace("setobj ", string.Empty);
-                string obj = command.Substring(0, command.IndexOf(' '));
+                string objective = command.Substring(0, command.IndexOf(' '));
                 int value = GCTools.stringToInt(command.Substring(command.IndexOf(' ')));
-                SetObjective(obj, value);
+                SetObjective(objective, value);
                 command = string.Empty;
             }
 
@@ -367,9 +367,9 @@ public class InGameConsole : Gui
         vars.set(var, value);
     }
 
-    void SetObjective(string obj, int value)
+    void SetObjective(string objective, int value)
     {
-        myProfileManager.currentProfile.objectives.activate(obj, value);
+        myProfileManager.currentProfile.objectives.activate(objective, value);
     }
 
     void GiveItem(string itemID)
