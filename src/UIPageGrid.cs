@@ -41,16 +41,16 @@ public class UIPageGrid : MonoBehaviour {
 			addPage();						
 		}
 		
-		GameObject o = NGUITools.AddChild(Pages[pageId].gameObject, prefab);
+		GameObject item = NGUITools.AddChild(Pages[pageId].gameObject, prefab);
 
-		if (o != null)
+		if (item != null)
 		{
 			// Names start with a running number and an underscore; Sort orders by this number and
 			// getItemByName reads the text after the first underscore.
-			o.name = itemCount + "_";
+			item.name = itemCount + "_";
 			itemCount++;
 			repositionPage(Pages[pageId]);	
-			return o;
+			return item;
 		}
 		
 		return null;
@@ -58,8 +58,8 @@ public class UIPageGrid : MonoBehaviour {
 
 	private void addPage()
 	{
-		GameObject obj = NGUITools.AddChild(PageGrid.gameObject, PageTemplate);
-		Pages.Add(obj.GetComponent<UIGrid>());
+		GameObject page = NGUITools.AddChild(PageGrid.gameObject, PageTemplate);
+		Pages.Add(page.GetComponent<UIGrid>());
 		repositionPage(PageGrid);
 	}
 
@@ -264,20 +264,20 @@ public class UIPageGrid : MonoBehaviour {
 		// Only runs after RemoveItem has changed the pages.
 		if (!bNeedsSorting){ return;}
 
-		List<GameObject> tmp = new List<GameObject>();
+		List<GameObject> items = new List<GameObject>();
 		foreach (UIGrid grid in Pages) {			
 			foreach (Transform child in grid.transform) {
-				tmp.Add(child.gameObject);
+				items.Add(child.gameObject);
 			}
 		}
 		// Moved out once all are listed: moving a child while its page is walked skips the next.
-		foreach (GameObject child in tmp) {
+		foreach (GameObject child in items) {
 			child.transform.parent = PageGrid.transform;
 		}
 
-		tmp.Sort(new AlphanumComparatorFast());
+		items.Sort(new AlphanumComparatorFast());
 		int pageId = 0;
-		foreach(GameObject child in tmp) {
+		foreach(GameObject child in items) {
 			if (Pages[pageId] == null) {
 				addPage();
 			}
