@@ -32,10 +32,10 @@ public class ResizeClippingWindow : MonoBehaviour
 		// Converts screen pixels to UIRoot units, e.g. activeHeight 720 on a 1080-pixel screen
 		// gives about 0.667.
 		float pixelratio = (float)root.activeHeight / (float)Screen.height;
-		Vector4 tmp = m_panel.clipRange;
+		Vector4 clip = m_panel.clipRange;
 		// Only the clip width follows the screen, kept 20 units short of the full width; 1920
 		// pixels at 0.667 gives 1260.
-		tmp.z = Screen.width * pixelratio - 20;
-		m_panel.clipRange = tmp;
+		clip.z = Screen.width * pixelratio - 20;
+		m_panel.clipRange = clip;
 	}
 }

@@ -18,10 +18,9 @@ public class ScreenSpaceAnchor : MonoBehaviour {
 	void Update () {
 		if (SourceCamera != null && DestCamera != null && AnchorObject != null)
 		{
-			Vector3 p = SourceCamera.WorldToScreenPoint(AnchorObject.transform.position);
+			Vector3 screenPoint = SourceCamera.WorldToScreenPoint(AnchorObject.transform.position);
 			// The screen depth from SourceCamera is reused as DestCamera's distance.
-			Vector3 d = DestCamera.ScreenToWorldPoint(p);
-			gameObject.transform.position = d;
+			gameObject.transform.position = DestCamera.ScreenToWorldPoint(screenPoint);
 		}
 	}
 }
