@@ -8,9 +8,7 @@ public class MainMenuController : MonoBehaviour {
 	
 
 	IEnumerator Start() {
-		AsyncOperation async = Application.LoadLevelAsync("default");
-		
-		yield return async;
+		yield return Application.LoadLevelAsync("default");
 
 	}
 

@@ -16,8 +16,8 @@ public class UIInventoryPanel : MonoBehaviour
 	public float maxScrollDistance
 	{
 		// Limit is zero when everything fits; e.g. 8 children, 5 per page, cell width 80 gives
-		// -240. The int cast keeps the subtraction signed.
-		get { return Mathf.Clamp(((int)(inventoryGrid.transform.childCount-itemsPerPage)) * -inventoryGrid.cellWidth, float.MinValue, 0.0f); }
+		// -240.
+		get { return Mathf.Clamp((inventoryGrid.transform.childCount-itemsPerPage) * -inventoryGrid.cellWidth, float.MinValue, 0.0f); }
 	}
 	
 	void pagerightbutton_onMouseClick()
@@ -86,9 +86,7 @@ public class UIInventoryPanel : MonoBehaviour
 		if(itemTemplate == null)
 		{ return null; }
 		
-		GameObject newGui = NGUITools.AddChild (inventoryGrid.gameObject, itemTemplate);
-	
-		return newGui;
+		return NGUITools.AddChild (inventoryGrid.gameObject, itemTemplate);
 	}
 
 	public void Reposition()
