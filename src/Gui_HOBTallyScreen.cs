@@ -177,7 +177,7 @@ public class Gui_HOBTallyScreen : GuiWindow
 	{
 		currentStarIndex++;
 		// Five stars at most; reaching the fifth ends the fill.
-		if(currentStarIndex >= 5)
+		if(currentStarIndex >= Constants.MAX_HOB_RANK)
 		{			
 			starFillComplete(star);
 			return;
@@ -294,7 +294,7 @@ public class Gui_HOBTallyScreen : GuiWindow
 				//Hold the stars we should fill
 				currentStarIndex = finishStarIndex;
 				
-				for(int i = 0; i < 5; i++)
+				for(int i = 0; i < Constants.MAX_HOB_RANK; i++)
 				{
 					HOBRankStar star = RankStars[i];
 					

@@ -91,8 +91,8 @@ public class WindowQueue {
 	}
 	
 	public void Update() {
-        // Nothing opens while a scene transition's mode is 8 or lower.
-        if (Game.current.sceneTransition != null && (int)Game.current.sceneTransition.CurrentMode <= 8)
+        // Nothing opens while a scene transition's mode is RELOADING_GUI or earlier.
+        if (Game.current.sceneTransition != null && Game.current.sceneTransition.CurrentMode <= SceneTransition.Mode.RELOADING_GUI)
 		{
 			return;
 		}
